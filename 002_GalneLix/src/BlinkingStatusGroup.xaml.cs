@@ -1,0 +1,71 @@
+/*
+ * Refreshes a bordered panel's background from the shared view model's step brush every 500 ms
+ * while the control is visible. Showing the control starts a thread-pool timer, and hiding it
+ * disposes the timer. Each tick pauses the timer, updates the brush on the UI thread, then
+ * restarts the timer.
+ */
+namespace GalneLix
+{
+    /// <summary>
+    /// Logica di interazione per BlinkingStatusGroup.xaml
+    /// </summary>
+    public partial class BlinkingStatusGroup : gcBase
+    {
+        private System.Threading.Timer TTim;
+        private BrushNameToBrushConverter bbc = new BrushNameToBrushConverter();
+
+        bool isWhite = true;
+
+        public BlinkingStatusGroup()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Pausing first stops ticks from queuing behind a slow UI-thread update; the null checks
+        /// cover a tick that arrives after hiding has cleared the field.
+        /// </summary>
+        private void CheckStatus(object stateInfo)
+        {
+            //Blocco il timer
+            if (TTim != null)
+                TTim.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+
+            // Invoke is required because brd belongs to the UI thread and this callback runs on a
+            // pool thread.
+            this.Dispatcher.Invoke(new System.Action(() =>
+            {
+                //Aggiorno lo sfondo del bordo
+                if (isWhite == true)
+                    brd.Background = (System.Windows.Media.Brush)bbc.Convert(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ADAPTIVITYSTEP_EX.Brush, null, null, null);
+                else
+                    brd.Background = (System.Windows.Media.Brush)bbc.Convert(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ADAPTIVITYSTEP_EX.Brush, null, null, null);
+
+                isWhite = !isWhite;
+
+                //Riprendo il timer
+                if (TTim != null)
+                    TTim.Change(500, 500);
+            }));
+        }
+
+
+
+        private void gcBase_IsVisibleChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
+        {
+            if (System.ComponentModel.DesignerProperties.GetIsInDesignMode(this))
+                return;
+
+            bool bv = (bool)e.NewValue;
+            if (bv == true)
+            {
+                TTim = new System.Threading.Timer(new System.Threading.TimerCallback(CheckStatus), null, 500, 500);
+            }
+            else
+            {
+                TTim.Dispose();
+                TTim = null;
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+/*
+ * Empty bordered panel; gcBase sets its visibility and border colour.
+ */
+using System.Windows;
+using System.Windows.Controls;
+
+namespace GalneLix
+{
+    public partial class SimpleBorderPanelA : gcBase
+    {
+        public SimpleBorderPanelA()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+/*
+ * Diagnosis view with one SafetyCarInfoControl, which its visibility-change handler refreshes.
+ */
+using System.Windows;
+
+namespace GalneLix
+{
+  public partial class DiagnosisList_02 : ViewBase
+  {
+    public DiagnosisList_02() : base()
+    {
+      InitializeComponent();
+    }
+
+    private void ViewBase_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+    {
+      gcsafetycar.Refresh();
+    }
+  }
+}

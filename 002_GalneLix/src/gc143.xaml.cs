@@ -1,0 +1,17 @@
+/*
+ * Builds a panel from markup holding only an empty border; no behaviour.
+ */
+using Seltefen;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace GalneLix
+{
+    public partial class gc143 : gcBase
+    {
+        public gc143()
+        {
+            InitializeComponent();
+        }
+    }
+}
