@@ -1,0 +1,15 @@
+/*
+ * Model of the configuration database, filled by DataRepositoryFile from its table of the same name.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace Seltefen.Models
+{
+    public class ClientRoot
+    {
+        public string Base { get; set; }
+        public int ClientRootId { get; set; }
+        public bool GenerateCodeMask { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * Model of the configuration database, filled by DataRepositoryFile from its table of the same name.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace Seltefen.Models
+{
+    public class DistributionUnlockCode
+    {
+        public string CodDistribution { get; set; }
+        public string UnlockCodes { get; set; }
+        public int UnlockLevel { get; set; }
+    }
+}

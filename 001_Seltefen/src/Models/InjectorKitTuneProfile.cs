@@ -1,0 +1,15 @@
+/*
+ * Model of the configuration database, filled by DataRepositoryFile from its table of the same name.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace Seltefen.Models
+{
+    public class InjectorKitTuneProfile
+    {
+        public string CodInjector { get; set; }
+        public string CodKit { get; set; }
+        public string CodTuneProfile { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+/*
+ * Model of the configuration database, filled by DataRepositoryFile from its table of the same name.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace Seltefen.Models
+{
+    public class ParameterDistributionMeasure
+    {
+        public string CodMeasure { get; set; }
+        public string CodParameter { get; set; }
+    }
+}

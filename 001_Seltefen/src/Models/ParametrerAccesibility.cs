@@ -1,0 +1,13 @@
+/*
+ * Model of the configuration database, filled by DataRepositoryFile from its table of the same name.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace Seltefen.Models
+{
+    public static class ParametrerAccesibility
+    {
+        public const int NoVisible = 0;
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * Model of the configuration database, filled by DataRepositoryFile from its table of the same name.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace Seltefen.Models
+{
+    public class PidParameterResult
+    {
+        public string CodPidParameter { get; set; }
+        public string CodTranslation { get; set; }
+        public int Value { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * Model of the configuration database, filled by DataRepositoryFile from its table of the same name.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace Seltefen.Models
+{
+    public class TuneParameterConfigValue
+    {
+        public string CodTuneConfig { get; set; }
+        public string CodTuneParameter { get; set; }
+        public int Value { get; set; }
+    }
+}
