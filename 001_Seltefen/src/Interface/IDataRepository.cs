@@ -10,7 +10,26 @@ namespace Seltefen.Interface
 {
     public interface IDataRepository
     {
+        Distribution GetDistributionByID(string id);
+        IQueryable<Dictionar> GetAllDictionars();
+        IQueryable<Translation> GetAllTranslations(string codDictionar);
+        IQueryable<Firmware> GetAllFirmwares();
+        IQueryable<Masking> GetAllMasking();
+        IQueryable<DistributionFunction> GetAllDistributionFunctions(string codDistribution);
+        IQueryable<DistributionComponentUI> GetAllDistributionComponentUIs(string codDistribution);
+        IQueryable<PressureSensor> GetAllPressureSensors();
+        IQueryable<FirmwareMessage> GetFirmwareMessagesByFirmwareID(bool CreateObjectCollection, string id);
+        Message GetMessageByID(string id);
+        List<MessageParameter> GetAllMessageParametersByMessageID_LISTFull(string codMessage);
+        IQueryable<Parameter> GetAllParameters();
+        IQueryable<Map> GetMapsByFirmwareID(string id);
+        IQueryable<PidParameter> GetAllPidParameters();
+        PidParameterResult GetPidParameterResultsByCode(string code, int value);
+        IQueryable<ParameterValue> GetAllParameterValues(string codDistribution);
+        IQueryable<Measure> GetAllMeasures();
+        IQueryable<ParameterDistributionMeasure> GetAllParameterDistributionMeasures();
         IQueryable<Superset> GetAllSupersets();
+        IQueryable<Kit> GetAllKits();
         List<EnumParameterType> GetAllEnumParameterTypes();
     }
 }

@@ -26,6 +26,7 @@ namespace Seltefen.Models
         public Command CommandWriteAxisY { get; set; }
         public DataTable dataOriginalFromEcu { get; set; }
         public DataTable dataToUse { get; set; }
+        public int mapTotalSize { get; set; }
         public string DefaultAxisX { get; set; }
         public string DefaultAxisY { get; set; }
         public string DefaultBlockName { get; set; }

@@ -1,0 +1,446 @@
+/*
+ * The communication engine: the link to the unit, the connection sequence (version read, firmware
+ * and mask resolved from the lists, model built, every message read once, then online), a worker
+ * thread that runs the queued operations and polls the cyclic messages, the synchronous locking
+ * exchanges, and the Bluetooth scan of the end-of-line test.
+ */
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using InTheHand.Net;
+using InTheHand.Net.Bluetooth;
+using InTheHand.Net.Sockets;
+using Seltefen.Common;
+using Seltefen.GestioneDati;
+using Seltefen.Models;
+using Seltefen.Models.Rt;
+
+namespace Seltefen.Priv
+{
+    public class TimerApi
+    {
+        private readonly Stopwatch sw = Stopwatch.StartNew();
+
+        /// <summary>Milliseconds since the engine started, never going back.</summary>
+        public double AbsoluteTimemSec => sw.Elapsed.TotalMilliseconds;
+    }
+
+    public class MotoreComunicazione : ComunicazioneBT, IDisposable
+    {
+        private readonly Dictionary<Message, DateTime> lastRead = new Dictionary<Message, DateTime>();
+        private Thread worker;
+        private volatile bool running;
+        private volatile bool polling;
+        private int cycle;
+
+        public MotoreComunicazione()
+        {
+            OnFinishOttieniLista += (s, e) =>
+            {
+                if (Dispaccio.Instance.ViewModelOneInstance?.BottoneCollBT.StaPistolando == ViewModelOne.EnumStatoEsecuzioneCollaudo.IN_ESECUZIONE)
+                    CollaudaListaDispositivi();
+            };
+        }
+
+        /// <summary>Operations waiting for the worker, oldest first.</summary>
+        public List<Operation> OperationsToDo { get; } = new List<Operation>();
+
+        public TimerApi TimerApi { get; } = new TimerApi();
+
+        private static rtApplicationStatus Status => Dispaccio.Instance.ViewModelOneInstance?.ApplicationStatus;
+
+        private static void SetMode(EnumWorkingMode mode)
+        {
+            if (Status != null)
+                Status.SwWorkingMode = mode;
+        }
+
+        /// <summary>The link is open and the unit's model is online.</summary>
+        public bool IsConnected => Link.IsOpen && (Status?.SwWorkingMode == EnumWorkingMode.Online || Status?.SwWorkingMode == EnumWorkingMode.WEBRESPONSE || Status?.SwWorkingMode == EnumWorkingMode.ReadingData);
+
+        #region port
+
+        /// <summary>Opens a serial port by name, a Bluetooth unit by address, or the simulated unit by tcp://host:port.</summary>
+        public EnumErrCom ApriPorta(string port)
+        {
+            try
+            {
+                lock (LinkLock)
+                    Link.Open(port, Dispaccio.Instance.DistributionInUse.BTKeyCode);
+                return EnumErrCom.OK;
+            }
+            catch (Exception e)
+            {
+                Dispaccio.Instance.WriteErr("ApriPorta " + port + ": " + e.Message);
+                Link.Close();
+                return EnumErrCom.NOT_OPEN;
+            }
+        }
+
+        /// <summary>Whether the port is open.</summary>
+        public bool PortOpen()
+        {
+            return Link.IsOpen;
+        }
+
+        public void PortClose()
+        {
+            lock (LinkLock)
+                Link.Close();
+        }
+
+        #endregion
+
+        #region connection
+
+        /// <summary>
+        /// Connects to the unit on port: reads its version, resolves firmware and mask, builds the
+        /// model, reads every message and goes online with polling. False when the unit does not
+        /// answer or its firmware is not in the lists (FirmwareMissed).
+        /// </summary>
+        public bool Connetti(string port)
+        {
+            Dispaccio d = Dispaccio.Instance;
+            ComunicationStop(false);
+            if (d.ViewModelOneInstance == null)
+                d.Init();
+            SetMode(EnumWorkingMode.InConnection);
+            Status.ConnectionStatusString = d.GetTranslation("txt_003") + " : " + port;
+
+            Message vers = d.Rep.GetMessageByID(enumCommandName.CMD_READ_VERS.ToString());
+            Superset = d.Rep.GetAllSupersets().FirstOrDefault(x => x.IDSuperset == (vers.IDSuperset ?? 1));
+            if (ApriPorta(port) != EnumErrCom.OK)
+                return Disconnected(d.GetTranslation("txt_004"));
+            msgToSend = CreateMessageToSend(vers, false);
+            if (SendAndRecieveMessage() != EnumErrCom.OK)
+                return Disconnected(d.GetTranslation("txt_004"));
+
+            string code = SELTEFENConvert.ByteArrayToSingleLineString(GetCampoData(msgReceived));
+            rtFirmwareManager fm = d.ViewModelOneInstance.FirmManager;
+            fm.FirmwareReadCode = code;
+            Firmware fw = ResolveFirmware(code);
+            fm.FirmwareMissed = fw == null;
+            if (fw == null)
+            {
+                SetMode(EnumWorkingMode.NotWorking);
+                Status.ConnectionStatusString = d.GetTranslation("txt_017");
+                return false;
+            }
+
+            string mask = code.Length > 96 ? Encoding.ASCII.GetString(SELTEFENConvert.StringHexToArrByte(code.Substring(96))).Trim('\0', ' ') : string.Empty;
+            Masking mk = d.MaskingList.FirstOrDefault(x => x.TextCode == mask) ?? new Masking { Name = mask, TextCode = mask, NameToUI = mask };
+            mk.MaskTextRead = mask;
+            mk.ECUName = mk.NameToUI;
+            fm.MaskRead = mk;
+            fm.FirmwareInUse = fw;
+            fm.FirmwareLastAvail = new Shared().GetLastFirmwareToWrite();
+            Superset = fw.Superset ?? Superset;
+
+            d.Init();
+            SetMode(EnumWorkingMode.ReadingData);
+            foreach (Message m in d.MessageList.Where(x => x.CommandRead != null && x.MessageParameters.Count > 0))
+                if (ReadMessage(m) != EnumErrCom.OK)
+                    return Disconnected(d.GetTranslation("txt_004"));
+
+            d.UserProfileSettingsInUse.LastComPort = port;
+            d.UserProfileSettingsInUse.Save();
+            SetMode(Link.IsSimulator ? EnumWorkingMode.WEBRESPONSE : EnumWorkingMode.Online);
+            Status.ConnectionStatusString = mk.ECUName + " " + fm.FirmwareReadVerAndDate;
+            StartWorker();
+            return true;
+        }
+
+        /// <summary>The firmware whose code the unit's starts with, else the newest of its family not newer than it.</summary>
+        private static Firmware ResolveFirmware(string code)
+        {
+            List<Firmware> list = Dispaccio.Instance.FirmwarerList;
+            Firmware fw = list.FirstOrDefault(x => x.CodFirmware.Length >= 92 && code.StartsWith(x.CodFirmware, StringComparison.Ordinal));
+            if (fw != null || code.Length < 76)
+                return fw;
+            int version = SELTEFENConvert.ToInt32(code.Substring(0, 4));
+            return list.Where(x => x.CodFirmware.Length >= 76 && x.CodFirmware.Substring(12, 64) == code.Substring(12, 64) && SELTEFENConvert.ToInt32(x.CodFirmware.Substring(0, 4)) <= version)
+                       .OrderBy(x => x.CodFirmware.Substring(0, 4)).LastOrDefault();
+        }
+
+        private bool Disconnected(string why)
+        {
+            running = false;
+            PortClose();
+            SetMode(EnumWorkingMode.NotWorking);
+            if (Status != null)
+                Status.ConnectionStatusString = why;
+            return false;
+        }
+
+        /// <summary>Stops polling and the worker, and leaves the connected state; withSearch also ends the port search.</summary>
+        public void ComunicationStop(bool withSearch)
+        {
+            running = false;
+            polling = false;
+            if (worker != null && worker != Thread.CurrentThread)
+                worker.Join(2000);
+            worker = null;
+            lock (OperationsToDo)
+                OperationsToDo.Clear();
+            if (Status != null && Status.SwWorkingMode != EnumWorkingMode.DEMO && Status.SwWorkingMode != EnumWorkingMode.Offline)
+                SetMode(EnumWorkingMode.NotWorking);
+        }
+
+        public void Dispose()
+        {
+            ComunicationStop(true);
+            PortClose();
+        }
+
+        public void StartPollingProcess(bool start)
+        {
+            polling = start;
+        }
+
+        public void StopPollingProcess(bool stop)
+        {
+            polling = !stop;
+        }
+
+        /// <summary>Works without a unit: the model of the chosen firmware (cmd, else the one in use) with every parameter at its default.</summary>
+        public void GoDemo(string cmd)
+        {
+            Dispaccio d = Dispaccio.Instance;
+            ComunicationStop(true);
+            PortClose();
+            if (d.ViewModelOneInstance != null)
+                d.ViewModelOneInstance.FirmManager.FirmwareInUse = d.FirmwarerList.FirstOrDefault(x => x.CodFirmware == cmd) ?? d.ViewModelOneInstance.FirmManager.FirmwareInUse;
+            d.Init();
+            foreach (Message m in d.MessageList)
+            {
+                byte[] data = new byte[m.LastRead.Length];
+                foreach (MessageParameter mp in m.MessageParameters)
+                    mp.Encode(data, mp.Parameter.Type == 8 ? (object)mp.Parameter.Default : SELTEFENConvert.ToDouble(mp.Parameter.Default));
+                m.LastRead = data;
+                d.MessageUpdated(m);
+            }
+            SetMode(EnumWorkingMode.DEMO);
+        }
+
+        #endregion
+
+        #region exchanges
+
+        /// <summary>Reads a message from the unit into its LastRead.</summary>
+        private EnumErrCom ReadMessage(Message m)
+        {
+            msgToSend = CreateMessageToSend(m, false);
+            EnumErrCom ret = SendAndRecieveMessage();
+            if (ret == EnumErrCom.OK && Esito(msgReceived) == EnumErrEsitoCmd.ESITO_OK)
+                Store(m, GetCampoData(msgReceived));
+            lastRead[m] = DateTime.UtcNow;
+            return ret;
+        }
+
+        private static void Store(Message m, byte[] data)
+        {
+            byte[] buf = new byte[Math.Max(m.LastRead.Length, data.Length)];
+            Array.Copy(data, buf, data.Length);
+            m.LastRead = buf;
+            Dispaccio.Instance.MessageUpdated(m);
+        }
+
+        /// <summary>Writes data as the message's block; the unit's acknowledgement makes it the message's data.</summary>
+        private EnumErrCom Write(Message m, byte[] data)
+        {
+            msgToSend = CreateMessageToSend(m, true, data);
+            EnumErrCom ret = SendAndRecieveMessage();
+            if (ret == EnumErrCom.OK && Esito(msgReceived) == EnumErrEsitoCmd.ESITO_OK)
+                Store(m, data);
+            return ret;
+        }
+
+        /// <summary>Writes a message's block now (wait) or through the queue.</summary>
+        public void WriteMessage(Message m, byte[] data, bool wait)
+        {
+            if (wait)
+                Check(Write(m, data));
+            else
+                Enqueue(new Operation(Operation.OpTypeEnum.UpdateMessage, m, data));
+        }
+
+        /// <summary>Queues a read of a message; wait reads it now.</summary>
+        public void RichiestaAggiornamentoMessaggio(object codMessage, bool wait)
+        {
+            Message m = Dispaccio.Instance.MessageList.FirstOrDefault(x => x.CodMessage == SELTEFENConvert.ToString(codMessage));
+            if (m == null)
+                return;
+            if (wait)
+                Check(ReadMessage(m));
+            else
+                Enqueue(new Operation(Operation.OpTypeEnum.UpdateMessage, m));
+        }
+
+        /// <summary>Queues a write of one parameter.</summary>
+        public void RichiestaAggiornamentoParametro(object value, string paramName)
+        {
+            MessageParameter mp = Dispaccio.Instance.GetMessageParameter(paramName);
+            if (mp != null)
+                Enqueue(new Operation(Operation.OpTypeEnum.UpdateParameter, mp, value));
+        }
+
+        /// <summary>
+        /// Sends a message outside the polling and waits for the unit's result code: with write,
+        /// its write command and data; with read, the reply's data becomes the message's data.
+        /// </summary>
+        public EnumErrEsitoCmd ExecuteLockingMessage(object codMessage, bool read = false, bool write = false)
+        {
+            Dispaccio d = Dispaccio.Instance;
+            string cod = SELTEFENConvert.ToString(codMessage);
+            Message m = d.MessageList.FirstOrDefault(x => x.CodMessage == cod) ?? d.Rep.GetMessageByID(cod);
+            msgToSend = CreateMessageToSend(m, write);
+            if (Check(SendAndRecieveMessage()) != EnumErrCom.OK)
+                return EnumErrEsitoCmd.ERR_COM;
+            EnumErrEsitoCmd esito = Esito(msgReceived);
+            if (read && esito == EnumErrEsitoCmd.ESITO_OK)
+                Store(m, GetCampoData(msgReceived));
+            return esito;
+        }
+
+        /// <summary>Sends a frame already built and waits for the unit's result code.</summary>
+        public EnumErrEsitoCmd DirecSendToECU(byte[] frame)
+        {
+            msgToSend = frame;
+            return Check(SendAndRecieveMessage()) == EnumErrCom.OK ? Esito(msgReceived) : EnumErrEsitoCmd.ERR_COM;
+        }
+
+        /// <summary>A failed exchange while connected means the unit is lost.</summary>
+        private EnumErrCom Check(EnumErrCom ret)
+        {
+            if (ret != EnumErrCom.OK && IsConnected)
+            {
+                Dispaccio.Instance.WriteErr("Link lost: " + ret);
+                Disconnected(Dispaccio.Instance.GetTranslation("txt_004"));
+            }
+            return ret;
+        }
+
+        #endregion
+
+        #region worker
+
+        private void Enqueue(Operation op)
+        {
+            lock (OperationsToDo)
+                OperationsToDo.Add(op);
+        }
+
+        private void StartWorker()
+        {
+            running = true;
+            polling = true;
+            worker = new Thread(Work) { IsBackground = true, Name = "MotoreComunicazione" };
+            worker.Start();
+        }
+
+        private void Work()
+        {
+            while (running && !Dispaccio.Instance.IsDisposing)
+            {
+                Operation op = null;
+                lock (OperationsToDo)
+                    if (OperationsToDo.Count > 0)
+                        op = OperationsToDo[0];
+                EnumErrCom ret = op != null ? Run(op) : polling ? Poll() : EnumErrCom.OK;
+                if (op != null)
+                    lock (OperationsToDo)
+                        OperationsToDo.Remove(op);
+                if (Check(ret) != EnumErrCom.OK)
+                    return;
+                Thread.Sleep(5);
+            }
+        }
+
+        private EnumErrCom Run(Operation op)
+        {
+            switch (op.OpType)
+            {
+                case Operation.OpTypeEnum.UpdateMessage:
+                    return op.Param1 is byte[] data ? Write((Message)op.Obj, data) : ReadMessage((Message)op.Obj);
+                case Operation.OpTypeEnum.UpdateParameter:
+                    MessageParameter mp = (MessageParameter)op.Obj;
+                    byte[] buf = (byte[])mp.Message.LastRead.Clone();
+                    mp.Encode(buf, op.Param1);
+                    return Write(mp.Message, buf);
+                default:
+                    Dispaccio.Instance.WriteErr("Operation not run by the engine: " + op.OpType);
+                    return EnumErrCom.OK;
+            }
+        }
+
+        /// <summary>
+        /// One polling cycle: the messages always polled (LoopType 1) or shown on screen (2, 6),
+        /// each every RepeatRate-th cycle and no sooner than its Interval.
+        /// </summary>
+        private EnumErrCom Poll()
+        {
+            cycle++;
+            DateTime now = DateTime.UtcNow;
+            foreach (Message m in Dispaccio.Instance.MessageList.Where(x => (x.LoopType == 1 || x.LoopType == 2 || x.LoopType == 6) && x.CommandRead != null).ToList())
+            {
+                if (m.RepeatRate > 1 && cycle % m.RepeatRate != 0)
+                    continue;
+                if (lastRead.TryGetValue(m, out DateTime last) && (now - last).TotalMilliseconds < (m.Interval ?? 0))
+                    continue;
+                EnumErrCom ret = ReadMessage(m);
+                if (ret != EnumErrCom.OK || !running)
+                    return ret;
+            }
+            return EnumErrCom.OK;
+        }
+
+        #endregion
+
+        #region Bluetooth end-of-line test
+
+        /// <summary>Scans for Bluetooth units into the view model's ListaDispositivi, keeping the outcomes of those already tested.</summary>
+        public override void OttieniListaDispositivi()
+        {
+            new Thread(() =>
+            {
+                List<DispositivoBT> list = Dispaccio.Instance.ViewModelOneInstance.ListaDispositivi;
+                try
+                {
+                    IReadOnlyCollection<BluetoothDeviceInfo> found = new BluetoothClient().DiscoverDevices();
+                    list.ForEach(x => x.Presente = false);
+                    foreach (BluetoothDeviceInfo di in found)
+                    {
+                        string mac = di.DeviceAddress.ToString("C");
+                        DispositivoBT dsp = list.FirstOrDefault(x => x.MacAddress == mac);
+                        if (dsp == null)
+                            list.Add(dsp = new DispositivoBT { MacAddress = mac });
+                        dsp.Name = di.DeviceName;
+                        dsp.Presente = true;
+                    }
+                }
+                catch (Exception e) when (e is PlatformNotSupportedException || e is System.Net.Sockets.SocketException || e is InvalidOperationException)
+                {
+                    Dispaccio.Instance.WriteErr("Bluetooth: " + e.Message);
+                }
+                DoOnFinishOttieniListaEvent();
+            }) { IsBackground = true }.Start();
+        }
+
+        public override void RimuoviDispositivoAppaiato(string macAddress)
+        {
+            try
+            {
+                BluetoothSecurity.RemoveDevice(BluetoothAddress.Parse(macAddress));
+            }
+            catch (Exception e) when (e is PlatformNotSupportedException || e is FormatException)
+            {
+                Dispaccio.Instance.WriteErr("Bluetooth: " + e.Message);
+            }
+        }
+
+        #endregion
+    }
+}
