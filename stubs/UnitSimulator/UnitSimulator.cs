@@ -1,0 +1,234 @@
+/*
+ * STAND-IN for the control unit (a device outside the program): a simulated unit that answers the
+ * unit's frames on a loopback TCP port, from the same data set the program reads. It keeps the
+ * bytes of each message of one firmware in memory: the version read answers the firmware code and
+ * the mask text, a read answers the message's bytes, a write stores them and acknowledges, and any
+ * other command of a message (diagnostics, error erase, SET_VERGINE, map and axis commands) answers
+ * a result code. Frame: 0x41, destination, length (frame length - 2), command, payload, XOR.
+ * Usage: UnitSimulator <port> [firmware code] [mask text]
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Seltefen.Common;
+using Seltefen.Models;
+using Seltefen.Repo;
+
+namespace UnitSimulator
+{
+    public class Simulator
+    {
+        private class Block
+        {
+            public Message Message;
+            public byte[] Read;
+            public byte[] Write;
+            public byte[] Data;
+        }
+
+        private readonly List<Block> blocks = new List<Block>();
+        private readonly Dictionary<string, MessageParameter> parameters = new Dictionary<string, MessageParameter>();
+        private readonly byte[] version;
+        private readonly byte readVersion;
+        private TcpListener listener;
+        private Thread thread;
+
+        /// <summary>Answers nothing, as a unit switched off.</summary>
+        public bool Silent { get; set; }
+        /// <summary>Answers with a wrong checksum.</summary>
+        public bool CorruptChecksum { get; set; }
+        /// <summary>Result code of the commands that are not reads or writes of data (0 = done).</summary>
+        public byte Result { get; set; }
+        /// <summary>Frames answered so far.</summary>
+        public int Answered { get; private set; }
+
+        public Simulator(string codFirmware = null, string mask = null)
+        {
+            DataRepositoryFile rep = new DataRepositoryFile();
+            Firmware fw = rep.GetAllFirmwares().First(x => codFirmware == null || x.CodFirmware == codFirmware);
+            mask = mask ?? rep.GetAllMasking().First(x => x.HardwareId == fw.HardwareId).TextCode;
+            version = SELTEFENConvert.StringHexToArrByte(fw.CodFirmware).Concat(Encoding.ASCII.GetBytes(mask)).ToArray();
+            readVersion = Convert.ToByte(rep.GetMessageByID("CMD_READ_VERS").CommandRead.CommandCode, 16);
+            foreach (FirmwareMessage link in rep.GetFirmwareMessagesByFirmwareID(false, fw.CodFirmware))
+            {
+                Message m = rep.GetMessageByID(link.CodMessage);
+                if (m.CommandRead == null || m.CodMessage == "CMD_READ_VERS")
+                    continue;
+                byte[] args = (m.MessageArguments ?? new List<MessageArgument>()).OrderBy(x => x.Position).SelectMany(x => SELTEFENConvert.StringHexToArrByte(x.Argument.EsaCode)).ToArray();
+                List<MessageParameter> mps = rep.GetAllMessageParametersByMessageID_LISTFull(m.CodMessage);
+                Block b = new Block
+                {
+                    Message = m,
+                    Read = new[] { Convert.ToByte(m.CommandRead.CommandCode, 16) }.Concat(args).ToArray(),
+                    Write = m.CommandWrite == null ? null : new[] { Convert.ToByte(m.CommandWrite.CommandCode, 16) }.Concat(args).ToArray(),
+                    Data = new byte[mps.Count > 0 ? mps.Max(x => x.End) : 0]
+                };
+                foreach (MessageParameter mp in mps)
+                {
+                    mp.Encode(b.Data, mp.Parameter.Type == 8 ? (object)mp.Parameter.Default : SELTEFENConvert.ToDouble(mp.Parameter.Default));
+                    parameters[mp.Parameter.Name] = mp;
+                }
+                blocks.Add(b);
+            }
+        }
+
+        /// <summary>A parameter's value as the unit holds it.</summary>
+        public object GetValue(string parameterName)
+        {
+            MessageParameter mp = parameters[parameterName];
+            lock (blocks)
+                return mp.Decode(blocks.First(x => x.Message.CodMessage == mp.CodMessage).Data);
+        }
+
+        /// <summary>Changes a value inside the unit, as the engine running would.</summary>
+        public void SetValue(string parameterName, object value)
+        {
+            MessageParameter mp = parameters[parameterName];
+            lock (blocks)
+                mp.Encode(blocks.First(x => x.Message.CodMessage == mp.CodMessage).Data, value);
+        }
+
+        public void Start(int port)
+        {
+            listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            thread = new Thread(Serve) { IsBackground = true, Name = "UnitSimulator" };
+            thread.Start();
+        }
+
+        /// <summary>The port it listens on (useful when started on port 0).</summary>
+        public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
+
+        public void Stop()
+        {
+            listener.Stop();
+        }
+
+        private void Serve()
+        {
+            while (true)
+            {
+                TcpClient client;
+                try
+                {
+                    client = listener.AcceptTcpClient();
+                }
+                catch (SocketException)
+                {
+                    return;
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
+                new Thread(() => Talk(client)) { IsBackground = true }.Start();
+            }
+        }
+
+        private void Talk(TcpClient client)
+        {
+            using (client)
+            using (NetworkStream s = client.GetStream())
+            {
+                try
+                {
+                    while (true)
+                    {
+                        byte[] request = ReadFrame(s);
+                        if (request == null)
+                            return;
+                        byte[] reply = Answer(request);
+                        if (reply == null || Silent)
+                            continue;
+                        if (CorruptChecksum)
+                            reply[reply.Length - 1] ^= 0xFF;
+                        s.Write(reply, 0, reply.Length);
+                        Answered++;
+                    }
+                }
+                catch (IOException)
+                {
+                    // The engine closed the link.
+                }
+            }
+        }
+
+        private static byte[] ReadFrame(Stream s)
+        {
+            int start;
+            while ((start = s.ReadByte()) != 0x41)
+                if (start < 0)
+                    return null;
+            int dest = s.ReadByte(), len = s.ReadByte();
+            if (dest < 0 || len < 3)
+                return null;
+            byte[] f = new byte[len + 2];
+            f[0] = 0x41;
+            f[1] = (byte)dest;
+            f[2] = (byte)len;
+            for (int n = 3; n < f.Length; n++)
+            {
+                int b = s.ReadByte();
+                if (b < 0)
+                    return null;
+                f[n] = (byte)b;
+            }
+            return f;
+        }
+
+        /// <summary>The reply to a request, or null for a frame that is not for the unit or is damaged.</summary>
+        private byte[] Answer(byte[] f)
+        {
+            byte ck = 0;
+            for (int n = 0; n < f.Length - 1; n++)
+                ck ^= f[n];
+            if (f[1] != 0x02 || ck != f[f.Length - 1])
+                return null;
+            byte cmd = f[3];
+            byte[] payload = f.Skip(4).Take(f.Length - 5).ToArray();
+            if (cmd == readVersion)
+                return Reply(cmd, 0, version);
+            lock (blocks)
+            {
+                Block b = blocks.FirstOrDefault(x => x.Read.SequenceEqual(new[] { cmd }.Concat(payload)));
+                if (b != null)
+                    return Reply(cmd, Result, b.Data);
+                b = blocks.FirstOrDefault(x => x.Write != null && x.Write[0] == cmd && payload.Take(x.Write.Length - 1).SequenceEqual(x.Write.Skip(1)));
+                if (b != null)
+                {
+                    byte[] data = payload.Skip(b.Write.Length - 1).ToArray();
+                    Array.Copy(data, b.Data, Math.Min(data.Length, b.Data.Length));
+                    return Reply(cmd, 0, new byte[0]);
+                }
+            }
+            return Reply(cmd, 1, new byte[0]);
+        }
+
+        private static byte[] Reply(byte cmd, byte result, byte[] data)
+        {
+            byte[] r = new byte[6 + data.Length];
+            r[0] = 0x41;
+            r[1] = 0x01;
+            r[2] = (byte)(r.Length - 2);
+            r[3] = cmd;
+            r[4] = result;
+            Array.Copy(data, 0, r, 5, data.Length);
+            for (int n = 0; n < r.Length - 1; n++)
+                r[r.Length - 1] ^= r[n];
+            return r;
+        }
+
+        public static void Main(string[] args)
+        {
+            Simulator sim = new Simulator(args.Length > 1 ? args[1] : null, args.Length > 2 ? args[2] : null);
+            sim.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
+            Console.WriteLine("Simulated unit on tcp://127.0.0.1:" + sim.Port + " (Ctrl+C stops it)");
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+}
