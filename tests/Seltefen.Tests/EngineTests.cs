@@ -1,0 +1,125 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using Seltefen.Priv;
+using UnitSimulator;
+using Xunit;
+
+namespace Seltefen.Tests
+{
+    [Collection("Dispaccio")]
+    public class EngineTests : IDisposable
+    {
+        private readonly Simulator sim = new Simulator();
+        private readonly Dispaccio d = TestEnv.Offline();
+        private readonly MotoreComunicazione engine;
+
+        public EngineTests()
+        {
+            sim.Start(0);
+            engine = d.MotoreComunicazione = d.MotoreComunicazione ?? new MotoreComunicazione();
+        }
+
+        public void Dispose()
+        {
+            engine.ComunicationStop(true);
+            engine.PortClose();
+            sim.Stop();
+        }
+
+        private string Port => "tcp://127.0.0.1:" + sim.Port;
+
+        private static bool Eventually(Func<bool> condition)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!condition() && sw.ElapsedMilliseconds < 5000)
+                Thread.Sleep(20);
+            return condition();
+        }
+
+        [Fact]
+        public void ConnectionReachesOnlineWithFirmwareMaskAndValuesFromTheUnit()
+        {
+            sim.SetValue("STATO_COM", 3);
+
+            Assert.True(engine.Connetti(Port));
+
+            Assert.Equal(EnumWorkingMode.WEBRESPONSE, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+            Assert.Same(d.FirmwarerList[0], d.ViewModelOneInstance.FirmManager.FirmwareInUse);
+            Assert.Equal("01.05", d.ViewModelOneInstance.FirmManager.FirmwareReadVersion);
+            Assert.Equal("STD4CIL", d.ViewModelOneInstance.FirmManager.MaskRead.MaskTextRead);
+            Assert.Equal((byte)3, d.ViewModelOneInstance.STATO_COM.Value);
+            Assert.Equal(Port, d.UserProfileSettingsInUse.LastComPort);
+        }
+
+        [Fact]
+        public void PollingPicksUpWhatTheUnitChangesAndWritesReachTheUnit()
+        {
+            Assert.True(engine.Connetti(Port));
+
+            sim.SetValue("STATO_ALIM", 2);
+            Assert.True(Eventually(() => d.ViewModelOneInstance.STATO_ALIM.ValueDouble == 2));
+
+            d.Plist.Add("STATO_COM", 1);
+            d.Plist.Execute(false, true);
+            Assert.Equal((byte)1, sim.GetValue("STATO_COM"));
+            Assert.Equal((byte)1, d.ViewModelOneInstance.STATO_COM.Value);
+
+            d.ViewModelOneInstance.STATO_COM.UpdateValue(2);
+            Assert.True(Eventually(() => (byte)sim.GetValue("STATO_COM") == 2));
+        }
+
+        [Fact]
+        public void LockingMessageReturnsTheUnitsResult()
+        {
+            Assert.True(engine.Connetti(Port));
+            string cod = d.ViewModelOneInstance.STATO_COM.CodMessage.ToString();
+
+            Assert.Equal(EnumErrEsitoCmd.ESITO_OK, engine.ExecuteLockingMessage(cod));
+            sim.Result = 1;
+            Assert.Equal(EnumErrEsitoCmd.ESITO_KO, engine.ExecuteLockingMessage(cod));
+        }
+
+        [Fact]
+        public void QueuedReadRuns()
+        {
+            Assert.True(engine.Connetti(Port));
+            engine.StopPollingProcess(true);
+            sim.SetValue("STATO_ALIM", 3);
+
+            engine.RichiestaAggiornamentoMessaggio(d.ViewModelOneInstance.STATO_ALIM.CodMessage, false);
+
+            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0 && d.ViewModelOneInstance.STATO_ALIM.ValueDouble == 3));
+        }
+
+        [Fact]
+        public void WrongChecksumOrSilentUnitEndsDisconnected()
+        {
+            sim.CorruptChecksum = true;
+            Assert.False(engine.Connetti(Port));
+            Assert.Equal(EnumWorkingMode.NotWorking, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+            Assert.False(engine.PortOpen());
+
+            sim.CorruptChecksum = false;
+            Assert.True(engine.Connetti(Port));
+            sim.Silent = true;
+            Assert.True(Eventually(() => d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode == EnumWorkingMode.NotWorking));
+            Assert.False(engine.PortOpen());
+        }
+
+        [Fact]
+        public void ComunicationStopClosesTheLink()
+        {
+            Assert.True(engine.Connetti(Port));
+
+            engine.ComunicationStop(true);
+            engine.PortClose();
+
+            Assert.Equal(EnumWorkingMode.NotWorking, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+            Assert.False(engine.PortOpen());
+            d.Plist.Add("STATO_COM", 2);
+            d.Plist.Execute();
+            Assert.Equal((byte)2, d.ViewModelOneInstance.STATO_COM.Value);
+        }
+    }
+}
