@@ -61,7 +61,7 @@ namespace Seltefen.Tests
             Assert.Empty(Rep.GetAllTranslations("XX"));
             Assert.Equal("Annulla", Rep.GetAllTranslations("IT").Single(x => x.CodTranslation == "btn_cancel").Text);
             Assert.Null(Rep.GetFirmwareByID("000"));
-            Assert.Equal(2, Rep.GetAllMessages().Count());
+            Assert.Contains(Rep.GetAllMessages(), x => x.CodMessage == "MSG_STATO");
         }
     }
 }

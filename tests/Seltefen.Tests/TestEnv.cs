@@ -35,3 +35,42 @@ namespace Seltefen.Tests
         }
     }
 }
+
+namespace Seltefen.Tests
+{
+    /// <summary>The user interface bridge as a test sees it: it records the alerts and confirms every request.</summary>
+    internal class TestCommonUse : CommonUse
+    {
+        public readonly System.Collections.Generic.List<string> Alerts = new System.Collections.Generic.List<string>();
+
+        public override void AlertMSGShow(string text, bool closeButton) => Alerts.Add(text);
+        public override bool RequestConfirmMSGShow(string text) => true;
+        public override bool RequestConfirmMSGShow(string text, int btnType) { Alerts.Add(text); return true; }
+        public override int RequestConfirmCancelMSGShow(string text) => 1;
+        public override void ExecuteCommand(object parametro) => Alerts.Add(parametro?.ToString());
+        public override T CreateDistributionFunctionInstance<T>(Models.DistributionFunction distributionFunction) => default(T);
+        public override Models.DistributionFunction FindDistributionFunction(string funcCode) => null;
+        public override void OpenFormDialog(string formName) { }
+        public override void CloseWindow(string formName) { }
+        public override void CloseWindow(string formName, string risultato) { }
+        public override void CloseSoftware() { }
+        public override void FocusMain() { }
+        public override void SetMainWindowTitle() { }
+        public override void RefreshMainWindow(bool forced) { }
+        public override void RefreshWindow(string wName, bool forced) { }
+        public override void CreatePath() { }
+        public override object GetColorFromARGB(string argb) => argb;
+        public override void PlayBeep(int freq, int duration) { }
+        public override bool CheckBatteryForUpdate() => true;
+        public override void AlertMSGClose() { }
+        public override bool RequestConfirmMSGTableShow(string text, System.Data.DataTable dt, int btnType) => true;
+        public override void MessageProgressShow(string text, bool closeButton, int progMax) { }
+        public override void MessageProgressUpdate(string text, bool closeButton, int progVal) { }
+        public override void UpdateMSGShow() { }
+        public override void UpdateMSGClose() { }
+        public override void RequestPressureReading() { }
+        public override void UnlokCode(string c, string v, EnumUserLevel toGo) { }
+        public override void BindingsSetLoopMessage() { }
+        public override void BindingsClear(object v) { }
+    }
+}

@@ -29,7 +29,8 @@ namespace Seltefen.Models
         /// <summary>
         /// Decodes the answer bytes A..D of its PID: the bytes named by ValueByteName ("A", "AB"),
         /// the bits of ValueMask, then a result text when PidParameterResults has one for the
-        /// number, else ConversionParam2 * number + ConversionParam1 in Format with MeasureUnit.
+        /// number, the number in hex for ConversionMode HEX, else ConversionParam2 * number +
+        /// ConversionParam1 in Format with MeasureUnit.
         /// With freeze the text goes to FreezeValue (freeze-frame data) instead of Value.
         /// </summary>
         public void CalcValue(byte[] data, bool freeze)
@@ -47,6 +48,7 @@ namespace Seltefen.Models
             }
             PidParameterResult res = Dispaccio.Instance.Rep.GetPidParameterResultsByCode(CodPidParameter, (int)raw);
             string text = !string.IsNullOrEmpty(res?.CodTranslation) ? Dispaccio.Instance.GetTranslation(res.CodTranslation)
+                : ConversionMode == "HEX" ? raw.ToString("X2")
                 : ((ConversionParam2 == 0 && ConversionParam1 == 0 ? raw : ConversionParam2 * raw + ConversionParam1).ToString(Format) + " " + MeasureUnit).Trim();
             if (freeze)
                 FreezeValue = text;
