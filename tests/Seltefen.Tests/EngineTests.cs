@@ -17,7 +17,7 @@ namespace Seltefen.Tests
         public EngineTests()
         {
             sim.Start(0);
-            engine = d.MotoreComunicazione = d.MotoreComunicazione ?? new MotoreComunicazione();
+            engine = d.MotoreComunicazione;
         }
 
         public void Dispose()
@@ -120,6 +120,16 @@ namespace Seltefen.Tests
             d.Plist.Add("STATO_COM", 2);
             d.Plist.Execute();
             Assert.Equal((byte)2, d.ViewModelOneInstance.STATO_COM.Value);
+        }
+    
+        [Fact]
+        public void DemoModeWorksOnTheDefaultsWithoutAUnit()
+        {
+            engine.GoDemo(string.Empty);
+
+            Assert.Equal(EnumWorkingMode.DEMO, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+            Assert.False(engine.PortOpen());
+            Assert.Equal(Convert.ToByte(d.GetMessageParameter("N_CIL").Parameter.Default), d.ViewModelOneInstance.N_CIL.Value);
         }
     }
 }

@@ -68,6 +68,7 @@ namespace Seltefen.Priv
             UID_PC = MakeUidPc();
             passwordTry = 3;
             Plist = new Plist();
+            MotoreComunicazione = new MotoreComunicazione();
         }
 
         #region bootstrap data

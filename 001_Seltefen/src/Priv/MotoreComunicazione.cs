@@ -114,11 +114,10 @@ namespace Seltefen.Priv
             Superset = d.Rep.GetAllSupersets().FirstOrDefault(x => x.IDSuperset == (vers.IDSuperset ?? 1));
             if (ApriPorta(port) != EnumErrCom.OK)
                 return Disconnected(d.GetTranslation("txt_004"));
-            msgToSend = CreateMessageToSend(vers, false);
-            if (SendAndRecieveMessage() != EnumErrCom.OK)
+            if (Exchange(CreateMessageToSend(vers, false), out byte[] reply) != EnumErrCom.OK)
                 return Disconnected(d.GetTranslation("txt_004"));
 
-            string code = SELTEFENConvert.ByteArrayToSingleLineString(GetCampoData(msgReceived));
+            string code = SELTEFENConvert.ByteArrayToSingleLineString(GetCampoData(reply));
             rtFirmwareManager fm = d.ViewModelOneInstance.FirmManager;
             fm.FirmwareReadCode = code;
             Firmware fw = ResolveFirmware(code);
@@ -229,14 +228,26 @@ namespace Seltefen.Priv
 
         #region exchanges
 
+        /// <summary>One request and its reply, with nothing else on the link in between.</summary>
+        private EnumErrCom Exchange(byte[] frame, out byte[] reply)
+        {
+            lock (LinkLock)
+            {
+                msgToSend = frame;
+                EnumErrCom ret = SendAndRecieveMessage();
+                reply = msgReceived;
+                return ret;
+            }
+        }
+
         /// <summary>Reads a message from the unit into its LastRead.</summary>
         private EnumErrCom ReadMessage(Message m)
         {
-            msgToSend = CreateMessageToSend(m, false);
-            EnumErrCom ret = SendAndRecieveMessage();
-            if (ret == EnumErrCom.OK && Esito(msgReceived) == EnumErrEsitoCmd.ESITO_OK)
-                Store(m, GetCampoData(msgReceived));
-            lastRead[m] = DateTime.UtcNow;
+            EnumErrCom ret = Exchange(CreateMessageToSend(m, false), out byte[] reply);
+            if (ret == EnumErrCom.OK && Esito(reply) == EnumErrEsitoCmd.ESITO_OK)
+                Store(m, GetCampoData(reply));
+            lock (lastRead)
+                lastRead[m] = DateTime.UtcNow;
             return ret;
         }
 
@@ -251,9 +262,8 @@ namespace Seltefen.Priv
         /// <summary>Writes data as the message's block; the unit's acknowledgement makes it the message's data.</summary>
         private EnumErrCom Write(Message m, byte[] data)
         {
-            msgToSend = CreateMessageToSend(m, true, data);
-            EnumErrCom ret = SendAndRecieveMessage();
-            if (ret == EnumErrCom.OK && Esito(msgReceived) == EnumErrEsitoCmd.ESITO_OK)
+            EnumErrCom ret = Exchange(CreateMessageToSend(m, true, data), out byte[] reply);
+            if (ret == EnumErrCom.OK && Esito(reply) == EnumErrEsitoCmd.ESITO_OK)
                 Store(m, data);
             return ret;
         }
@@ -296,20 +306,18 @@ namespace Seltefen.Priv
             Dispaccio d = Dispaccio.Instance;
             string cod = SELTEFENConvert.ToString(codMessage);
             Message m = d.MessageList.FirstOrDefault(x => x.CodMessage == cod) ?? d.Rep.GetMessageByID(cod);
-            msgToSend = CreateMessageToSend(m, write);
-            if (Check(SendAndRecieveMessage()) != EnumErrCom.OK)
+            if (Check(Exchange(CreateMessageToSend(m, write), out byte[] reply)) != EnumErrCom.OK)
                 return EnumErrEsitoCmd.ERR_COM;
-            EnumErrEsitoCmd esito = Esito(msgReceived);
+            EnumErrEsitoCmd esito = Esito(reply);
             if (read && esito == EnumErrEsitoCmd.ESITO_OK)
-                Store(m, GetCampoData(msgReceived));
+                Store(m, GetCampoData(reply));
             return esito;
         }
 
         /// <summary>Sends a frame already built and waits for the unit's result code.</summary>
         public EnumErrEsitoCmd DirecSendToECU(byte[] frame)
         {
-            msgToSend = frame;
-            return Check(SendAndRecieveMessage()) == EnumErrCom.OK ? Esito(msgReceived) : EnumErrEsitoCmd.ERR_COM;
+            return Check(Exchange(frame, out byte[] reply)) == EnumErrCom.OK ? Esito(reply) : EnumErrEsitoCmd.ERR_COM;
         }
 
         /// <summary>A failed exchange while connected means the unit is lost.</summary>
@@ -388,8 +396,9 @@ namespace Seltefen.Priv
             {
                 if (m.RepeatRate > 1 && cycle % m.RepeatRate != 0)
                     continue;
-                if (lastRead.TryGetValue(m, out DateTime last) && (now - last).TotalMilliseconds < (m.Interval ?? 0))
-                    continue;
+                lock (lastRead)
+                    if (lastRead.TryGetValue(m, out DateTime last) && (now - last).TotalMilliseconds < (m.Interval ?? 0))
+                        continue;
                 EnumErrCom ret = ReadMessage(m);
                 if (ret != EnumErrCom.OK || !running)
                     return ret;
@@ -421,8 +430,9 @@ namespace Seltefen.Priv
                         dsp.Presente = true;
                     }
                 }
-                catch (Exception e) when (e is PlatformNotSupportedException || e is System.Net.Sockets.SocketException || e is InvalidOperationException)
+                catch (Exception e)
                 {
+                    // No radio, no driver or a failed inquiry: the scan finds nothing.
                     Dispaccio.Instance.WriteErr("Bluetooth: " + e.Message);
                 }
                 DoOnFinishOttieniListaEvent();
