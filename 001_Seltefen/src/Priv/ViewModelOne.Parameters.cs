@@ -146,5 +146,8 @@ namespace Seltefen.Priv
         public Parametro TICKBADBIT_EX => Computed("TICKBADBIT_EX");
         public Parametro WARNING_ADATENABLED_EX => Computed("WARNING_ADATENABLED_EX");
 
+        public ParametroEx_ADAPTIVITYSTEP_EX ADAPTIVITYSTEP_EX => (ParametroEx_ADAPTIVITYSTEP_EX)GetParametroEXByName("ADAPTIVITYSTEP_EX");
+        public ParametroEx_AUTOTUNEINJECTORSIZE AUTOTUNEINJECTORSIZE => (ParametroEx_AUTOTUNEINJECTORSIZE)GetParametroEXByName("AUTOTUNEINJECTORSIZE");
+        public ParametroEx_TIPOSENSLEVEL_EX TIPOSENSLEVEL_EX => (ParametroEx_TIPOSENSLEVEL_EX)GetParametroEXByName("TIPOSENSLEVEL_EX");
     }
 }

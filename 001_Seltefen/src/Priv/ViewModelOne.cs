@@ -53,6 +53,12 @@ namespace Seltefen.Priv
                     AddComputed("VAL_PID_" + pid.Name + "_" + b.ValueByteName + "_EX", () => new ParametroEx_VAL_PID__EX(n, b.ValueByteName[0]));
                 AddComputed("VAL_PID_" + pid.Name + "_MASK_EX", () => new ParametroEx_VAL_PID_MASK__EX(n));
             }
+            for (int i = 0; i < 9; i++)
+            {
+                int box = i;
+                AddComputed("ADAPTIVITYBENBOX_" + box, () => new ParametroEx_ADAPTIVITYBOX_(EnumMapType._1_Adapt_Cond, box));
+                AddComputed("ADAPTIVITYGASBOX_" + box, () => new ParametroEx_ADAPTIVITYBOX_(EnumMapType._2_Min_Adapt_Cond, box));
+            }
         }
 
         private void AddComputed(string name, Func<ParametroEx> create)

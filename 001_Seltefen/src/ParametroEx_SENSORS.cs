@@ -1,0 +1,100 @@
+/*
+ * Computed parameters of the sensor and information pages: the gas level sensor type with the
+ * flag that shows its level settings, the gas pressure compensation (the running mean of the gas
+ * pressure and the table centre it may be set to, FUNC CompRecalcPressEasy) and the hours to the
+ * service of the solenoid valve.
+ */
+using System.Collections.Generic;
+using System.Linq;
+using Seltefen.Priv;
+
+namespace Seltefen
+{
+    /// <summary>
+    /// Gas level sensor type (TIPO_SENS_LEVEL) with its options. Writing it again, as FUNC
+    /// GasLevelSensorReset does with SetValore(Value), makes the unit reload that sensor's levels
+    /// (UpdateValue always writes). LevelsVisibility is the level panel's "show" flag for users
+    /// below super-expert; it starts hidden.
+    /// </summary>
+    public class ParametroEx_TIPOSENSLEVEL_EX : ParametroEx
+    {
+        private bool levelsVisibility;
+
+        public ParametroEx_TIPOSENSLEVEL_EX()
+        {
+            ParaNameList.Add("TIPO_SENS_LEVEL");
+            Init();
+        }
+
+        public bool LevelsVisibility
+        {
+            get { return levelsVisibility; }
+            set
+            {
+                levelsVisibility = value;
+                Notify(nameof(LevelsVisibility));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Running mean of the gas pressure PRES_GAS over its last readings; FUNC CompRecalcPressEasy
+    /// copies it into RTTabCompGasCentra_EX.
+    /// </summary>
+    public class ParametroEx_RTTabCompGas_Mean_EX : ParametroEx
+    {
+        // The callers do not say how long the mean is: the last 10 readings.
+        private const int Readings = 10;
+        private readonly Queue<double> last = new Queue<double>();
+
+        public ParametroEx_RTTabCompGas_Mean_EX()
+        {
+            ParaNameList.Add("PRES_GAS");
+            Init();
+        }
+
+        protected override void Calculate()
+        {
+            Parametro pressure = Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("PRES_GAS");
+            lock (last)
+            {
+                if (pressure != null)
+                {
+                    last.Enqueue(pressure.ValueDouble);
+                    while (last.Count > Readings)
+                        last.Dequeue();
+                }
+                ValueInternal = last.Count == 0 ? 0d : System.Math.Round(last.Average(), 2);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Centre of the gas pressure compensation table, kept in the unit as TAB_CPRE; setting Value
+    /// writes it there (offline the program then puts 44 in TAB_CPRE itself).
+    /// </summary>
+    public class ParametroEx_RTTabCompGasCentra_EX : ParametroEx
+    {
+        // Plainest reading: the centre is TAB_CPRE, the value the program itself sets offline right after.
+        public ParametroEx_RTTabCompGasCentra_EX()
+        {
+            ParaNameList.Add("TAB_CPRE");
+            Init();
+        }
+    }
+
+    /// <summary>
+    /// Hours left to the service of the gas solenoid valve (SOL_ORESERVICE). FUNC
+    /// InfoResetManutenzione calls UpdateSameValue to write it again and restart the count, but
+    /// Parametro.UpdateSameValue is not virtual and writes nothing without a MessageParameter, so
+    /// that call does not reach SOL_ORESERVICE until the base forwards it; SetValore(Value) does.
+    /// </summary>
+    public class ParametroEx_SOL_ORESERVICE_EX : ParametroEx
+    {
+        public ParametroEx_SOL_ORESERVICE_EX()
+        {
+            ParaNameList.Add("SOL_ORESERVICE");
+            Init();
+        }
+    }
+}
