@@ -164,7 +164,7 @@ namespace Seltefen
         }
 
         /// <summary>Writes value to the unit, or keeps it when no unit is connected.</summary>
-        public void UpdateValue(object value)
+        public virtual void UpdateValue(object value)
         {
             if (MessageParameter == null)
                 return;

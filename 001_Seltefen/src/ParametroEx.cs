@@ -106,8 +106,17 @@ namespace Seltefen
             }
             else
             {
-                Input(ParaNameList[0])?.UpdateValue(Key);
+                UpdateValue(Key);
             }
+        }
+
+        /// <summary>Writes to the first input; with none, keeps the value.</summary>
+        public override void UpdateValue(object value)
+        {
+            if (ParaNameList.Count == 0)
+                ValueInternal = value;
+            else
+                Input(ParaNameList[0])?.UpdateValue(value);
         }
 
         /// <summary>An input changed: recalculate and tell the bindings.</summary>

@@ -13,7 +13,6 @@ using Seltefen.Common;
 using Seltefen.Models;
 using Seltefen.Models.Rt;
 using Seltefen.Priv;
-using Seltefen.Repo;
 
 namespace Seltefen
 {
@@ -205,7 +204,7 @@ namespace Seltefen
                 if (id != injectorId)
                 {
                     injectorId = id;
-                    injector = (Dispaccio.Instance.Rep as DataRepositoryFile)?
+                    injector = Dispaccio.Instance.Rep
                         .GetAllInjectorsByDistribution(Dispaccio.Instance.DistributionInUse.CodDistribution)
                         .FirstOrDefault(x => x.CodInjectorAlter == id);
                 }

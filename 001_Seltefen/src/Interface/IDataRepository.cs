@@ -30,6 +30,7 @@ namespace Seltefen.Interface
         IQueryable<ParameterDistributionMeasure> GetAllParameterDistributionMeasures();
         IQueryable<Superset> GetAllSupersets();
         IQueryable<Kit> GetAllKits();
+        IQueryable<Injector> GetAllInjectorsByDistribution(string codDistribution);
         List<EnumParameterType> GetAllEnumParameterTypes();
     }
 }

@@ -113,19 +113,30 @@ namespace Seltefen.Priv
         }
 
         /// <summary>The computed parameter, or a placeholder whose Exist is false.</summary>
-        protected Parametro Computed(string name)
+        protected ParametroEx Computed(string name)
         {
-            return (Parametro)GetParametroEXByName(name) ?? Placeholder(name);
+            return GetParametroEXByName(name) ?? (ParametroEx)Placeholder(name, () => new MissingComputed(name));
         }
 
-        private Parametro Placeholder(string name)
+        private Parametro Placeholder(string name, Func<Parametro> create = null)
         {
             lock (placeholders)
             {
                 if (!placeholders.TryGetValue(name, out Parametro p))
-                    placeholders.Add(name, p = new Parametro(name));
+                    placeholders.Add(name, p = create?.Invoke() ?? new Parametro(name));
                 return p;
             }
+        }
+
+        /// <summary>Stands for a computed parameter that could not be made.</summary>
+        private class MissingComputed : ParametroEx
+        {
+            public MissingComputed(string name)
+            {
+                ParameterName = name;
+            }
+
+            public override bool Exist => false;
         }
 
         private class CommandToCommonUse : ICommand
