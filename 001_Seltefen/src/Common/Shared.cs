@@ -13,7 +13,7 @@ using Seltefen.Priv;
 
 namespace Seltefen.Common
 {
-    public class Shared
+    public partial class Shared
     {
         /// <summary>
         /// The manifest resource of this library whose name ends with name ("res.a" finds
