@@ -36,8 +36,10 @@ namespace Seltefen.Priv
                                .Where(x => x.Key != null).ToList();
                 pending.Clear();
             }
-            foreach (Message m in Write(items, forceWrite, waitForCompletion).Where(x => readBack))
-                Dispaccio.Instance.MotoreComunicazione?.RichiestaAggiornamentoMessaggio(m.CodMessage, true);
+            List<Message> written = Write(items, forceWrite, waitForCompletion);
+            if (readBack)
+                foreach (Message m in written)
+                    Dispaccio.Instance.MotoreComunicazione?.RichiestaAggiornamentoMessaggio(m.CodMessage, true);
         }
 
         /// <summary>Writes the values, grouped by message; returns the messages written.</summary>
