@@ -539,7 +539,7 @@ namespace GalneLix
                 {
                     Dispaccio.Instance.ViewModelOneInstance.Scope.ScopeData.Clear();
                     Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.Clear();
-                    Dispaccio.Instance.ViewModelOneInstance.Scope = new Seltefen.Scope(fileFirmware, fileMask);
+                    Dispaccio.Instance.ViewModelOneInstance.Scope = new Seltefen.Scope.Scope(fileFirmware, fileMask);
                     for (int s = 0; s < Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.Count; s++)
                     {
                         Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList[s].Loading = false;

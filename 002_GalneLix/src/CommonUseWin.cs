@@ -540,7 +540,7 @@ namespace GalneLix
                                                     (
                                                         ooSender, ooDoWorkEventArgs) =>
                                                     {
-                                                        Scope.Scope.ReadLogFileToDT(fd.FileName);
+                                                        Seltefen.Scope.Scope.ReadLogFileToDT(fd.FileName);
                                                     };
 
                                                 worker.RunWorkerCompleted +=

@@ -392,6 +392,7 @@ namespace Seltefen.Priv
         {
             cycle++;
             DateTime now = DateTime.UtcNow;
+            bool read = false;
             foreach (Message m in Dispaccio.Instance.MessageList.Where(x => (x.LoopType == 1 || x.LoopType == 2 || x.LoopType == 6) && x.CommandRead != null).ToList())
             {
                 if (m.RepeatRate > 1 && cycle % m.RepeatRate != 0)
@@ -402,7 +403,11 @@ namespace Seltefen.Priv
                 EnumErrCom ret = ReadMessage(m);
                 if (ret != EnumErrCom.OK || !running)
                     return ret;
+                read = true;
             }
+            // A cycle that read the unit gives the scope a sample.
+            if (read)
+                Dispaccio.Instance.ViewModelOneInstance?.Scope.Campiona();
             return EnumErrCom.OK;
         }
 
