@@ -6,6 +6,7 @@
 using System.Data;
 using System.Windows;
 using System.Windows.Controls;
+using Seltefen;
 using Seltefen.Models;
 using Seltefen.Priv;
 

@@ -13,12 +13,6 @@ namespace GalneLix {
     /// AdaptivityOBDList_03
     /// </summary>
     public partial class AdaptivityOBDList_03 : global::GalneLix.ViewBase, global::System.Windows.Markup.IComponentConnector {
-        /// <summary>
-        /// Root grid named in markup; it is assigned when InitializeComponent connects the markup,
-        /// so it is null until the constructor has made that call.
-        /// </summary>
-        internal global::System.Windows.Controls.Grid GrdMain;
-
         public AdaptivityOBDList_03() {
             this.InitializeComponent();
         }
@@ -100,12 +94,6 @@ namespace GalneLix {
     /// ucAdatOBDControl_02
     /// </summary>
     public partial class ucAdatOBDControl_02 : global::GalneLix.ucBase, global::System.Windows.Markup.IComponentConnector {
-        /// <summary>
-        /// Panel whose Visibility VisibilitaSchema sets; it is connected from markup during
-        /// InitializeComponent.
-        /// </summary>
-        internal global::GalneLix.BorderPanel72 schemaOBD;
-
         public ucAdatOBDControl_02() {
             // This constructor subscribes no handler, so ViewBase_IsVisibleChanged runs only if
             // something else attaches it.
@@ -213,11 +201,6 @@ namespace GalneLix {
     /// AdvancedList_03
     /// </summary>
     public partial class AdvancedList_03 : global::GalneLix.ViewBase, global::System.Windows.Markup.IComponentConnector {
-        /// <summary>
-        /// Root grid named in markup, connected during InitializeComponent.
-        /// </summary>
-        internal global::System.Windows.Controls.Grid GrdMain;
-
         public AdvancedList_03() {
             this.InitializeComponent();
         }
@@ -233,8 +216,6 @@ namespace GalneLix {
     /// AutotuneList_04
     /// </summary>
     public partial class AutotuneList_04 : global::GalneLix.ViewBase, global::System.Windows.Markup.IComponentConnector {
-        internal global::System.Windows.Controls.Grid GrdMain;
-
         public AutotuneList_04() {
             this.InitializeComponent();
         }
@@ -266,8 +247,6 @@ namespace GalneLix {
     /// AutotuneList_03
     /// </summary>
     public partial class AutotuneList_03 : global::GalneLix.ViewBase, global::System.Windows.Markup.IComponentConnector {
-        internal global::System.Windows.Controls.Grid GrdMain;
-
         public AutotuneList_03() {
             this.InitializeComponent();
             // Sets a static flag on every construction, and nothing in these classes sets it back
@@ -313,13 +292,6 @@ namespace GalneLix {
     /// CockPit_05
     /// </summary>
     public partial class CockPit_05 : global::System.Windows.Controls.UserControl, global::System.Windows.Markup.IComponentConnector {
-        /// <summary>
-        /// levelBtn and obd2 are connected from markup during InitializeComponent; CockPit_03
-        /// declares the same pair.
-        /// </summary>
-        internal global::GalneLix.ucPulsanteImg levelBtn;
-        internal global::GalneLix.ucParaLabelLabel obd2;
-
         public CockPit_05() {
             this.InitializeComponent();
         }
@@ -353,12 +325,6 @@ namespace GalneLix {
     /// CockPit_03
     /// </summary>
     public partial class CockPit_03 : global::System.Windows.Controls.UserControl, global::System.Windows.Markup.IComponentConnector {
-        /// <summary>
-        /// Same button and label pair as CockPit_05, filled in the same way from markup.
-        /// </summary>
-        internal global::GalneLix.ucPulsanteImg levelBtn;
-        internal global::GalneLix.ucParaLabelLabel obd2;
-
         public CockPit_03() {
             this.InitializeComponent();
         }
@@ -374,11 +340,6 @@ namespace GalneLix {
     /// CockPit_02
     /// </summary>
     public partial class CockPit_02 : global::System.Windows.Controls.UserControl, global::System.Windows.Markup.IComponentConnector {
-        /// <summary>
-        /// Only the obd2 label is named here; this panel has no level button field.
-        /// </summary>
-        internal global::GalneLix.ucParaLabelLabel obd2;
-
         public CockPit_02() {
             this.InitializeComponent();
         }

@@ -325,7 +325,7 @@ namespace GalneLix
                 // OK means save: it opens the file manager in save mode and clears both flags, so
                 // the next close neither asks again nor returns to the menu. Cancel closes without
                 // saving; any other result keeps the window open.
-                switch (message)
+                switch ((MessageBoxResult)message)
                 {
                     case MessageBoxResult.OK:
                         canclose = false;

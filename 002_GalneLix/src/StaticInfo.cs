@@ -1,45 +1,39 @@
 /*
- * Four main-screen controls that only load their XAML layouts. Main_11 also sets
- * StaticInfo.ReturnTomain when it is created.
+ * State the program's windows and screens share: the main window and its cockpit panel, the
+ * flags the close path reads, the reused "please wait" window and the default text colour.
  */
-using Ionic.Zip;
-using System.Windows;
 using System.Windows.Controls;
- 
+using System.Windows.Media;
+using Seltefen;
+
 namespace GalneLix
 {
-    public partial class Main_11 : UserControl
+    public static class StaticInfo
     {
-        public Main_11()
-        {
-            InitializeComponent();
-            // Set after InitializeComponent, so every new Main_11 sets the flag true; nothing here
-            // clears it.
-            StaticInfo.ReturnTomain = true;
-        }
-    }
+        public static MainW MainWin { get; set; }
 
-    public partial class Main_12 : UserControl
-    {
-        public Main_12()
-        {
-            InitializeComponent();
-        }
-    }
+        /// <summary>The docked panel that holds the cockpit, chosen by the distribution's CockpitPosition.</summary>
+        public static DockPanel pnlCockpit { get; set; }
 
-    public partial class Main_13 : UserControl
-    {
-        public Main_13()
-        {
-            InitializeComponent();
-        }
-    }
+        /// <summary>Whether new screens collapse the cockpit.</summary>
+        public static bool HideCockpit { get; set; }
 
-    public partial class Main_14 : UserControl
-    {
-        public Main_14()
+        /// <summary>Closing the main window goes back to the start screen instead, while another screen shows.</summary>
+        public static bool ReturnTomain { get; set; }
+
+        /// <summary>Closing the main window first asks whether to save the configuration.</summary>
+        public static bool AskForSave { get; set; }
+
+        public static MsgUpdate MsgUpdateWin { get; set; }
+
+        /// <summary>The theme's text colour (black when no theme loads).</summary>
+        public static Brush DefaultTextColor { get; set; }
+
+        /// <summary>User levels the screens compare with.</summary>
+        public static class Levels
         {
-            InitializeComponent();
+            /// <summary>The first level above none: below it a screen hides its protected data.</summary>
+            public const EnumUserLevel UNSECURE = EnumUserLevel.NoPassword;
         }
     }
 }

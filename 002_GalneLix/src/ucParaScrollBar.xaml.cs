@@ -1,0 +1,13 @@
+/*
+ * A parameter set by moving a bar between its limits.
+ */
+namespace GalneLix
+{
+    public partial class ucParaScrollBar : System.Windows.Controls.UserControl
+    {
+        public ucParaScrollBar()
+        {
+            InitializeComponent();
+        }
+    }
+}

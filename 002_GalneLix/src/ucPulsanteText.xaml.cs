@@ -1,0 +1,54 @@
+/*
+ * A button with a caption. Tx is the caption's label (a dependency property, so markup can give
+ * it from a resource); TradCode sets the caption by translation code, and Refresh shows it again
+ * in the language in use. OnBtnClick and OnBtnPreviewMouseDown pass on the button's click and
+ * mouse press.
+ */
+using System;
+using System.Windows;
+using System.Windows.Input;
+
+namespace GalneLix
+{
+    public partial class ucPulsanteText : System.Windows.Controls.UserControl
+    {
+        public static readonly DependencyProperty TxProperty =
+            DependencyProperty.Register("Tx", typeof(ucLabel), typeof(ucPulsanteText));
+
+        public event EventHandler OnBtnClick;
+        public event EventHandler OnBtnPreviewMouseDown;
+
+        public ucPulsanteText()
+        {
+            InitializeComponent();
+            Tx = lbl;
+        }
+
+        public ucLabel Tx
+        {
+            get { return (ucLabel)GetValue(TxProperty); }
+            set { SetValue(TxProperty, value); }
+        }
+
+        public string TradCode
+        {
+            get { return lbl.TradCode; }
+            set { lbl.TradCode = value; }
+        }
+
+        public void Refresh()
+        {
+            lbl.Refresh();
+        }
+
+        private void btn_Click(object sender, RoutedEventArgs e)
+        {
+            OnBtnClick?.Invoke(this, e);
+        }
+
+        private void btn_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            OnBtnPreviewMouseDown?.Invoke(this, e);
+        }
+    }
+}
