@@ -4,7 +4,10 @@
  * bytes of each message of one firmware in memory: the version read answers the firmware code and
  * the mask text, a read answers the message's bytes, a write stores them and acknowledges, and any
  * other command of a message (diagnostics, error erase, SET_VERGINE, map and axis commands) answers
- * a result code. Frame: 0x41, destination, length (frame length - 2), command, payload, XOR.
+ * a result code. Its bootloader takes a firmware image (BOOT_START, BOOT_WRITE, BOOT_END) and, when
+ * the image is the FileData of a firmware of the data set and its checksum is right, reports that
+ * firmware's code from then on.
+ * Frame: 0x41, destination, length (frame length - 2), command, payload, XOR.
  * Usage: UnitSimulator <port> [firmware code] [mask text]
  */
 using System;
@@ -33,8 +36,13 @@ namespace UnitSimulator
 
         private readonly List<Block> blocks = new List<Block>();
         private readonly Dictionary<string, MessageParameter> parameters = new Dictionary<string, MessageParameter>();
-        private readonly byte[] version;
+        private readonly Dictionary<byte, Message> bootloader = new Dictionary<byte, Message>();
+        private readonly List<Firmware> firmwares;
+        private readonly string maskText;
+        private byte[] version;
         private readonly byte readVersion;
+        private uint imageAddress;
+        private byte[] image;
         private TcpListener listener;
         private Thread thread;
 
@@ -50,13 +58,20 @@ namespace UnitSimulator
         public Simulator(string codFirmware = null, string mask = null)
         {
             DataRepositoryFile rep = new DataRepositoryFile();
-            Firmware fw = rep.GetAllFirmwares().First(x => codFirmware == null || x.CodFirmware == codFirmware);
-            mask = mask ?? rep.GetAllMasking().First(x => x.HardwareId == fw.HardwareId).TextCode;
-            version = SELTEFENConvert.StringHexToArrByte(fw.CodFirmware).Concat(Encoding.ASCII.GetBytes(mask)).ToArray();
+            firmwares = rep.GetAllFirmwares().ToList();
+            Firmware fw = firmwares.First(x => codFirmware == null || x.CodFirmware == codFirmware);
+            maskText = mask ?? rep.GetAllMasking().First(x => x.HardwareId == fw.HardwareId).TextCode;
+            ReportFirmware(fw.CodFirmware);
             readVersion = Convert.ToByte(rep.GetMessageByID("CMD_READ_VERS").CommandRead.CommandCode, 16);
             foreach (FirmwareMessage link in rep.GetFirmwareMessagesByFirmwareID(false, fw.CodFirmware))
             {
                 Message m = rep.GetMessageByID(link.CodMessage);
+                if (m.CodMessage.StartsWith("BOOT_", StringComparison.Ordinal))
+                {
+                    m.MessageParameters = rep.GetAllMessageParametersByMessageID_LISTFull(m.CodMessage);
+                    bootloader[Convert.ToByte(m.CommandWrite.CommandCode, 16)] = m;
+                    continue;
+                }
                 if (m.CommandRead == null || m.CodMessage == "CMD_READ_VERS")
                     continue;
                 byte[] args = (m.MessageArguments ?? new List<MessageArgument>()).OrderBy(x => x.Position).SelectMany(x => SELTEFENConvert.StringHexToArrByte(x.Argument.EsaCode)).ToArray();
@@ -91,6 +106,12 @@ namespace UnitSimulator
             MessageParameter mp = parameters[parameterName];
             lock (blocks)
                 mp.Encode(blocks.First(x => x.Message.CodMessage == mp.CodMessage).Data, value);
+        }
+
+        /// <summary>Reports this firmware code (hex) from now on, as a unit carrying that firmware.</summary>
+        public void ReportFirmware(string codFirmware)
+        {
+            version = SELTEFENConvert.StringHexToArrByte(codFirmware).Concat(Encoding.ASCII.GetBytes(maskText)).ToArray();
         }
 
         public void Start(int port)
@@ -193,6 +214,9 @@ namespace UnitSimulator
             byte[] payload = f.Skip(4).Take(f.Length - 5).ToArray();
             if (cmd == readVersion)
                 return Reply(cmd, 0, version);
+            if (bootloader.TryGetValue(cmd, out Message boot))
+                lock (blocks)
+                    return Reply(cmd, Result != 0 ? Result : Flash(boot, payload), new byte[0]);
             lock (blocks)
             {
                 Block b = blocks.FirstOrDefault(x => x.Read.SequenceEqual(new[] { cmd }.Concat(payload)));
@@ -207,6 +231,33 @@ namespace UnitSimulator
                 }
             }
             return Reply(cmd, 1, new byte[0]);
+        }
+
+        /// <summary>A bootloader command: 0 when carried out, 1 when refused.</summary>
+        private byte Flash(Message boot, byte[] payload)
+        {
+            Func<string, MessageParameter> field = name => boot.MessageParameters.First(x => x.Parameter.Name == name);
+            switch (boot.CodMessage)
+            {
+                case "BOOT_START":
+                    imageAddress = Convert.ToUInt32(field("BOOT_ADDRESS").Decode(payload));
+                    image = new byte[Convert.ToInt32(field("BOOT_LENGTH").Decode(payload))];
+                    return 0;
+                case "BOOT_WRITE":
+                    MessageParameter block = field("BOOT_BLOCK");
+                    long offset = Convert.ToUInt32(field("BOOT_BLOCK_ADDRESS").Decode(payload)) - (long)imageAddress;
+                    if (image == null || offset < 0 || offset >= image.Length || payload.Length < block.End)
+                        return 1;
+                    Array.Copy(payload, block.Position, image, offset, Math.Min(block.Size, image.Length - offset));
+                    return 0;
+                default:
+                    Firmware fw = firmwares.FirstOrDefault(x => image != null && !string.IsNullOrEmpty(x.FileData) && SELTEFENConvert.StringHexToArrByte(x.FileData).SequenceEqual(image));
+                    if (fw == null || SELTEFENConvert.ToInt32(field("BOOT_CHECKSUM").Decode(payload)) != SELTEFENConvert.MakeCkSumXor(image))
+                        return 1;
+                    ReportFirmware(fw.CodFirmware);
+                    image = null;
+                    return 0;
+            }
         }
 
         private static byte[] Reply(byte cmd, byte result, byte[] data)

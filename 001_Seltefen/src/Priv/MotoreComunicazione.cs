@@ -86,6 +86,9 @@ namespace Seltefen.Priv
             return Link.IsOpen;
         }
 
+        /// <summary>The port the link was last opened on.</summary>
+        public string PortName => Link.PortName;
+
         public void PortClose()
         {
             lock (LinkLock)

@@ -1,0 +1,427 @@
+/*
+ * Tests of the procedures the program's commands run (Shared.Procedures.cs), against the simulated
+ * unit: the program's part (buttons, confirmations) is played as CommonUseWin plays it, and the
+ * engine's reactions the simulated unit lacks (the supply following the switch, injection times
+ * following the offsets) by a small behaviour around it.
+ */
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Seltefen.Common;
+using Seltefen.Models;
+using Seltefen.Models.Rt;
+using Seltefen.Priv;
+using UnitSimulator;
+using Xunit;
+
+namespace Seltefen.Tests
+{
+    [Collection("Dispaccio")]
+    public class ProcedureTests : IDisposable
+    {
+        private readonly Simulator sim = new Simulator();
+        private readonly Dispaccio d = TestEnv.Offline();
+        private readonly MotoreComunicazione engine;
+        private readonly Recorder ui = new Recorder();
+        private readonly Shared shared = new Shared();
+
+        public ProcedureTests()
+        {
+            sim.Start(0);
+            engine = d.MotoreComunicazione;
+            d.CommonUseIntance = ui;
+        }
+
+        public void Dispose()
+        {
+            engine.ComunicationStop(true);
+            engine.PortClose();
+            sim.Stop();
+            d.CommonUseIntance = null;
+        }
+
+        private string Port => "tcp://127.0.0.1:" + sim.Port;
+
+        private rtApplicationStatus Status => d.ViewModelOneInstance.ApplicationStatus;
+
+        private int Unit(string name) => Convert.ToInt32(sim.GetValue(name));
+
+        private string Text(string code) => d.GetTranslation(code);
+
+        private static bool Eventually(Func<bool> condition, int ms = 15000)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!condition() && sw.ElapsedMilliseconds < ms)
+                Thread.Sleep(20);
+            return condition();
+        }
+
+        /// <summary>The program's bridge, recording progress, refreshes and unlock requests.</summary>
+        private class Recorder : TestCommonUse
+        {
+            public int ProgressMax;
+            public readonly List<int> Progress = new List<int>();
+            public int Refreshes;
+            public string Code, Codes;
+            public EnumUserLevel? ToGo;
+
+            public override void MessageProgressShow(string text, bool closeButton, int progMax)
+            {
+                ProgressMax = progMax;
+                Progress.Clear();
+            }
+
+            public override void MessageProgressUpdate(string text, bool closeButton, int progVal) => Progress.Add(progVal);
+            public override void RefreshMainWindow(bool forced) => Refreshes++;
+
+            public override void UnlokCode(string c, string v, EnumUserLevel toGo)
+            {
+                Code = c;
+                Codes = v;
+                ToGo = toGo;
+            }
+        }
+
+        /// <summary>What the engine and the car do around the simulated unit, run until disposed.</summary>
+        private sealed class Behaviour : IDisposable
+        {
+            private volatile bool stop;
+            private readonly Thread thread;
+
+            public Behaviour(Action step)
+            {
+                thread = new Thread(() =>
+                {
+                    while (!stop)
+                    {
+                        step();
+                        Thread.Sleep(20);
+                    }
+                }) { IsBackground = true };
+                thread.Start();
+            }
+
+            public void Dispose()
+            {
+                stop = true;
+                thread.Join();
+            }
+        }
+
+        [Fact]
+        public void ForcedSwitchGoesToGasAndBackAndTheOfflineSwitchChangesTheModel()
+        {
+            using (new Behaviour(() => sim.SetValue("STATO_ALIM", sim.GetValue("STATO_COM"))))
+            {
+                Assert.True(engine.Connetti(Port));
+                Status.IsSwitchingAlim = true;
+
+                shared.SwitchAlim();
+                Assert.Equal(3, Unit("STATO_COM"));
+                Assert.Equal(3, d.ViewModelOneInstance.STATO_ALIM.ValueDouble);
+                Assert.False(Status.IsSwitchingAlim);
+
+                shared.SwitchAlim();
+                Assert.Equal(0, Unit("STATO_COM"));
+                Assert.Equal(0, d.ViewModelOneInstance.STATO_ALIM.ValueDouble);
+            }
+            Assert.Empty(ui.Alerts);
+
+            TestEnv.Offline();
+            shared.SwitchAlimOffLine();
+            Assert.Equal(3, d.ViewModelOneInstance.STATO_COM.ValueDouble);
+            Assert.Equal(3, d.ViewModelOneInstance.STATO_ALIM.ValueDouble);
+            Assert.Equal(0, Unit("STATO_COM"));
+        }
+
+        [Fact]
+        public void LevellingEvensTheCylindersOrPutsTheOffsetsBack()
+        {
+            int[] basis = { 3000, 3100, 2900, 3000 };
+            sim.SetValue("STATO_COM", 3);
+            sim.SetValue("STATO_ALIM", 3);
+            using (new Behaviour(() =>
+            {
+                for (int i = 0; i < 4; i++)
+                    sim.SetValue("TEMPOINIETTATA_" + i, basis[i] - Unit("INJ_OFFSET_N" + i));
+            }))
+            {
+                Assert.True(engine.Connetti(Port));
+                shared.LivellamentoAutomatico();
+            }
+            Assert.Equal(new[] { 0, 100, -100, 0 }, Enumerable.Range(0, 4).Select(i => Unit("INJ_OFFSET_N" + i)));
+            Assert.Equal(Text("txt_852"), ui.Alerts.Last());
+            Assert.Equal(Shared.LevellingRounds, ui.ProgressMax);
+
+            // The engine leaves gas once the offsets move: the offsets go back to what they were.
+            for (int i = 0; i < 4; i++)
+                sim.SetValue("INJ_OFFSET_N" + i, 10 * (i + 1));
+            using (new Behaviour(() =>
+            {
+                for (int i = 0; i < 4; i++)
+                    sim.SetValue("TEMPOINIETTATA_" + i, basis[i]);
+                if (Unit("INJ_OFFSET_N1") != 20)
+                    sim.SetValue("STATO_ALIM", 0);
+            }))
+            {
+                shared.LivellamentoAutomatico();
+            }
+            Assert.Equal(new[] { 10, 20, 30, 40 }, Enumerable.Range(0, 4).Select(i => Unit("INJ_OFFSET_N" + i)));
+            Assert.Equal(40, Status.INJ_OFFSET_N3_BK);
+            Assert.Equal(Text("txt_199"), ui.Alerts.Last());
+        }
+
+        [Fact]
+        public void InjectionSequenceIsAdvancedAndPutBack()
+        {
+            int[] acquired = { 0, 2, 3, 1 };
+            for (int i = 0; i < 4; i++)
+                sim.SetValue("NUMSEQINJG" + i, acquired[i]);
+            Assert.True(engine.Connetti(Port));
+
+            Assert.True(shared.AnticipaSequenza(1));
+            Assert.Equal(new[] { 2, 3, 1, 0 }, Enumerable.Range(0, 4).Select(i => Unit("NUMSEQINJG" + i)));
+
+            shared.DoFuelRipristina();
+            Assert.Equal(new[] { 0, 1, 2, 3 }, Enumerable.Range(0, 4).Select(i => Unit("NUMSEQINJG" + i)));
+            Assert.Empty(ui.Alerts);
+
+            // An acquisition that gave no sequence (a cylinder twice) is not advanced.
+            sim.SetValue("NUMSEQINJG1", 0);
+            Assert.False(shared.AnticipaSequenza(1));
+            Assert.Equal(new[] { 0, 0, 2, 3 }, Enumerable.Range(0, 4).Select(i => Unit("NUMSEQINJG" + i)));
+        }
+
+        [Fact]
+        public void InstallerDataRecordsTheWriteInAFreeOrTheOldestSlot()
+        {
+            int[] types = { 3, 1, 1, 255, 1, 1 };
+            for (int i = 0; i < 6; i++)
+            {
+                sim.SetValue("DATIINST_TYPE_0" + i, types[i]);
+                sim.SetValue("DATIINST_DATE_0" + i, 20200101 + 10000 * i);
+            }
+            Assert.True(engine.Connetti(Port));
+            int today = DateTime.Now.Year * 10000 + DateTime.Now.Month * 100 + DateTime.Now.Day;
+
+            // As FUNC InfoEnablePsw: the lock password and the record go in one batch.
+            d.Plist.Add("PWDBLOCCOECU_ABIL", 1);
+            shared.WriteInstallerData(EnumECUCfgOperationType.WRITE, false);
+            d.Plist.Execute();
+            Assert.True(Eventually(() => Unit("DATIINST_TYPE_03") == 1 && Unit("PWDBLOCCOECU_ABIL") == 1
+                && d.ViewModelOneInstance.GetParametroByName("DATIINST_TYPE_03").ValueDouble == 1));
+            Assert.Equal(today, Unit("DATIINST_DATE_03"));
+            Assert.Equal(d.UID_PC.Substring(24), sim.GetValue("DATIINST_PC_03"));
+
+            // No slot free: the oldest record that is not a production one gives way.
+            shared.WriteInstallerData(EnumECUCfgOperationType.WRITE, true);
+            Assert.Equal(today, Unit("DATIINST_DATE_01"));
+            Assert.Equal(20200101, Unit("DATIINST_DATE_00"));
+
+            Status.IsSkippingInstallerData = true;
+            shared.WriteInstallerData(EnumECUCfgOperationType.WRITE, true);
+            Status.IsSkippingInstallerData = false;
+            Assert.Equal(20220101, Unit("DATIINST_DATE_02"));
+        }
+
+        [Fact]
+        public void UserLevelButtonStepsThroughTheLevelsAskingForUnlockCodes()
+        {
+            rtApplicationStatus st = Status;
+            st.UserLevel = EnumUserLevel.Standard;
+            try
+            {
+                shared.ChangeUserLevel(EnumChangeUserLevelSWOrigin.CORE);
+                Assert.Equal(EnumUserLevel.Expert, ui.ToGo);
+                Assert.Equal("#4826#", ui.Codes);
+                Assert.Equal(d.UID_PC, ui.Code);
+                Assert.Equal(EnumUserLevel.Standard, st.UserLevel);
+
+                st.UserLevelExpertAvail = true;
+                shared.ChangeUserLevel(EnumChangeUserLevelSWOrigin.CORE);
+                Assert.Equal(EnumUserLevel.Expert, st.UserLevel);
+                Assert.Equal(1, ui.Refreshes);
+
+                shared.ChangeUserLevel(EnumChangeUserLevelSWOrigin.CORE);
+                Assert.Equal(EnumUserLevel.SuperExpert, ui.ToGo);
+                Assert.Equal("#9137#", ui.Codes);
+
+                st.UserLevel = EnumUserLevel.SuperExpert;
+                shared.ChangeUserLevel(EnumChangeUserLevelSWOrigin.CORE);
+                Assert.Equal(EnumUserLevel.Standard, st.UserLevel);
+
+                st.UserLevel = EnumUserLevel.NoPassword;
+                shared.ChangeUserLevel(EnumChangeUserLevelSWOrigin.CORE);
+                Assert.Equal(EnumUserLevel.NoPassword, st.UserLevel);
+            }
+            finally
+            {
+                st.UserLevel = EnumUserLevel.Standard;
+                st.UserLevelExpertAvail = false;
+            }
+        }
+
+        [Fact]
+        public void FirmwareIsWrittenWithProgressAndTheNewCodeRead()
+        {
+            Firmware fw = d.FirmwarerList[0];
+            string old = "010401012026" + fw.CodFirmware.Substring(12);
+            sim.ReportFirmware(old);
+            Assert.False(engine.Connetti(Port));
+            rtFirmwareManager fm = d.ViewModelOneInstance.FirmManager;
+            Assert.True(fm.FirmwareMissed);
+
+            sim.Result = 1;
+            shared.WriteFirmware();
+            Assert.Equal(Text("txt_859"), ui.Alerts.Last());
+            Assert.Equal(old, fm.FirmwareReadCode.Substring(0, old.Length));
+            Assert.False(fm.IsUpdatingFirmware);
+
+            sim.Result = 0;
+            shared.WriteFirmware();
+            Assert.Equal(Text("txt_858"), ui.Alerts.Last());
+            Assert.StartsWith(fw.CodFirmware, fm.FirmwareReadCode);
+            Assert.Same(fw, fm.FirmwareInUse);
+            Assert.False(fm.FirmwareMissed);
+            Assert.Equal(EnumWorkingMode.WEBRESPONSE, Status.SwWorkingMode);
+            Assert.Equal(6, ui.ProgressMax);
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, ui.Progress);
+            Assert.Equal(100m, fm.PBValue);
+        }
+
+        [Fact]
+        public void AutotuneRunsItsStepsToTheEndOrStopsWhenCancelled()
+        {
+            sim.SetValue("RPM", 800);
+            sim.SetValue("ENUM_LAMBD_MASK", 1);
+            for (int i = 0; i < 4; i++)
+                sim.SetValue("TEMPOINIETTATA_" + i, 3000);
+            rtApplicationStatus st = Status;
+            ParametroEx step;
+            using (new Behaviour(() =>
+            {
+                if (Unit("FORCE_SWIT_MASK") == 1)
+                {
+                    for (int i = 0; i < 4; i++)
+                        sim.SetValue("TEMPOINIETTATA_" + i, 3300);
+                    sim.SetValue("TEMPOINIETTATAGAS", 4000);
+                    sim.SetValue("FORCE_SWIT_MASK", 0);
+                    sim.SetValue("STATO_COM", 3);
+                    sim.SetValue("STATO_ALIM", 3);
+                }
+            }))
+            {
+                Assert.True(engine.Connetti(Port));
+                step = d.ViewModelOneInstance.AUTOTUNESTEP;
+                st.TUNEMEMOCIL = 4;
+                st.TUNEMEMORPM = 1;
+                st.TUNEMEMOINJ = 2;
+                st.TUNEMEMOMOTOR = 1;
+                st.TUNEMEMOLEVEL = 1;
+                Thread run = new Thread(shared.Autotune) { IsBackground = true };
+                run.Start();
+
+                // The user, as FUNC AutotuneOK, AutotuneType1 and the engine's speed ask.
+                Assert.True(Eventually(() => (int)step.Value == 200));
+                Assert.Equal(0, Unit("ENUM_LAMBD_MASK"));
+                st.TUNEMEMOCIL_sel = st.TUNEMEMORPM_sel = true;
+                step.Value = 400;
+                st.TUNEMEMOINJ_sel = true;
+                step.Value = 500;
+                st.TUNEMEMOMOTOR_sel = true;
+                step.Value = 600;
+                st.TUNEMEMOLEVEL_sel = true;
+                step.Value = 700;
+                sim.SetValue("RPM", 1700);
+                for (int i = 0; i < 4; i++)
+                    sim.SetValue("TEMPOINIETTATA_" + i, 5000);
+                Assert.True(Eventually(() => (int)step.Value == 701 && st.TUNE_tempTINJBENZ == 5000));
+                st.TUNEMEMOFONDOSCALATINJBENZ = st.TUNE_tempTINJBENZ;
+                step.Value = 800;
+                sim.SetValue("RPM", 800);
+                for (int i = 0; i < 4; i++)
+                    sim.SetValue("TEMPOINIETTATA_" + i, 3000);
+                Assert.True(Eventually(() => (int)step.Value == 1301));
+                st.TUNEOK = true;
+                Assert.True(Eventually(() => (int)step.Value == 1500));
+                st.TUNEADATSELECT = 1;
+                Assert.True(Eventually(() => (int)step.Value == 1601));
+                st.TUNEGONEXT = true;
+                Assert.True(run.Join(15000));
+            }
+            Assert.Equal(0, (int)step.Value);
+            Assert.Equal(Text("txt_864"), ui.Alerts.Last());
+            Assert.Equal(new[] { 4, 1, 2, 1, 0, 1 }, new[] { "N_CIL", "FILO_RPM_MASK", "ID_TIPO_INJ", "ABILTURBO_MASK", "VALVETRONI_MASK", "TIPO_SENS_LEVEL" }.Select(Unit));
+            Assert.Equal(3000, st.TUNETBENZ);
+            Assert.Equal(5000, st.TUNEMEMOFONDOSCALATINJBENZ);
+            Assert.Equal(3300, st.TUNETGAS);
+            Assert.Equal(4000, st.TUNETGASCIL);
+            Assert.Equal(4400, st.TUNETGASTARAT);
+            Assert.Equal(4400, d.ViewModelOneInstance.AUTOTUNEINJECTORSIZE.Val);
+            Assert.Equal(1, Unit("ENUM_LAMBD_MASK"));
+            Assert.Equal(0, Unit("OBD_MASK"));
+            Assert.Contains("TGASTARAT:4400", File.ReadAllText(d.Folders.FolderTune + "\\Tune0.txt"));
+
+            Thread again = new Thread(shared.Autotune) { IsBackground = true };
+            again.Start();
+            Assert.True(Eventually(() => (int)step.Value == 200));
+            st.TUNECANCELLED = true;
+            Assert.True(again.Join(5000));
+            Assert.Equal(0, (int)step.Value);
+            Assert.Equal(Text("txt_863"), ui.Alerts.Last());
+            Assert.Equal(1, Unit("ENUM_LAMBD_MASK"));
+        }
+
+        [Fact]
+        public void ObdChannelIsSetUpAndTheEnableMaskReadBack()
+        {
+            sim.SetValue("OBD_NUM_ECU", 1);
+            Assert.True(engine.Connetti(Port));
+
+            shared.InizializzaCanaleOBD();
+            Assert.Equal(1, Unit("OBD_MASK"));
+            Assert.Equal(Text("txt_861").Replace("#1", "1"), ui.Alerts.Last());
+            Assert.True(Eventually(() => shared.OBDPIDIndex((byte)EnumOBDPIDDecodeType.SHORT_TERM_FUEL_TRIM_BANK1) >= 0
+                && Enumerable.Range(0, 16).Any(i => Unit("TABPIDREQOBD_" + i.ToString("X2")) == 0x06)));
+            Assert.True(d.PidParameterList.Where(x => x.PID == "03").All(x => x.FixedSelection && x.IsSelected));
+
+            // As FUNC SetExcMinAdat: the mask goes through the queue, then the boxes are refreshed.
+            int refreshes = ui.Refreshes;
+            d.Plist.Add("MRISOBDEN01_02", true);
+            d.Plist.Execute();
+            shared.RefreshAdatBoxOBD();
+            Assert.Equal(1, Unit("MRISOBDEN01_02"));
+            Assert.Equal(1, d.ViewModelOneInstance.GetParametroByName("MRISOBDEN01_02").ValueDouble);
+            Assert.Equal(refreshes + 1, ui.Refreshes);
+        }
+
+        [Fact]
+        public void LockingMessagesOfTheProgramReachTheUnit()
+        {
+            Assert.True(engine.Connetti(Port));
+            string[] codes = { "DIAG_EV", "DIAG_INJGAS", "DIAG_SWITCH", "DIAG_DTC_SEQ", "CMD_ER_INT_ER", enumCommandName.SET_VERGINE.ToString() };
+
+            Assert.All(codes, x => Assert.Equal(EnumErrEsitoCmd.ESITO_OK, engine.ExecuteLockingMessage(x)));
+            sim.Result = 1;
+            Assert.All(codes, x => Assert.Equal(EnumErrEsitoCmd.ESITO_KO, engine.ExecuteLockingMessage(x)));
+        }
+
+        [Fact]
+        public void ProceduresWithoutAUnitSayItAndLeaveTheModel()
+        {
+            Status.IsSwitchingAlim = true;
+            Action[] procedures = { shared.SwitchAlim, shared.LivellamentoAutomatico, shared.WriteFirmware, shared.InizializzaCanaleOBD, shared.Autotune };
+            foreach (Action procedure in procedures)
+                procedure();
+
+            Assert.Equal(Enumerable.Repeat(Text("txt_004"), procedures.Length), ui.Alerts);
+            Assert.False(Status.IsSwitchingAlim);
+            Assert.Equal(0, d.ViewModelOneInstance.OBD_MASK.ValueDouble);
+            Assert.Equal(0, (int)d.ViewModelOneInstance.AUTOTUNESTEP.Value);
+            Assert.False(d.ViewModelOneInstance.FirmManager.IsUpdatingFirmware);
+        }
+    }
+}
