@@ -29,7 +29,10 @@ namespace Seltefen.Tests
             D.MotoreComunicazione?.ComunicationStop(true);
             D.MotoreComunicazione?.PortClose();
             if (D.ViewModelOneInstance != null)
+            {
                 D.ViewModelOneInstance.FirmManager.FirmwareInUse = null;
+                D.ViewModelOneInstance.FirmManager.MaskRead = null;
+            }
             D.Init();
             return D;
         }
