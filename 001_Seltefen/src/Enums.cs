@@ -56,8 +56,9 @@ namespace Seltefen
         _4_Adapt_Retta = 4,
         _5_Adapt_Cond_OBD = 5, ADAPTIVITA_OBD_MAP = 5,
         _6_Min_Adapt_Cond_OBD = 6,
-        LINE_2 = 8,
-        fuelsContribution = 9
+        // Map.Type numbers: 0 fuel map, 7 line, 8 and 9 the line's petrol and gas samples, 11 its pivots.
+        LINE_2 = 10,
+        fuelsContribution = 12
     }
 
     /// <summary>Which rule of Shared.CheckExpire decided.</summary>

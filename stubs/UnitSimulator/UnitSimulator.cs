@@ -3,8 +3,9 @@
  * unit's frames on a loopback TCP port, from the same data set the program reads. It keeps the
  * bytes of each message of one firmware in memory: the version read answers the firmware code and
  * the mask text, a read answers the message's bytes, a write stores them and acknowledges, and any
- * other command of a message (diagnostics, error erase, SET_VERGINE, map and axis commands) answers
- * a result code. Frame: 0x41, destination, length (frame length - 2), command, payload, XOR.
+ * other command of a message (diagnostics, error erase, SET_VERGINE) answers a result code. It keeps
+ * the maps of the firmware too (UnitSimulator.Maps.cs). Frame: 0x41, destination, length (frame
+ * length - 2), command, payload, XOR.
  * Usage: UnitSimulator <port> [firmware code] [mask text]
  */
 using System;
@@ -21,7 +22,7 @@ using Seltefen.Repo;
 
 namespace UnitSimulator
 {
-    public class Simulator
+    public partial class Simulator
     {
         private class Block
         {
@@ -46,6 +47,8 @@ namespace UnitSimulator
         public byte Result { get; set; }
         /// <summary>Frames answered so far.</summary>
         public int Answered { get; private set; }
+        /// <summary>Milliseconds the unit takes before each answer.</summary>
+        public int Delay { get; set; }
 
         public Simulator(string codFirmware = null, string mask = null)
         {
@@ -75,6 +78,7 @@ namespace UnitSimulator
                 }
                 blocks.Add(b);
             }
+            LoadMaps(rep, fw);
         }
 
         /// <summary>A parameter's value as the unit holds it.</summary>
@@ -147,6 +151,7 @@ namespace UnitSimulator
                             continue;
                         if (CorruptChecksum)
                             reply[reply.Length - 1] ^= 0xFF;
+                        Thread.Sleep(Delay);
                         s.Write(reply, 0, reply.Length);
                         Answered++;
                     }
@@ -206,7 +211,7 @@ namespace UnitSimulator
                     return Reply(cmd, 0, new byte[0]);
                 }
             }
-            return Reply(cmd, 1, new byte[0]);
+            return AnswerMap(cmd, payload) ?? Reply(cmd, 1, new byte[0]);
         }
 
         private static byte[] Reply(byte cmd, byte result, byte[] data)

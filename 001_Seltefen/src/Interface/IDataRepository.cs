@@ -23,6 +23,11 @@ namespace Seltefen.Interface
         List<MessageParameter> GetAllMessageParametersByMessageID_LISTFull(string codMessage);
         IQueryable<Parameter> GetAllParameters();
         IQueryable<Map> GetMapsByFirmwareID(string id);
+        IQueryable<Argument> GetAllArguments();
+        IQueryable<CompInfoBase> GetCompsByFirmwareID(string id);
+        IQueryable<KitMap> GetAllKitMapsByKitID(string id);
+        IQueryable<InjectorKitTuneProfile> GetAllInjectorKitTuneProfiles();
+        TuneProfile GetTuneProfilesByCode(string code);
         IQueryable<PidParameter> GetAllPidParameters();
         PidParameterResult GetPidParameterResultsByCode(string code, int value);
         IQueryable<ParameterValue> GetAllParameterValues(string codDistribution);

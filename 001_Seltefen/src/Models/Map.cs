@@ -7,7 +7,7 @@ using System.Data;
 
 namespace Seltefen.Models
 {
-    public class Map
+    public partial class Map
     {
         public string CodCommandErase { get; set; }
         public string CodCommandRead { get; set; }

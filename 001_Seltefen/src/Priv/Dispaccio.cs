@@ -176,6 +176,7 @@ namespace Seltefen.Priv
                 ViewModelOneInstance = vm;
                 Plist = new Plist();
                 UpdatePidParameterListMonitored();
+                vm.CreateMapsData();
                 vm.CreateComputed();
                 vm.FirmManager.Init();
                 vm.InitEnded = true;

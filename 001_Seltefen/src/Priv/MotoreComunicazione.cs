@@ -28,7 +28,7 @@ namespace Seltefen.Priv
         public double AbsoluteTimemSec => sw.Elapsed.TotalMilliseconds;
     }
 
-    public class MotoreComunicazione : ComunicazioneBT, IDisposable
+    public partial class MotoreComunicazione : ComunicazioneBT, IDisposable
     {
         private readonly Dictionary<Message, DateTime> lastRead = new Dictionary<Message, DateTime>();
         private Thread worker;
@@ -143,6 +143,8 @@ namespace Seltefen.Priv
             foreach (Message m in d.MessageList.Where(x => x.CommandRead != null && x.MessageParameters.Count > 0))
                 if (ReadMessage(m) != EnumErrCom.OK)
                     return Disconnected(d.GetTranslation("txt_004"));
+            if (ReadMaps() != EnumErrCom.OK)
+                return Disconnected(d.GetTranslation("txt_004"));
 
             d.UserProfileSettingsInUse.LastComPort = port;
             d.UserProfileSettingsInUse.Save();
@@ -378,6 +380,8 @@ namespace Seltefen.Priv
                     byte[] buf = (byte[])mp.Message.LastRead.Clone();
                     mp.Encode(buf, op.Param1);
                     return Write(mp.Message, buf);
+                case Operation.OpTypeEnum.ReadMapAndAxis: case Operation.OpTypeEnum.ReadMap: case Operation.OpTypeEnum.WriteMap: case Operation.OpTypeEnum.RestoreMapAndAxis: case Operation.OpTypeEnum.RestoreAxis: case Operation.OpTypeEnum.WriteAxis: case Operation.OpTypeEnum.EraseMap:
+                    return RunMap(op);
                 default:
                     Dispaccio.Instance.WriteErr("Operation not run by the engine: " + op.OpType);
                     return EnumErrCom.OK;
@@ -386,7 +390,7 @@ namespace Seltefen.Priv
 
         /// <summary>
         /// One polling cycle: the messages always polled (LoopType 1) or shown on screen (2, 6),
-        /// each every RepeatRate-th cycle and no sooner than its Interval.
+        /// each every RepeatRate-th cycle and no sooner than its Interval, then the maps (PollMaps).
         /// </summary>
         private EnumErrCom Poll()
         {
@@ -403,7 +407,7 @@ namespace Seltefen.Priv
                 if (ret != EnumErrCom.OK || !running)
                     return ret;
             }
-            return EnumErrCom.OK;
+            return PollMaps();
         }
 
         #endregion

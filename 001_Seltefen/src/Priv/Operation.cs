@@ -22,7 +22,7 @@ namespace Seltefen.Priv
 
         public enum OpTypeEnum
         {
-            UpdateParameter, ReadMapAndAxis, ReadMap, WriteMap, UpdateMessage, RestoreMapAndAxis, RestoreAxis, WriteAxis, EraseMap
+            UpdateParameter, ReadMapAndAxis, ReadMap, WriteMap, UpdateMessage, RestoreMapAndAxis, RestoreAxis, WriteAxis, EraseMap, GeneralOperation = WriteMap, WRITE = WriteMap, MAP_BYTE_WRITE = WriteMap // names the map editors test
         }
         /// <summary>
         /// This form leaves Param1 null, so readers of Param1 must expect null whenever no second

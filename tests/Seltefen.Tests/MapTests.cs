@@ -1,0 +1,257 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Seltefen.Common;
+using Seltefen.Models;
+using Seltefen.Priv;
+using UnitSimulator;
+using Xunit;
+
+namespace Seltefen.Tests
+{
+    [Collection("Dispaccio")]
+    public class MapTests : IDisposable
+    {
+        private readonly Simulator sim = new Simulator();
+        private readonly Dispaccio d = TestEnv.Offline();
+        private readonly MotoreComunicazione engine;
+        private readonly Shared sh = new Shared();
+
+        public MapTests()
+        {
+            sim.Start(0);
+            engine = d.MotoreComunicazione;
+        }
+
+        public void Dispose()
+        {
+            engine.ComunicationStop(true);
+            engine.PortClose();
+            sim.Stop();
+        }
+
+        private ViewModelOne Vm => d.ViewModelOneInstance;
+
+        private string Port => "tcp://127.0.0.1:" + sim.Port;
+
+        private static bool Eventually(Func<bool> condition)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!condition() && sw.ElapsedMilliseconds < 5000)
+                Thread.Sleep(20);
+            return condition();
+        }
+
+        private static int Cell(MapsData md, int row, int col) => (int)md.Map.dataToUse.Rows[row][col];
+
+        private void Write(string name, object value)
+        {
+            d.Plist.Add(name, value);
+            d.Plist.Execute();
+        }
+
+        [Fact]
+        public void MapEditIsWrittenToTheUnitUndoneReadBackAndErased()
+        {
+            Assert.True(engine.Connetti(Port));
+            MapsData map = Vm.GetMapsDataByName("Carburation");
+            Vm.ApplicationStatus.CurrentMapModificationMode = 2;
+            Vm.ApplicationStatus.CurrentMapModificationValue = "5";
+
+            map.IncreaseValue(new[] { (0, 1), (15, 16) });
+
+            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0 && sim.GetMapData("MAP_CARB")[255] == 5));
+            Assert.Equal(5, sim.GetMapData("MAP_CARB")[0]);
+            Assert.True(map.dtCellsOKorNot.Rows.Cast<DataRow>().All(r => Enumerable.Range(1, 16).All(c => r.Field<bool>(c))));
+
+            Vm.ApplicationStatus.CurrentMapModificationMode = 1;
+            map.DecreaseValue(new[] { (1, 1) });
+            Assert.True(Eventually(() => sim.GetMapData("MAP_CARB")[16] == 0xFF));
+            Assert.Equal(-1, Cell(map, 1, 1));
+            map.Undo();
+            Assert.True(Eventually(() => sim.GetMapData("MAP_CARB")[16] == 0));
+
+            sim.SetMapData("MAP_CARB", new byte[] { 7 });
+            map.ReadMap();
+            Assert.True(Eventually(() => Cell(map, 0, 1) == 7));
+
+            sim.SetMapData("MAP_ADAT_BENZ", new byte[] { 9 });
+            Vm.AdaptMapBenz.ActivateByRequest(true);
+            Assert.True(Eventually(() => (int)Vm.AdaptMapBenz.Map.dataOriginalFromEcu.Rows[0][1] == 9));
+            Vm.AdaptMapBenz.ActivateByRequest(false);
+
+            sim.Result = 1;
+            Vm.AdaptMapBenz.EraseMap();
+            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0));
+            Assert.Equal(9, sim.GetMapData("MAP_ADAT_BENZ")[0]);
+            sim.Result = 0;
+            Vm.AdaptMapBenz.EraseMap();
+            Assert.True(Eventually(() => Cell(Vm.AdaptMapBenz, 0, 1) == 0));
+            Assert.Equal(0, sim.GetMapData("MAP_ADAT_BENZ")[0]);
+        }
+
+        [Fact]
+        public void AnEditIsRefusedWhileAMapWriteIsQueued()
+        {
+            Assert.True(engine.Connetti(Port));
+            engine.StopPollingProcess(true);
+            sim.Delay = 200;
+            Vm.ApplicationStatus.CurrentMapModificationMode = 1;
+
+            Vm.LineMapCarburation.IncreaseValue(new[] { (0, 1) });
+
+            Assert.NotNull(engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.GeneralOperation));
+            Assert.NotNull(engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.WRITE));
+            Assert.NotNull(engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.MAP_BYTE_WRITE));
+            Assert.True(Eventually(() => engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.WRITE) == null));
+            Assert.Equal(1, sim.GetMapData("MAP_LINE_2")[0]);
+        }
+
+        [Fact]
+        public void MapRestoreWritesTheKitDefaultsOfTheTuneProfile()
+        {
+            Assert.True(engine.Connetti(Port));
+            Map m = d.Maps.First(x => x.Type == 0);
+
+            sh.LoadMapFromDefault(Vm.FirmManager.KitCodKit, m, sh.GetTuneProfile());
+            sh.LoadMapAxisFromDefault(Vm.FirmManager.KitCodKit, m);
+            Vm.GetMapsDataByType(m.Type).RestoreMapAndAxis();
+            Assert.True(Eventually(() => sim.GetMapData("MAP_CARB").All(x => x == 5)));
+
+            sh.LoadMapFromDefault("KIT01", m, d.Rep.GetTuneProfilesByCode("TP01"));
+            Vm.Carburation.RestoreMapAndAxis();
+            Assert.True(Eventually(() => sim.GetMapData("MAP_CARB").All(x => x == 8)));
+        }
+
+        [Fact]
+        public void LineWithPivotsBecomesTheMapAndBackAndTheSavedOneIsRestored()
+        {
+            Line line = Vm.Line;
+            Assert.Equal(new[] { 0, 30, 60, 100, 150, 195 }, Vm.PivotList.Pivot);
+
+            Vm.PivotList.MovePivot(new[] { "0|" + 0.1.ToString(), "100|" + 0.2.ToString(), "195|" + 0.2.ToString() });
+            Assert.Equal(new[] { 0, 100, 195 }, Vm.PivotList.Pivot);
+            Assert.Equal(15, Cell(line, 0, 11));
+            Assert.Equal(new[] { 1.1, 1.2, 1.2 }, Vm.ChartLine.DataLine.Select(x => Math.Round(x.Y, 2)));
+            Vm.PivotList.AddPivot(150);
+            Vm.PivotList.DelPivot(100);
+            Assert.Equal(new[] { 0, 150, 195 }, Vm.PivotList.Pivot);
+            Assert.Equal(17, Cell(line, 0, 21));
+            Assert.Equal(2, Vm.PivotList.LastPivotIndex);
+
+            DataTable savedLine = line.Map.dataToUse.Copy();
+            sh.LineToMap();
+            int[] tinj = Vm.Carburation.Map.GetAxis(true);
+            Assert.Equal((int)Math.Round(line.ValueAt(tinj[3])), Cell(Vm.Carburation, 7, 4));
+
+            Vm.PivotList.MovePivot(new[] { "0|0", "195|0" });
+            sh.ResoreSavedLine();
+            Assert.Equal(savedLine.Rows[0].ItemArray, line.Map.dataToUse.Rows[0].ItemArray);
+            Assert.Equal(new[] { 0, 150, 195 }, Vm.PivotList.Pivot);
+
+            for (int c = 1; c <= 16; c++)
+            {
+                Vm.Carburation.Map.SetValue(0, c, 30);
+                Vm.Carburation.Map.SetValue(1, c, 10);
+            }
+            DataTable savedMap = Vm.Carburation.Map.dataToUse.Copy();
+            int fromLine = Cell(Vm.Carburation, 2, 1);
+            sh.MapToLine();
+            Assert.Equal(new[] { 0, 150, 195 }, Vm.PivotList.Pivot);
+            Assert.Equal((int)Math.Round((30 + 10 + 14 * fromLine) / 16.0), Cell(line, 0, 1));
+            Assert.True(Vm.LineMapCarburation.Map.IsEmptyOrZero());
+
+            Vm.Carburation.EraseMap();
+            sh.ResoreSavedMap();
+            Assert.Equal(savedMap.Rows[1].ItemArray, Vm.Carburation.Map.dataOriginalFromEcu.Rows[1].ItemArray);
+        }
+
+        [Fact]
+        public void AdaptiveMapsAreCalculatedFromTheSamplesAndTheirCellsLocked()
+        {
+            Assert.True(engine.Connetti(Port));
+            engine.StopPollingProcess(true);
+            Assert.False(sh.AdatMapCalcMaps(false));
+            byte[] benz = new byte[256];
+            benz[0] = 10;
+            benz[3] = 40;
+            benz[16] = 50;
+            sim.SetMapData("MAP_ADAT_BENZ", benz);
+            sim.SetMapData("MAP_ADAT_GAS", new byte[] { 8 });
+            Vm.AdaptMapBenz.ReadMap();
+            Vm.AdaptMapGas.ReadMap();
+            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0));
+
+            Assert.True(sh.AdatMapCalcMaps(true));
+            Assert.Equal(new[] { 10, 20, 30, 40, 0 }, Enumerable.Range(1, 5).Select(c => Cell(Vm.AdaptMapBenz, 0, c)));
+            Assert.Equal(new[] { 50, 0 }, Enumerable.Range(1, 2).Select(c => Cell(Vm.AdaptMapBenz, 1, c)));
+            Assert.Equal(new[] { 25, 0 }, new[] { Cell(Vm.AdaptMapIsto, 0, 1), Cell(Vm.AdaptMapIsto, 0, 2) });
+
+            sh.AccodaMascheraBitMAP(false);
+            d.Plist.Execute();
+            Vm.AdaptMapBenz.WriteMap();
+            Vm.AdaptMapIsto.WriteMap();
+            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0 && sim.GetMapData("MAP_ADAT_ISTO")[0] == 25));
+            Assert.Equal(20, sim.GetMapData("MAP_ADAT_BENZ")[1]);
+            Assert.Equal(new byte[] { 1, 1, 0, 1, 0 }, new[] { "00_03", "01_00", "01_01", "00_00", "00_04" }.Select(x => (byte)sim.GetValue("MRISMAPEN" + x)));
+
+            Vm.GetMapsDataByName("_1_Adapt_Cond").LockAdatMapCells(new[] { (0, 2) });
+            Vm.AdaptOBDRis.UnLockAdatMapCells(new[] { (1, 3) });
+            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0 && (byte)sim.GetValue("MRISMAPEN00_01") == 0 && (byte)sim.GetValue("MRISOBDEN01_02") == 1));
+            Vm.GetMapsDataByName("ADAPTIVITA_OBD_MAP").LockAdatMapCells(new[] { (1, 3) });
+            Assert.True(Eventually(() => (byte)sim.GetValue("MRISOBDEN01_02") == 0));
+        }
+
+        [Fact]
+        public void PressureSensorLineComesFromTwoReadings()
+        {
+            PressureSensor s = new PressureSensor { CodPressureSensor = "7", LIM_MAP_LOW = 200, LIM_MAP_HIG = 2500, LIM_PRESS_LOW = 0, LIM_PRESS_HIG = 4000 };
+            d.PressureSensorList.Add(s);
+            try
+            {
+                Write("TIPO_SENS_MAP", 7);
+                Vm.rtMAP_pressureSensor.ADCLow = 400;
+                Vm.rtMAP_pressureSensor.ADCHigh = 3700;
+                Vm.rtMAP_pressureSensor.CalculateMQ();
+                Vm.PRESMAPM.UpdateValue(Vm.rtMAP_pressureSensor.M);
+                Vm.PRESMAPQ.UpdateValue(Vm.rtMAP_pressureSensor.Q);
+                Assert.Equal(697, Vm.PRESMAPM.Value);
+                Assert.Equal(-79, Vm.PRESMAPQ.Value);
+
+                Vm.rtPRES_pressureSensor.ADCLow = 100;
+                Vm.rtPRES_pressureSensor.ADCHigh = 4100;
+                Vm.rtPRES_pressureSensor.CalculateMQ();
+                Assert.Equal(new[] { 1000, -100 }, new[] { Vm.rtPRES_pressureSensor.M, Vm.rtPRES_pressureSensor.Q });
+            }
+            finally
+            {
+                d.PressureSensorList.Remove(s);
+            }
+        }
+
+        [Fact]
+        public void CompensationTablesAreReadFromTheirParametersAndThePressureOneRecalculated()
+        {
+            for (int i = 0; i < 15; i++)
+            {
+                d.Plist.Add("COMP_SMAG_VAL_" + i, 1000 + 100 * i);
+                d.Plist.Add("COMP_SMAG_PERC_" + i, i - 7);
+            }
+            d.Plist.Execute();
+            CompData comp = Vm.GetCompDataByName("COMP_SMAG");
+            comp.UpdateData();
+            Assert.Equal(15, comp.Data.Rows.Count);
+            Assert.Equal(new object[] { 1400.0, -3.0 }, comp.Data.Rows[4].ItemArray);
+
+            for (int i = 0; i < 57; i++)
+                d.Plist.Add("COMP_PRESS_GAS_VAL_" + i, 100 + 10 * i);
+            d.Plist.Add("TAB_CPRE", 200);
+            d.Plist.Execute();
+            sh.RecalcPressure(true);
+            Assert.Equal(new[] { 100, 0, -20, -70 }, new[] { 0, 10, 15, 56 }.Select(i => Convert.ToInt32(Vm.GetParametroByName("COMP_PRESS_GAS_PERC_" + i).Value)));
+            Assert.Equal(-20.0, Vm.GetCompDataByName("COMP_PRESS_GAS").Data.Rows[15]["Y"]);
+        }
+    }
+}
