@@ -43,15 +43,21 @@ namespace Seltefen.Common
         public void LoadMapFromDefault(string codKit, Map m, TuneProfile tune)
         {
             KitMap km = KitMapOf(codKit, m, tune);
-            m.CellsFromBytes(m.dataToUse, SELTEFENConvert.StringHexToArrByte(string.IsNullOrEmpty(km?.MapData) ? m.DefaultData : km.MapData));
+            m.CellsFromBytes(m.dataToUse, Hex(km?.MapData, m.DefaultData));
         }
 
         /// <summary>Sets the map's axes to the kit's, else to the firmware's default ones, else to zeros.</summary>
         public void LoadMapAxisFromDefault(string codKit, Map m)
         {
             KitMap km = KitMapOf(codKit, m, null);
-            m.AxisFromBytes(true, SELTEFENConvert.StringHexToArrByte(string.IsNullOrEmpty(km?.AxisXData) ? m.DefaultAxisX : km.AxisXData));
-            m.AxisFromBytes(false, SELTEFENConvert.StringHexToArrByte(string.IsNullOrEmpty(km?.AxisYData) ? m.DefaultAxisY : km.AxisYData));
+            m.AxisFromBytes(true, Hex(km?.AxisXData, m.DefaultAxisX));
+            m.AxisFromBytes(false, Hex(km?.AxisYData, m.DefaultAxisY));
+        }
+
+        /// <summary>The bytes of the kit's data, else of the firmware's default.</summary>
+        private static byte[] Hex(string kit, string firmware)
+        {
+            return SELTEFENConvert.StringHexToArrByte(string.IsNullOrEmpty(kit) ? firmware : kit);
         }
 
         private static KitMap KitMapOf(string codKit, Map m, TuneProfile tune)

@@ -184,10 +184,10 @@ namespace Seltefen.Priv
             {
                 for (int k = 0; k < (alongColumns ? Map.yAxisLength : Map.xAxisLength); k++)
                 {
-                    double a = Cell(t, alongColumns, k, first), b = Cell(t, alongColumns, k, last);
+                    double[] ends = { Cell(t, alongColumns, k, first), Cell(t, alongColumns, k, last) };
                     foreach (int p in points)
                     {
-                        double v = a + (b - a) * (axis[p] - axis[first]) / (axis[last] - axis[first]);
+                        double v = Line.Interpolate(new double[] { axis[first], axis[last] }, ends, axis[p]);
                         if (alongColumns)
                             Map.SetValue(k, p + 1, v);
                         else
