@@ -38,7 +38,7 @@ namespace GalneLix
         public string MapName { get; set; }
 
         /// <summary>The selected cells as (row, column) of the map's data table; column 0, the row axis, is never among them.</summary>
-        public List<Tuple<int, int>> cellIndexes { get; set; } = new List<Tuple<int, int>>();
+        public List<(int Row, int Column)> cellIndexes { get; set; } = new List<(int Row, int Column)>();
 
         /// <summary>Shows the map named MapName again, coloured, with the operating point.</summary>
         public void Refresh()
@@ -86,15 +86,15 @@ namespace GalneLix
             if (!(grid.ItemsSource is DataView view))
                 return;
             DataTable t = view.Table;
-            List<double> values = DataCells(t).Select(rc => SELTEFENConvert.ToDouble(t.Rows[rc.Item1][rc.Item2])).ToList();
+            List<double> values = DataCells(t).Select(rc => SELTEFENConvert.ToDouble(t.Rows[rc.Row][rc.Column])).ToList();
             if (values.Count == 0)
                 return;
             double min = values.Min(), range = values.Max() - min;
-            foreach (Tuple<int, int> rc in DataCells(t))
+            foreach ((int Row, int Column) rc in DataCells(t))
             {
-                DataGridCell cell = Cell(grid, rc.Item1, rc.Item2);
+                DataGridCell cell = Cell(grid, rc.Row, rc.Column);
                 if (cell != null)
-                    cell.Background = new SolidColorBrush(Heat(range == 0 ? 0 : (SELTEFENConvert.ToDouble(t.Rows[rc.Item1][rc.Item2]) - min) / range));
+                    cell.Background = new SolidColorBrush(Heat(range == 0 ? 0 : (SELTEFENConvert.ToDouble(t.Rows[rc.Row][rc.Column]) - min) / range));
             }
         }
 
@@ -103,19 +103,19 @@ namespace GalneLix
         {
             if (!(grid.ItemsSource is DataView view))
                 return;
-            foreach (Tuple<int, int> rc in DataCells(view.Table))
+            foreach ((int Row, int Column) rc in DataCells(view.Table))
             {
-                DataGridCell cell = Cell(grid, rc.Item1, rc.Item2);
+                DataGridCell cell = Cell(grid, rc.Row, rc.Column);
                 if (cell != null)
-                    cell.Background = SELTEFENConvert.ToBoolean(cells.Rows[rc.Item1][rc.Item2]) ? Brushes.LightGreen : Brushes.Red;
+                    cell.Background = SELTEFENConvert.ToBoolean(cells.Rows[rc.Row][rc.Column]) ? Brushes.LightGreen : Brushes.Red;
             }
         }
 
-        private static IEnumerable<Tuple<int, int>> DataCells(DataTable t)
+        private static IEnumerable<(int Row, int Column)> DataCells(DataTable t)
         {
             for (int r = 0; r < t.Rows.Count; r++)
                 for (int c = 1; c < t.Columns.Count; c++)
-                    yield return Tuple.Create(r, c);
+                    yield return (r, c);
         }
 
         private static DataGridCell Cell(DataGrid grid, int row, int column)
@@ -126,7 +126,7 @@ namespace GalneLix
 
         private IEnumerable<DataGridCell> SelectedDataCells()
         {
-            return cellIndexes.Select(rc => Cell(grid1, rc.Item1, rc.Item2)).Where(c => c != null).ToList();
+            return cellIndexes.Select(rc => Cell(grid1, rc.Row, rc.Column)).Where(c => c != null).ToList();
         }
 
         private static Color Heat(double f)
@@ -173,7 +173,7 @@ namespace GalneLix
         {
             cellIndexes = grid1.SelectedCells
                 .Where(c => c.Column.DisplayIndex > 0)
-                .Select(c => Tuple.Create(grid1.Items.IndexOf(c.Item), c.Column.DisplayIndex))
+                .Select(c => (grid1.Items.IndexOf(c.Item), c.Column.DisplayIndex))
                 .ToList();
         }
 

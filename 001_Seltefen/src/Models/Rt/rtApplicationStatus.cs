@@ -16,7 +16,7 @@ namespace Seltefen.Models.Rt
   ///   - Program Mode Informations
   ///   - Diagnostic Informations
   /// </summary>
-  public class rtApplicationStatus : INotifyPropertyChanged
+  public partial class rtApplicationStatus : INotifyPropertyChanged
   {
     #region NotifyPropertyChanged
 
