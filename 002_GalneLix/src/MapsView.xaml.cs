@@ -1,6 +1,6 @@
 /*
- * A map of the unit shown as a grid (grid1): the map named MapName (its code, or the name of its
- * EnumMapType), its first column the row axis and its column headers the other axis. The cells the
+ * A map of the unit shown as a grid (grid1): the map named MapName (as the view model's
+ * GetMapsDataByName takes it), its first column the row axis and its column headers the other axis. The cells the
  * user selects are kept in cellIndexes for the editors' +/- buttons, which mark them at once
  * (GraphicIncrease/GraphicDecrease) before the map data changes. ColorGrid colours every cell by
  * its value, ShowError by the map's per-cell check; curValBox frames the cell of the engine's
@@ -35,7 +35,21 @@ namespace GalneLix
             InitializeComponent();
         }
 
-        public string MapName { get; set; }
+        private string mapName;
+
+        /// <summary>
+        /// The map shown, as GetMapsDataByName takes it; when the markup sets none, the map of the
+        /// editor on screen (ApplicationStatus.CurrentMapType, NA being the fuel map).
+        /// </summary>
+        public string MapName
+        {
+            get
+            {
+                EnumMapType t = Dispaccio.Instance.ViewModelOneInstance?.ApplicationStatus.CurrentMapType ?? EnumMapType.NA;
+                return mapName ?? (t == EnumMapType.NA ? nameof(ViewModelOne.Carburation) : t.ToString());
+            }
+            set { mapName = value; }
+        }
 
         /// <summary>The selected cells as (row, column) of the map's data table; column 0, the row axis, is never among them.</summary>
         public List<(int Row, int Column)> cellIndexes { get; set; } = new List<(int Row, int Column)>();
@@ -43,7 +57,7 @@ namespace GalneLix
         /// <summary>Shows the map named MapName again, coloured, with the operating point.</summary>
         public void Refresh()
         {
-            Map map = Dispaccio.Instance.Maps.FirstOrDefault(m => m.CodMap == MapName || Enum.GetName(typeof(EnumMapType), m.Type) == MapName);
+            Map map = Dispaccio.Instance.ViewModelOneInstance?.GetMapsDataByName(MapName)?.Map;
             grid1.ItemsSource = map?.dataToUse?.DefaultView;
 
             if (curX != null)
