@@ -118,11 +118,11 @@ namespace Seltefen.Tests
             sh.LoadMapFromDefault(Vm.FirmManager.KitCodKit, m, sh.GetTuneProfile());
             sh.LoadMapAxisFromDefault(Vm.FirmManager.KitCodKit, m);
             Vm.GetMapsDataByType(m.Type).RestoreMapAndAxis();
-            Assert.True(Eventually(() => sim.GetMapData("MAP_CARB").All(x => x == 5)));
-
-            sh.LoadMapFromDefault("KIT01", m, d.Rep.GetTuneProfilesByCode("TP01"));
-            Vm.Carburation.RestoreMapAndAxis();
             Assert.True(Eventually(() => sim.GetMapData("MAP_CARB").All(x => x == 8)));
+
+            sh.LoadMapFromDefault("KIT01", m, null);
+            Vm.Carburation.RestoreMapAndAxis();
+            Assert.True(Eventually(() => sim.GetMapData("MAP_CARB").All(x => x == 5)));
         }
 
         [Fact]
