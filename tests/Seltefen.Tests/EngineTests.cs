@@ -8,34 +8,8 @@ using Xunit;
 namespace Seltefen.Tests
 {
     [Collection("Dispaccio")]
-    public class EngineTests : IDisposable
+    public class EngineTests : SimulatedUnitTests
     {
-        private readonly Simulator sim = new Simulator();
-        private readonly Dispaccio d = TestEnv.Offline();
-        private readonly MotoreComunicazione engine;
-
-        public EngineTests()
-        {
-            sim.Start(0);
-            engine = d.MotoreComunicazione;
-        }
-
-        public void Dispose()
-        {
-            engine.ComunicationStop(true);
-            engine.PortClose();
-            sim.Stop();
-        }
-
-        private string Port => "tcp://127.0.0.1:" + sim.Port;
-
-        private static bool Eventually(Func<bool> condition)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!condition() && sw.ElapsedMilliseconds < 5000)
-                Thread.Sleep(20);
-            return condition();
-        }
 
         [Fact]
         public void ConnectionReachesOnlineWithFirmwareMaskAndValuesFromTheUnit()
@@ -58,7 +32,7 @@ namespace Seltefen.Tests
             Assert.True(engine.Connetti(Port));
 
             sim.SetValue("STATO_ALIM", 2);
-            Assert.True(Eventually(() => d.ViewModelOneInstance.STATO_ALIM.ValueDouble == 2));
+            Assert.True(TestEnv.Eventually(() => d.ViewModelOneInstance.STATO_ALIM.ValueDouble == 2));
 
             d.Plist.Add("STATO_COM", 1);
             d.Plist.Execute(false, true);
@@ -66,7 +40,7 @@ namespace Seltefen.Tests
             Assert.Equal((byte)1, d.ViewModelOneInstance.STATO_COM.Value);
 
             d.ViewModelOneInstance.STATO_COM.UpdateValue(2);
-            Assert.True(Eventually(() => (byte)sim.GetValue("STATO_COM") == 2));
+            Assert.True(TestEnv.Eventually(() => (byte)sim.GetValue("STATO_COM") == 2));
         }
 
         [Fact]
@@ -89,7 +63,7 @@ namespace Seltefen.Tests
 
             engine.RichiestaAggiornamentoMessaggio(d.ViewModelOneInstance.STATO_ALIM.CodMessage, false);
 
-            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0 && d.ViewModelOneInstance.STATO_ALIM.ValueDouble == 3));
+            Assert.True(TestEnv.Eventually(() => engine.OperationsToDo.Count == 0 && d.ViewModelOneInstance.STATO_ALIM.ValueDouble == 3));
         }
 
         [Fact]
@@ -103,7 +77,7 @@ namespace Seltefen.Tests
             sim.CorruptChecksum = false;
             Assert.True(engine.Connetti(Port));
             sim.Silent = true;
-            Assert.True(Eventually(() => d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode == EnumWorkingMode.NotWorking));
+            Assert.True(TestEnv.Eventually(() => d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode == EnumWorkingMode.NotWorking));
             Assert.False(engine.PortOpen());
         }
 

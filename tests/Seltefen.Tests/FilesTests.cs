@@ -33,14 +33,6 @@ namespace Seltefen.Tests
             return Path.Combine(dir, name);
         }
 
-        private static bool Eventually(Func<bool> condition)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!condition() && sw.ElapsedMilliseconds < 5000)
-                Thread.Sleep(20);
-            return condition();
-        }
-
         private static string Plain(string file)
         {
             return new CriptCom(true).DecriptMsg(File.ReadAllText(file));
@@ -153,7 +145,7 @@ namespace Seltefen.Tests
 
                 // J46: recording, live samples, a mark while recording.
                 scope.Start();
-                Assert.True(Eventually(() => scope.ScopeData.Rows.Count >= 3 && batches.Count >= 3));
+                Assert.True(TestEnv.Eventually(() => scope.ScopeData.Rows.Count >= 3 && batches.Count >= 3));
                 Assert.Equal(1500, scope.PROVA.samples.Single(x => x.IDSender.IDsender == "RPM").IDSender.ValueChart);
                 Assert.Equal(25.3, scope.PROVA.samples.Single(x => x.IDSender.IDsender == "TEMP").IDSender.ValueChart, 6);
                 TimeSpan at = (TimeSpan)scope.ScopeData.Rows[1][0];
@@ -162,7 +154,7 @@ namespace Seltefen.Tests
                 Assert.True(redraws.Count > 0);
 
                 scope.Pause();
-                Assert.True(Eventually(() => !scope.IsRunning && !scope.Pausa));
+                Assert.True(TestEnv.Eventually(() => !scope.IsRunning && !scope.Pausa));
                 int rows = scope.ScopeData.Rows.Count;
                 Thread.Sleep(400);
                 Assert.Equal(rows, scope.ScopeData.Rows.Count);

@@ -12,37 +12,11 @@ using Xunit;
 namespace Seltefen.Tests
 {
     [Collection("Dispaccio")]
-    public class MapTests : IDisposable
+    public class MapTests : SimulatedUnitTests
     {
-        private readonly Simulator sim = new Simulator();
-        private readonly Dispaccio d = TestEnv.Offline();
-        private readonly MotoreComunicazione engine;
         private readonly Shared sh = new Shared();
 
-        public MapTests()
-        {
-            sim.Start(0);
-            engine = d.MotoreComunicazione;
-        }
-
-        public void Dispose()
-        {
-            engine.ComunicationStop(true);
-            engine.PortClose();
-            sim.Stop();
-        }
-
         private ViewModelOne Vm => d.ViewModelOneInstance;
-
-        private string Port => "tcp://127.0.0.1:" + sim.Port;
-
-        private static bool Eventually(Func<bool> condition)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!condition() && sw.ElapsedMilliseconds < 5000)
-                Thread.Sleep(20);
-            return condition();
-        }
 
         private static int Cell(MapsData md, int row, int col) => (int)md.Map.dataToUse.Rows[row][col];
 
@@ -62,33 +36,33 @@ namespace Seltefen.Tests
 
             map.IncreaseValue(new[] { (0, 1), (15, 16) });
 
-            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0 && sim.GetMapData("MAP_CARB")[255] == 5));
+            Assert.True(TestEnv.Eventually(() => engine.OperationsToDo.Count == 0 && sim.GetMapData("MAP_CARB")[255] == 5));
             Assert.Equal(5, sim.GetMapData("MAP_CARB")[0]);
             Assert.True(map.dtCellsOKorNot.Rows.Cast<DataRow>().All(r => Enumerable.Range(1, 16).All(c => r.Field<bool>(c))));
 
             Vm.ApplicationStatus.CurrentMapModificationMode = 1;
             map.DecreaseValue(new[] { (1, 1) });
-            Assert.True(Eventually(() => sim.GetMapData("MAP_CARB")[16] == 0xFF));
+            Assert.True(TestEnv.Eventually(() => sim.GetMapData("MAP_CARB")[16] == 0xFF));
             Assert.Equal(-1, Cell(map, 1, 1));
             map.Undo();
-            Assert.True(Eventually(() => sim.GetMapData("MAP_CARB")[16] == 0));
+            Assert.True(TestEnv.Eventually(() => sim.GetMapData("MAP_CARB")[16] == 0));
 
             sim.SetMapData("MAP_CARB", new byte[] { 7 });
             map.ReadMap();
-            Assert.True(Eventually(() => Cell(map, 0, 1) == 7));
+            Assert.True(TestEnv.Eventually(() => Cell(map, 0, 1) == 7));
 
             sim.SetMapData("MAP_ADAT_BENZ", new byte[] { 9 });
             Vm.AdaptMapBenz.ActivateByRequest(true);
-            Assert.True(Eventually(() => (int)Vm.AdaptMapBenz.Map.dataOriginalFromEcu.Rows[0][1] == 9));
+            Assert.True(TestEnv.Eventually(() => (int)Vm.AdaptMapBenz.Map.dataOriginalFromEcu.Rows[0][1] == 9));
             Vm.AdaptMapBenz.ActivateByRequest(false);
 
             sim.Result = 1;
             Vm.AdaptMapBenz.EraseMap();
-            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0));
+            Assert.True(TestEnv.Eventually(() => engine.OperationsToDo.Count == 0));
             Assert.Equal(9, sim.GetMapData("MAP_ADAT_BENZ")[0]);
             sim.Result = 0;
             Vm.AdaptMapBenz.EraseMap();
-            Assert.True(Eventually(() => Cell(Vm.AdaptMapBenz, 0, 1) == 0));
+            Assert.True(TestEnv.Eventually(() => Cell(Vm.AdaptMapBenz, 0, 1) == 0));
             Assert.Equal(0, sim.GetMapData("MAP_ADAT_BENZ")[0]);
         }
 
@@ -105,7 +79,7 @@ namespace Seltefen.Tests
             Assert.NotNull(engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.GeneralOperation));
             Assert.NotNull(engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.WRITE));
             Assert.NotNull(engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.MAP_BYTE_WRITE));
-            Assert.True(Eventually(() => engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.WRITE) == null));
+            Assert.True(TestEnv.Eventually(() => engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.WRITE) == null));
             Assert.Equal(1, sim.GetMapData("MAP_LINE_2")[0]);
         }
 
@@ -118,11 +92,11 @@ namespace Seltefen.Tests
             sh.LoadMapFromDefault(Vm.FirmManager.KitCodKit, m, sh.GetTuneProfile());
             sh.LoadMapAxisFromDefault(Vm.FirmManager.KitCodKit, m);
             Vm.GetMapsDataByType(m.Type).RestoreMapAndAxis();
-            Assert.True(Eventually(() => sim.GetMapData("MAP_CARB").All(x => x == 8)));
+            Assert.True(TestEnv.Eventually(() => sim.GetMapData("MAP_CARB").All(x => x == 8)));
 
             sh.LoadMapFromDefault("KIT01", m, null);
             Vm.Carburation.RestoreMapAndAxis();
-            Assert.True(Eventually(() => sim.GetMapData("MAP_CARB").All(x => x == 5)));
+            Assert.True(TestEnv.Eventually(() => sim.GetMapData("MAP_CARB").All(x => x == 5)));
         }
 
         [Fact]
@@ -182,7 +156,7 @@ namespace Seltefen.Tests
             sim.SetMapData("MAP_ADAT_GAS", new byte[] { 8 });
             Vm.AdaptMapBenz.ReadMap();
             Vm.AdaptMapGas.ReadMap();
-            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0));
+            Assert.True(TestEnv.Eventually(() => engine.OperationsToDo.Count == 0));
 
             Assert.True(sh.AdatMapCalcMaps(true));
             Assert.Equal(new[] { 10, 20, 30, 40, 0 }, Enumerable.Range(1, 5).Select(c => Cell(Vm.AdaptMapBenz, 0, c)));
@@ -193,15 +167,15 @@ namespace Seltefen.Tests
             d.Plist.Execute();
             Vm.AdaptMapBenz.WriteMap();
             Vm.AdaptMapIsto.WriteMap();
-            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0 && sim.GetMapData("MAP_ADAT_ISTO")[0] == 25));
+            Assert.True(TestEnv.Eventually(() => engine.OperationsToDo.Count == 0 && sim.GetMapData("MAP_ADAT_ISTO")[0] == 25));
             Assert.Equal(20, sim.GetMapData("MAP_ADAT_BENZ")[1]);
             Assert.Equal(new byte[] { 1, 1, 0, 1, 0 }, new[] { "00_03", "01_00", "01_01", "00_00", "00_04" }.Select(x => (byte)sim.GetValue("MRISMAPEN" + x)));
 
             Vm.GetMapsDataByName("_1_Adapt_Cond").LockAdatMapCells(new[] { (0, 2) });
             Vm.AdaptOBDRis.UnLockAdatMapCells(new[] { (1, 3) });
-            Assert.True(Eventually(() => engine.OperationsToDo.Count == 0 && (byte)sim.GetValue("MRISMAPEN00_01") == 0 && (byte)sim.GetValue("MRISOBDEN01_02") == 1));
+            Assert.True(TestEnv.Eventually(() => engine.OperationsToDo.Count == 0 && (byte)sim.GetValue("MRISMAPEN00_01") == 0 && (byte)sim.GetValue("MRISOBDEN01_02") == 1));
             Vm.GetMapsDataByName("ADAPTIVITA_OBD_MAP").LockAdatMapCells(new[] { (1, 3) });
-            Assert.True(Eventually(() => (byte)sim.GetValue("MRISOBDEN01_02") == 0));
+            Assert.True(TestEnv.Eventually(() => (byte)sim.GetValue("MRISOBDEN01_02") == 0));
         }
 
         [Fact]

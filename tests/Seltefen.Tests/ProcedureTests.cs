@@ -20,30 +20,21 @@ using Xunit;
 namespace Seltefen.Tests
 {
     [Collection("Dispaccio")]
-    public class ProcedureTests : IDisposable
+    public class ProcedureTests : SimulatedUnitTests
     {
-        private readonly Simulator sim = new Simulator();
-        private readonly Dispaccio d = TestEnv.Offline();
-        private readonly MotoreComunicazione engine;
         private readonly Recorder ui = new Recorder();
         private readonly Shared shared = new Shared();
 
         public ProcedureTests()
         {
-            sim.Start(0);
-            engine = d.MotoreComunicazione;
             d.CommonUseIntance = ui;
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            engine.ComunicationStop(true);
-            engine.PortClose();
-            sim.Stop();
+            base.Dispose();
             d.CommonUseIntance = null;
         }
-
-        private string Port => "tcp://127.0.0.1:" + sim.Port;
 
         private rtApplicationStatus Status => d.ViewModelOneInstance.ApplicationStatus;
 
@@ -51,13 +42,8 @@ namespace Seltefen.Tests
 
         private string Text(string code) => d.GetTranslation(code);
 
-        private static bool Eventually(Func<bool> condition, int ms = 15000)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!condition() && sw.ElapsedMilliseconds < ms)
-                Thread.Sleep(20);
-            return condition();
-        }
+        /// <summary>The procedures wait on the unit for longer than the other tests.</summary>
+        private static bool Eventually(Func<bool> condition) => TestEnv.Eventually(condition, 15000);
 
         /// <summary>The program's bridge, recording progress, refreshes and unlock requests.</summary>
         private class Recorder : TestCommonUse

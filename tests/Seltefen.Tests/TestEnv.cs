@@ -23,6 +23,15 @@ namespace Seltefen.Tests
 
         public static Dispaccio D => Dispaccio.Instance;
 
+        /// <summary>Waits up to ms for the condition to hold.</summary>
+        public static bool Eventually(Func<bool> condition, int ms = 5000)
+        {
+            System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && sw.ElapsedMilliseconds < ms)
+                System.Threading.Thread.Sleep(20);
+            return condition();
+        }
+
         /// <summary>The model of the offline firmware, built again.</summary>
         public static Dispaccio Offline()
         {
@@ -41,6 +50,29 @@ namespace Seltefen.Tests
 
 namespace Seltefen.Tests
 {
+    /// <summary>Tests against a simulated unit of their own, started offline, with the engine stopped afterwards.</summary>
+    public abstract class SimulatedUnitTests : IDisposable
+    {
+        protected readonly UnitSimulator.Simulator sim = new UnitSimulator.Simulator();
+        protected readonly Dispaccio d = TestEnv.Offline();
+        protected readonly MotoreComunicazione engine;
+
+        protected SimulatedUnitTests()
+        {
+            sim.Start(0);
+            engine = d.MotoreComunicazione;
+        }
+
+        public virtual void Dispose()
+        {
+            engine.ComunicationStop(true);
+            engine.PortClose();
+            sim.Stop();
+        }
+
+        protected string Port => "tcp://127.0.0.1:" + sim.Port;
+    }
+
     /// <summary>The user interface bridge as a test sees it: it records the alerts and confirms every request.</summary>
     internal class TestCommonUse : CommonUse
     {
