@@ -1,6 +1,6 @@
 /*
- * A button showing an image; OnBtnClick passes on its click and OnBtnPreviewMouseRightButtonDown
- * its right mouse press.
+ * A button showing an image; OnBtnClick passes on its click, OnBtnPreviewMouseRightButtonDown
+ * its right mouse press, OnBtnPreviewMouseDown and OnBtnPreviewMouseUp any mouse press and release.
  */
 using System;
 using System.Windows;
@@ -12,6 +12,8 @@ namespace GalneLix
     {
         public event EventHandler OnBtnClick;
         public event EventHandler OnBtnPreviewMouseRightButtonDown;
+        public event EventHandler OnBtnPreviewMouseDown;
+        public event EventHandler OnBtnPreviewMouseUp;
 
         public ucPulsanteImg()
         {
@@ -26,6 +28,16 @@ namespace GalneLix
         private void btn_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             OnBtnPreviewMouseRightButtonDown?.Invoke(this, e);
+        }
+
+        private void btn_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            OnBtnPreviewMouseDown?.Invoke(this, e);
+        }
+
+        private void btn_PreviewMouseUp(object sender, MouseButtonEventArgs e)
+        {
+            OnBtnPreviewMouseUp?.Invoke(this, e);
         }
     }
 }

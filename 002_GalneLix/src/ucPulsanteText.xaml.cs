@@ -1,8 +1,8 @@
 /*
  * A button with a caption. Tx is the caption's label (a dependency property, so markup can give
  * it from a resource); TradCode sets the caption by translation code, and Refresh shows it again
- * in the language in use. OnBtnClick and OnBtnPreviewMouseDown pass on the button's click and
- * mouse press.
+ * in the language in use. OnBtnClick, OnBtnPreviewMouseDown and OnBtnPreviewMouseUp pass on the
+ * button's click, mouse press and release; Command and CommandParameter are handed to the button.
  */
 using System;
 using System.Windows;
@@ -14,9 +14,14 @@ namespace GalneLix
     {
         public static readonly DependencyProperty TxProperty =
             DependencyProperty.Register("Tx", typeof(ucLabel), typeof(ucPulsanteText));
+        public static readonly DependencyProperty CommandProperty =
+            DependencyProperty.Register("Command", typeof(ICommand), typeof(ucPulsanteText));
+        public static readonly DependencyProperty CommandParameterProperty =
+            DependencyProperty.Register("CommandParameter", typeof(object), typeof(ucPulsanteText));
 
         public event EventHandler OnBtnClick;
         public event EventHandler OnBtnPreviewMouseDown;
+        public event EventHandler OnBtnPreviewMouseUp;
 
         public ucPulsanteText()
         {
@@ -28,6 +33,18 @@ namespace GalneLix
         {
             get { return (ucLabel)GetValue(TxProperty); }
             set { SetValue(TxProperty, value); }
+        }
+
+        public ICommand Command
+        {
+            get { return (ICommand)GetValue(CommandProperty); }
+            set { SetValue(CommandProperty, value); }
+        }
+
+        public object CommandParameter
+        {
+            get { return GetValue(CommandParameterProperty); }
+            set { SetValue(CommandParameterProperty, value); }
         }
 
         public string TradCode
@@ -49,6 +66,11 @@ namespace GalneLix
         private void btn_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             OnBtnPreviewMouseDown?.Invoke(this, e);
+        }
+
+        private void btn_PreviewMouseUp(object sender, MouseButtonEventArgs e)
+        {
+            OnBtnPreviewMouseUp?.Invoke(this, e);
         }
     }
 }
