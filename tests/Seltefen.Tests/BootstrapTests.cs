@@ -107,6 +107,32 @@ namespace Seltefen.Tests
         }
     
         [Fact]
+        public void EveryFunctionTheProgramOpensHasAScreenOfTheProgramAndTheMenuBarACaption()
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "GalneLix.sln")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            string markup = string.Join("\n", Directory.GetFiles(Path.Combine(root, "002_GalneLix", "src"), "*.xaml").Select(File.ReadAllText));
+            string[] parts = { "Main", "CockPit", "SwitchRound" };
+            string[] screens = { "Map", "LineList", "LineMap", "ContributionMap", "FileManager", "ScopeList", "RGBSetting", "DocList", "Changelog",
+                "ParaList", "FuelParaList", "AdvancedList", "SensorList", "EmissionList", "CorrectionList", "InfoList", "InjectorList",
+                "LambdaList", "DiagnosisList", "ErrorList", "AutotuneList", "AdaptivityOBDList", "AdaptivityMapList" };
+            foreach (string f in parts.Concat(screens))
+            {
+                Models.DistributionFunction row = d.DistributionFunctionList.SingleOrDefault(x => x.CodFunction == f && x.CodFirmware == "000");
+                Assert.True(row != null, f);
+                Assert.Contains("x:Class=\"GalneLix." + row.CodVisualization + "\"", markup);
+            }
+            Assert.All(screens, f => Assert.NotEqual(f, d.GetTranslation(f)));
+        }
+
+        [Fact]
+        public void TheModelCarriesThisPCsCodeForTheSecurityCheckFile()
+        {
+            Assert.Equal(d.UID_PC, TestEnv.Offline().ViewModelOneInstance.ApplicationStatus.PCCode);
+        }
+
+        [Fact]
         public void UpdateCheckRecordsTheServersDateUnlessOfflineOnly()
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);

@@ -173,6 +173,7 @@ namespace Seltefen.Priv
                 ViewModelOne vm = new ViewModelOne(ViewModelOneInstance, links, Rep.GetAllParameterValues(DistributionInUse.CodDistribution).ToList(),
                     Rep.GetAllMeasures().ToList(), Rep.GetAllParameterDistributionMeasures().ToList());
                 vm.FirmManager.FirmwareInUse = fw;
+                vm.ApplicationStatus.PCCode = UID_PC;
                 ViewModelOneInstance = vm;
                 Plist = new Plist();
                 UpdatePidParameterListMonitored();
