@@ -147,7 +147,7 @@ namespace GalneLix
                 // the last child of panelGroup. The cockpit is collapsed while Main is shown.
                 if (StaticInfo.MainWin.Main.Visibility != System.Windows.Visibility.Visible)
                 {
-                    (from x in StaticInfo.MainWin.panelGroup.Children.OfType<DockPanel>() where x.Visibility == Visibility.Visible select x).ToList().ForEach(y => y.Visibility = Visibility.Hidden);
+                    (from x in StaticInfo.MainWin.panelGroup.Children.OfType<DockPanel>() where x.Visibility == Visibility.Visible select x).ToList().ForEach(y => y.Visibility = Visibility.Collapsed);
 
                     DockPanel p = (from x in StaticInfo.MainWin.panelGroup.Children.OfType<DockPanel>() where x.Name == arg select x).FirstOrDefault();
 
@@ -206,7 +206,7 @@ namespace GalneLix
                         {
                             StaticInfo.MainWin.panelGroup.Children.Remove(thiPan);
                             StaticInfo.MainWin.panelGroup.Children.Add(thiPan);
-                            (from x in StaticInfo.MainWin.panelGroup.Children.OfType<DockPanel>() where x.Visibility == Visibility.Visible select x).ToList().ForEach(y => y.Visibility = Visibility.Hidden);
+                            (from x in StaticInfo.MainWin.panelGroup.Children.OfType<DockPanel>() where x.Visibility == Visibility.Visible select x).ToList().ForEach(y => y.Visibility = Visibility.Collapsed);
                             thiPan.Visibility = Visibility.Visible;
 
 
@@ -274,7 +274,7 @@ namespace GalneLix
                             // before the toggle below changes it.
                             Seltefen.Priv.Dispaccio.Instance.PanelToRefresh(arg, StaticInfo.MainWin.Height, StaticInfo.MainWin.Width, !StaticInfo.HideCockpit);
 
-                            (from x in StaticInfo.MainWin.panelGroup.Children.OfType<DockPanel>() where x.Visibility == Visibility.Visible select x).ToList().ForEach(y => y.Visibility = Visibility.Hidden);
+                            (from x in StaticInfo.MainWin.panelGroup.Children.OfType<DockPanel>() where x.Visibility == Visibility.Visible select x).ToList().ForEach(y => y.Visibility = Visibility.Collapsed);
 
                             // The other visible panels are hidden before this one is added, so the
                             // new visible panel is not hidden along with them.
@@ -380,7 +380,7 @@ namespace GalneLix
 
                         // Limits the panel cache. Once there are seven or more DockPanels, the
                         // first Collapsed panel other than WELRANIX and Main is removed. Panels
-                        // this method hides are set to Hidden, not Collapsed.
+                        // this method hides are collapsed, so they take no room beside the shown one.
                         if (StaticInfo.MainWin.panelGroup.Children.OfType<DockPanel>().Count() >= 7)
                         {
                             StaticInfo.MainWin.panelGroup.Children.Remove((from x in StaticInfo.MainWin.panelGroup.Children.OfType<DockPanel>() where x.Visibility == Visibility.Collapsed && x.Name != "WELRANIX" && x.Name != "Main" select x).ToList().First());

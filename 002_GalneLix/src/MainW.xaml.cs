@@ -168,7 +168,7 @@ namespace GalneLix
             Dispaccio.Instance.CommonUseIntance.CreatePath();
             Dispaccio.Instance.CommonUseIntance.CanCloseUpdateMessage = true;
 
-            // The path comes from the distribution, e.g. ThemeName "X" gives "Themes/X.xaml". If
+            // The path comes from the distribution, e.g. ThemeName "Styles" gives "Themes/Styles.xaml". If
             // even the fallback fails, the text colour defaults to black.
             if (!this.LoadUIStyle("Themes/" + Dispaccio.Instance.DistributionInUse.ThemeName + ".xaml"))
                 StaticInfo.DefaultTextColor = System.Windows.Media.Brushes.Black;
@@ -365,6 +365,7 @@ namespace GalneLix
                 Dispaccio.Instance.IsDisposing = true;
 
                 Dispaccio.Instance.MotoreComunicazione?.ComunicationStop(true);
+                Dispaccio.Instance.CommonUseIntance.ExecuteCommand("FUNC=#=DestroySecurityCheckFile");
 
                 //Salva opzioni
                 Dispaccio.Instance.UserProfileSettingsInUse.LastWindowState = (int)WindowState;

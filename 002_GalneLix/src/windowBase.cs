@@ -1,10 +1,12 @@
 /*
  * Base of the program's main window. Avvio starts the program once the window is built: it builds
- * the model of the firmware in use when there is none, binds the window to it, runs the licence
- * check (which opens the start screen, or the licence window) and shows the window only when the
- * check let the program in. ss follows each new model: the window binds to it and everything is
- * refreshed and polled again. Refresh refreshes the controls on screen, RefreshForced every control
- * (hidden screens too); controls inside a screen are left to the screen's own Refresh.
+ * the model of the firmware in use when there is none, binds the window to it, drops a security-check
+ * file that is not this PC's, runs the licence check (which opens the start screen, or the licence
+ * window) and, only when the check let the program in, writes the security-check file with this PC's
+ * code and shows the window (the close path deletes the file). ss follows each new model: the
+ * window binds to it and everything is refreshed and polled again. Refresh refreshes the controls
+ * on screen, RefreshForced every control (hidden screens too); controls inside a screen are left to
+ * the screen's own Refresh.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -22,9 +24,13 @@ namespace GalneLix
                 Dispaccio.Instance.Init();
             DataContext = Dispaccio.Instance.ViewModelOneInstance;
 
+            Dispaccio.Instance.CommonUseIntance.ExecuteCommand("FUNC=#=VerifySecurityCheckFile");
             Dispaccio.Instance.CommonUseIntance.ExecuteCommand("FUNC=#=VerifyLicense");
             if (Dispaccio.Instance.HasValidLicense || Dispaccio.Instance.DistributionInUse.HasLicenselessLevel)
+            {
+                Dispaccio.Instance.CommonUseIntance.ExecuteCommand("FUNC=#=CreateSecurityCheckFile");
                 Show();
+            }
         }
 
         /// <summary>Runs on the UI thread after Dispaccio has built a new model of the unit.</summary>
