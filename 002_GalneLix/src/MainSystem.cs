@@ -13,17 +13,10 @@ namespace GalneLix
         /// <summary>Raised by NotifyPropertyChanged; WPF refreshes bindings to static properties on it.</summary>
         public static event EventHandler<PropertyChangedEventArgs> StaticPropertyChanged;
 
-        /// <summary>The values of enum T with their names, in value order; a value with two names appears once.</summary>
+        /// <summary>The values of enum T with their names, as the library's Shared gives them.</summary>
         public static Dictionary<int, string> GetEnumAsDictionary<T>()
         {
-            Dictionary<int, string> d = new Dictionary<int, string>();
-            foreach (object v in Enum.GetValues(typeof(T)))
-            {
-                int key = Convert.ToInt32(v);
-                if (!d.ContainsKey(key))
-                    d.Add(key, Enum.GetName(typeof(T), v));
-            }
-            return d;
+            return new Seltefen.Common.Shared().GetEnumAsDictionary<T>();
         }
 
         public static void NotifyPropertyChanged(string propertyName)

@@ -1,10 +1,7 @@
 /*
- * Namespaces that given files import without using any type from them (gaps.md, "Namespaces
- * required only by using directives"). Declaring them lets those using directives compile; no
- * type is added to them.
+ * Namespaces of the program's own libraries that its files import without using any type from
+ * them. Declaring them lets those using directives compile; no type is added to them.
  */
-namespace LiveCharts.Defaults { }
-namespace LiveCharts.Wpf.Points { }
 namespace Seltefen.D { }
 namespace Seltefen.DTC { }
 namespace Seltefen.IoInterface.UsbInterface { }
