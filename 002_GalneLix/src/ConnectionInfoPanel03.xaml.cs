@@ -78,7 +78,7 @@ namespace GalneLix
                         }
                     }
 
-                    if(Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.SwWorkingMode == Seltefen.EnumWorkingMode.On_Disconnect)
+                    if(Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.SwWorkingMode == Seltefen.EnumWorkingMode.On_Disconnect || Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.SwWorkingMode == Seltefen.EnumWorkingMode.OFF_LINE)
                     {
                         // With FirmwareMissed set, the label is left blank instead of showing the
                         // disconnect text.
@@ -216,7 +216,8 @@ namespace GalneLix
             OnlyPolling = false;
 
             // Outside On_Connecting the button clears portOnPolling and starts a new search;
-            // during On_Connecting it stops the communication and marks the search as stopped.
+            // during On_Connecting it marks the search as stopped, so that no other port is tried,
+            // and stops the communication, which ends the connection in progress.
             if (Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.SwWorkingMode != Seltefen.EnumWorkingMode.On_Connecting)
             {
                 this.portOnPolling = string.Empty;
@@ -224,13 +225,13 @@ namespace GalneLix
             }
             else
             {
+                this._stopSearchCom = true;
+
                 if (Dispaccio.Instance.MotoreComunicazione != null)
                 {
                     Dispaccio.Instance.MotoreComunicazione.ComunicationStop(true);
                     this.lblStatus.lblTitle.Text = Dispaccio.Instance.GetTranslation("txt_001");
                 }
-
-                this._stopSearchCom = true;
             }
         }
 

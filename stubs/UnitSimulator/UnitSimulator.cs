@@ -45,6 +45,7 @@ namespace UnitSimulator
         private byte[] image;
         private TcpListener listener;
         private Thread thread;
+        private readonly List<TcpClient> clients = new List<TcpClient>();
 
         /// <summary>Answers nothing, as a unit switched off.</summary>
         public bool Silent { get; set; }
@@ -128,9 +129,12 @@ namespace UnitSimulator
         /// <summary>The port it listens on (useful when started on port 0).</summary>
         public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
 
+        /// <summary>Stops listening and drops the links, as a unit switched off or unplugged.</summary>
         public void Stop()
         {
             listener.Stop();
+            lock (clients)
+                clients.ForEach(x => x.Close());
         }
 
         private void Serve()
@@ -150,17 +154,18 @@ namespace UnitSimulator
                 {
                     return;
                 }
+                lock (clients)
+                    clients.Add(client);
                 new Thread(() => Talk(client)) { IsBackground = true }.Start();
             }
         }
 
         private void Talk(TcpClient client)
         {
-            using (client)
-            using (NetworkStream s = client.GetStream())
+            try
             {
-                try
-                {
+                using (client)
+                using (NetworkStream s = client.GetStream())
                     while (true)
                     {
                         byte[] request = ReadFrame(s);
@@ -175,11 +180,10 @@ namespace UnitSimulator
                         s.Write(reply, 0, reply.Length);
                         Answered++;
                     }
-                }
-                catch (IOException)
-                {
-                    // The engine closed the link.
-                }
+            }
+            catch (Exception e) when (e is IOException || e is InvalidOperationException)
+            {
+                // The engine closed the link, or Stop dropped it.
             }
         }
 
@@ -282,7 +286,7 @@ namespace UnitSimulator
         {
             Simulator sim = new Simulator(args.Length > 1 ? args[1] : null, args.Length > 2 ? args[2] : null);
             sim.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
-            Console.WriteLine("Simulated unit on tcp://127.0.0.1:" + sim.Port + " (Ctrl+C stops it)");
+            Console.WriteLine("Simulated unit on tcp://127.0.0.1:" + sim.Port + " (as the unit) and sim://127.0.0.1:" + sim.Port + " (as the simulator); Ctrl+C stops it");
             Thread.Sleep(Timeout.Infinite);
         }
     }

@@ -18,12 +18,17 @@ namespace Seltefen.Tests
 
             Assert.True(engine.Connetti(Port));
 
-            Assert.Equal(EnumWorkingMode.WEBRESPONSE, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+            Assert.Equal(EnumWorkingMode.ONLINE, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+            Assert.Equal(1, d.ViewModelOneInstance.ApplicationStatus.ConnectionStatusToStyle);
             Assert.Same(d.FirmwarerList[0], d.ViewModelOneInstance.FirmManager.FirmwareInUse);
             Assert.Equal("01.05", d.ViewModelOneInstance.FirmManager.FirmwareReadVersion);
             Assert.Equal("STD4CIL", d.ViewModelOneInstance.FirmManager.MaskRead.MaskTextRead);
             Assert.Equal((byte)3, d.ViewModelOneInstance.STATO_COM.Value);
             Assert.Equal(Port, d.UserProfileSettingsInUse.LastComPort);
+            Assert.Contains(" RX 4101", System.IO.File.ReadAllText(d.Folders.FileLog));
+
+            Assert.True(engine.Connetti(Port.Replace("tcp://", "sim://")));
+            Assert.Equal(EnumWorkingMode.WEBRESPONSE, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
         }
 
         [Fact]
@@ -71,13 +76,66 @@ namespace Seltefen.Tests
         {
             sim.CorruptChecksum = true;
             Assert.False(engine.Connetti(Port));
-            Assert.Equal(EnumWorkingMode.NotWorking, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+            Assert.Equal(EnumWorkingMode.OFF_LINE, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
             Assert.False(engine.PortOpen());
 
             sim.CorruptChecksum = false;
             Assert.True(engine.Connetti(Port));
             sim.Silent = true;
-            Assert.True(TestEnv.Eventually(() => d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode == EnumWorkingMode.NotWorking));
+            Assert.True(TestEnv.Eventually(() => d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode == EnumWorkingMode.OFF_LINE));
+            Assert.False(engine.PortOpen());
+        }
+
+        [Fact]
+        public void LostLinkEndsDisconnectedWithTheReasonAndTheProgramGoesOn()
+        {
+            Assert.True(engine.Connetti(Port));
+
+            sim.Stop();
+
+            Assert.True(TestEnv.Eventually(() => !engine.PortOpen()));
+            Assert.Equal(EnumWorkingMode.OFF_LINE, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+            Assert.Equal(d.GetTranslation("txt_004"), d.ViewModelOneInstance.ApplicationStatus.ConnectionStatusString);
+        }
+
+        [Fact]
+        public void NoUnitGivesTheOfflineMode()
+        {
+            sim.Stop();
+
+            Assert.False(engine.Connetti(Port));
+            Assert.Equal(EnumWorkingMode.OFF_LINE, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+        }
+
+        [Fact]
+        public void TwoQuickWritesToOneMessageBothReachTheUnitAndLiveValuesAreNotPushedBack()
+        {
+            Assert.True(engine.Connetti(Port));
+            sim.SetValue("OBD_NUM_ECU", 2);
+
+            d.ViewModelOneInstance.GetParametroByName("OBD_OBIETTIVO").UpdateValue(40);
+            d.ViewModelOneInstance.GetParametroByName("OBD_MASK").UpdateValue(1);
+
+            Assert.True(TestEnv.Eventually(() => engine.OperationsToDo.Count == 0));
+            Assert.Equal(40, Convert.ToInt32(sim.GetValue("OBD_OBIETTIVO")));
+            Assert.Equal(1, Convert.ToInt32(sim.GetValue("OBD_MASK")));
+            Assert.Equal(2, Convert.ToInt32(sim.GetValue("OBD_NUM_ECU")));
+        }
+
+        [Fact]
+        public void StopDuringAConnectionEndsIt()
+        {
+            sim.Delay = 20;
+            bool connected = true;
+            Thread t = new Thread(() => connected = engine.Connetti(Port));
+            t.Start();
+            Assert.True(TestEnv.Eventually(() => sim.Answered > 3));
+
+            engine.ComunicationStop(true);
+
+            Assert.True(t.Join(10000));
+            Assert.False(connected);
+            Assert.Equal(EnumWorkingMode.OFF_LINE, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
             Assert.False(engine.PortOpen());
         }
 
@@ -87,12 +145,11 @@ namespace Seltefen.Tests
             Assert.True(engine.Connetti(Port));
 
             engine.ComunicationStop(true);
-            engine.PortClose();
 
-            Assert.Equal(EnumWorkingMode.NotWorking, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+            Assert.Equal(EnumWorkingMode.OFF_LINE, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
             Assert.False(engine.PortOpen());
             d.Plist.Add("STATO_COM", 2);
-            d.Plist.Execute();
+            d.Plist.Execute(false, false, true);
             Assert.Equal((byte)2, d.ViewModelOneInstance.STATO_COM.Value);
         }
     

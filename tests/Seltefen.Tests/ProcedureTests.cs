@@ -272,7 +272,7 @@ namespace Seltefen.Tests
             Assert.StartsWith(fw.CodFirmware, fm.FirmwareReadCode);
             Assert.Same(fw, fm.FirmwareInUse);
             Assert.False(fm.FirmwareMissed);
-            Assert.Equal(EnumWorkingMode.WEBRESPONSE, Status.SwWorkingMode);
+            Assert.Equal(EnumWorkingMode.ONLINE, Status.SwWorkingMode);
             Assert.Equal(6, ui.ProgressMax);
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, ui.Progress);
             Assert.Equal(100m, fm.PBValue);

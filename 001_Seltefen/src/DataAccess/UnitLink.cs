@@ -1,7 +1,7 @@
 /*
  * The byte link to the unit: a serial or USB port by name ("COM3", "/dev/ttyUSB0"), a Bluetooth
  * device by address ("00:11:22:33:44:55", paired with the distribution's key), or the simulated
- * unit by "tcp://host:port".
+ * unit by "tcp://host:port" (reached as the unit) or "sim://host:port" (reached as the simulator).
  */
 using System;
 using System.IO;
@@ -21,10 +21,14 @@ namespace Seltefen.DataAccess
         private BluetoothClient bt;
         private Stream stream;
 
-        public const string SimulatorScheme = "tcp://";
+        /// <summary>A unit reached over TCP, as the simulated unit is: the program works on it as on the unit.</summary>
+        public const string NetworkScheme = "tcp://";
+        /// <summary>The simulated unit reached as the simulator (working mode WEBRESPONSE).</summary>
+        public const string SimulatorScheme = "sim://";
 
         public string PortName { get; private set; }
         public bool IsSimulator => PortName?.StartsWith(SimulatorScheme, StringComparison.OrdinalIgnoreCase) == true;
+        private bool IsNetwork => IsSimulator || PortName?.StartsWith(NetworkScheme, StringComparison.OrdinalIgnoreCase) == true;
         public bool IsOpen => stream != null;
 
         public static bool IsBluetoothAddress(string port)
@@ -37,7 +41,7 @@ namespace Seltefen.DataAccess
         {
             Close();
             PortName = port;
-            if (IsSimulator)
+            if (IsNetwork)
             {
                 Uri uri = new Uri(port);
                 tcp = new TcpClient();

@@ -6,7 +6,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using Seltefen.Common;
 using Seltefen.DataAccess;
@@ -72,7 +74,11 @@ namespace Seltefen.Priv
             return (EnumErrEsitoCmd)reply[Frame.Header];
         }
 
-        /// <summary>Sends msgToSend and reads the reply into msgReceived, retrying within the superset's limits.</summary>
+        /// <summary>
+        /// Sends msgToSend and reads the reply into msgReceived, retrying within the superset's limits;
+        /// each frame sent and received goes into the log (rxtx.txt). A link that fails (a unit gone,
+        /// a USB adapter unplugged) gives NOT_OPEN.
+        /// </summary>
         protected EnumErrCom SendAndRecieveMessage()
         {
             if (!Link.IsOpen)
@@ -83,9 +89,18 @@ namespace Seltefen.Priv
                 EnumErrCom ret;
                 lock (LinkLock)
                 {
-                    Link.Discard();
-                    Link.Write(msgToSend);
-                    ret = ReadReply();
+                    try
+                    {
+                        Link.Discard();
+                        Link.Write(msgToSend);
+                        Dispaccio.Instance.WriteErr(SELTEFENConvert.ByteArrayToSingleLineString(msgToSend), "TX");
+                        ret = ReadReply();
+                    }
+                    catch (Exception e) when (e is IOException || e is InvalidOperationException || e is SocketException)
+                    {
+                        Dispaccio.Instance.WriteErr("Link: " + e.Message);
+                        return EnumErrCom.NOT_OPEN;
+                    }
                     Thread.Sleep(T(Superset?.tUendTx, 5));
                 }
                 if (ret == EnumErrCom.OK || ret == EnumErrCom.NOT_OPEN)
@@ -113,6 +128,7 @@ namespace Seltefen.Priv
                 f.Add((byte)b);
             }
             msgReceived = f.ToArray();
+            Dispaccio.Instance.WriteErr(SELTEFENConvert.ByteArrayToSingleLineString(msgReceived), "RX");
             if (!SELTEFENConvert.CheckCheckSum(msgReceived))
                 return EnumErrCom.CHECKSUM;
             if (msgReceived[1] != Frame.ToPc || msgReceived.Length < Frame.Header + 2 || msgReceived[3] != msgToSend[3])

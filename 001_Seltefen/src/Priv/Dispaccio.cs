@@ -257,13 +257,13 @@ namespace Seltefen.Priv
             Folders.CreatePath();
         }
 
-        /// <summary>Appends a time-stamped line to the log.</summary>
-        public void WriteErr(string text)
+        /// <summary>Appends a time-stamped line to the log, marked with its kind (ERR, or TX and RX for the frames of the link).</summary>
+        public void WriteErr(string text, string kind = "ERR")
         {
             lock (errLock)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(Folders.FileLog));
-                File.AppendAllText(Folders.FileLog, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " ERR " + text + Environment.NewLine);
+                File.AppendAllText(Folders.FileLog, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + kind + " " + text + Environment.NewLine);
             }
         }
 

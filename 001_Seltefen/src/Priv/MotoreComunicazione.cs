@@ -34,6 +34,10 @@ namespace Seltefen.Priv
         private Thread worker;
         private volatile bool running;
         private volatile bool polling;
+        /// <summary>A stop with the search ends the Connetti in progress.</summary>
+        private volatile bool stopConnection;
+        /// <summary>Held to go online or to stop, so that a stop never leaves a connection that goes on.</summary>
+        private readonly object stateLock = new object();
         private int cycle;
 
         public MotoreComunicazione()
@@ -63,7 +67,7 @@ namespace Seltefen.Priv
 
         #region port
 
-        /// <summary>Opens a serial port by name, a Bluetooth unit by address, or the simulated unit by tcp://host:port.</summary>
+        /// <summary>Opens a serial port by name, a Bluetooth unit by address, or the simulated unit by tcp://host:port (or sim://host:port as the simulator).</summary>
         public EnumErrCom ApriPorta(string port)
         {
             try
@@ -101,13 +105,15 @@ namespace Seltefen.Priv
 
         /// <summary>
         /// Connects to the unit on port: reads its version, resolves firmware and mask, builds the
-        /// model, reads every message and goes online with polling. False when the unit does not
-        /// answer or its firmware is not in the lists (FirmwareMissed).
+        /// model, reads every message and goes online with polling (WEBRESPONSE when the port is
+        /// the simulator's address). False when the unit does not answer, when ComunicationStop(true)
+        /// ends it, or when its firmware is not in the lists (FirmwareMissed).
         /// </summary>
         public bool Connetti(string port)
         {
             Dispaccio d = Dispaccio.Instance;
             ComunicationStop(false);
+            stopConnection = false;
             if (d.ViewModelOneInstance == null)
                 d.Init();
             SetMode(EnumWorkingMode.InConnection);
@@ -115,7 +121,7 @@ namespace Seltefen.Priv
 
             Message vers = d.Rep.GetMessageByID(enumCommandName.CMD_READ_VERS.ToString());
             Superset = d.Rep.GetAllSupersets().FirstOrDefault(x => x.IDSuperset == (vers.IDSuperset ?? 1));
-            if (ApriPorta(port) != EnumErrCom.OK)
+            if (ApriPorta(port) != EnumErrCom.OK || stopConnection)
                 return Disconnected(d.GetTranslation("txt_004"));
             if (Exchange(CreateMessageToSend(vers, false), out byte[] reply) != EnumErrCom.OK)
                 return Disconnected(d.GetTranslation("txt_004"));
@@ -149,11 +155,16 @@ namespace Seltefen.Priv
             if (ReadMaps() != EnumErrCom.OK)
                 return Disconnected(d.GetTranslation("txt_004"));
 
+            lock (stateLock)
+            {
+                if (stopConnection)
+                    return Disconnected(d.GetTranslation("txt_004"));
+                SetMode(Link.IsSimulator ? EnumWorkingMode.WEBRESPONSE : EnumWorkingMode.Online);
+                StartWorker();
+            }
             d.UserProfileSettingsInUse.LastComPort = port;
             d.UserProfileSettingsInUse.Save();
-            SetMode(Link.IsSimulator ? EnumWorkingMode.WEBRESPONSE : EnumWorkingMode.Online);
             Status.ConnectionStatusString = mk.ECUName + " " + fm.FirmwareReadVerAndDate;
-            StartWorker();
             return true;
         }
 
@@ -169,28 +180,40 @@ namespace Seltefen.Priv
                        .OrderBy(x => x.CodFirmware.Substring(0, 4)).LastOrDefault();
         }
 
+        /// <summary>The link ends: the program goes on working on the model with no unit (OFF_LINE), with the reason.</summary>
         private bool Disconnected(string why)
         {
             running = false;
             PortClose();
-            SetMode(EnumWorkingMode.NotWorking);
+            SetMode(EnumWorkingMode.OFF_LINE);
             if (Status != null)
                 Status.ConnectionStatusString = why;
             return false;
         }
 
-        /// <summary>Stops polling and the worker, and leaves the connected state; withSearch also ends the port search.</summary>
+        /// <summary>
+        /// Stops polling and the worker, and leaves the connected state. withSearch also ends the
+        /// connection in progress and closes the port: the program works on the model with no unit (OFF_LINE).
+        /// </summary>
         public void ComunicationStop(bool withSearch)
         {
-            running = false;
-            polling = false;
-            if (worker != null && worker != Thread.CurrentThread)
-                worker.Join(2000);
-            worker = null;
+            Thread w;
+            lock (stateLock)
+            {
+                stopConnection |= withSearch;
+                running = false;
+                polling = false;
+                w = worker;
+                worker = null;
+            }
+            if (w != null && w != Thread.CurrentThread)
+                w.Join(2000);
             lock (OperationsToDo)
                 OperationsToDo.Clear();
+            if (withSearch)
+                PortClose();
             if (Status != null && Status.SwWorkingMode != EnumWorkingMode.DEMO && Status.SwWorkingMode != EnumWorkingMode.Offline)
-                SetMode(EnumWorkingMode.NotWorking);
+                SetMode(withSearch ? EnumWorkingMode.OFF_LINE : EnumWorkingMode.NotWorking);
         }
 
         public void Dispose()
@@ -245,12 +268,25 @@ namespace Seltefen.Priv
             }
         }
 
-        /// <summary>Reads a message from the unit into its LastRead.</summary>
+        /// <summary>Reads a message from the unit into its LastRead, holding the link until the data is stored.</summary>
+        private EnumErrCom Fetch(Message m)
+        {
+            lock (LinkLock)
+            {
+                EnumErrCom ret = Exchange(CreateMessageToSend(m, false), out byte[] reply);
+                if (ret == EnumErrCom.OK && Esito(reply) == EnumErrEsitoCmd.ESITO_OK)
+                    Store(m, GetCampoData(reply));
+                return ret;
+            }
+        }
+
+        /// <summary>Reads a message from the unit into its LastRead; its parameters notify.</summary>
         private EnumErrCom ReadMessage(Message m)
         {
-            EnumErrCom ret = Exchange(CreateMessageToSend(m, false), out byte[] reply);
-            if (ret == EnumErrCom.OK && Esito(reply) == EnumErrEsitoCmd.ESITO_OK)
-                Store(m, GetCampoData(reply));
+            byte[] before = m.LastRead;
+            EnumErrCom ret = Fetch(m);
+            if (m.LastRead != before)
+                Dispaccio.Instance.MessageUpdated(m);
             lock (lastRead)
                 lastRead[m] = DateTime.UtcNow;
             return ret;
@@ -261,25 +297,39 @@ namespace Seltefen.Priv
             byte[] buf = new byte[Math.Max(m.LastRead.Length, data.Length)];
             Array.Copy(data, buf, data.Length);
             m.LastRead = buf;
-            Dispaccio.Instance.MessageUpdated(m);
         }
 
-        /// <summary>Writes data as the message's block; the unit's acknowledgement makes it the message's data.</summary>
-        private EnumErrCom Write(Message m, byte[] data)
+        /// <summary>
+        /// Writes values of parameters of one message. Holding the link, the message is read from the
+        /// unit, the values go into its data and the block goes back, so that a write changes only
+        /// those values; the unit's acknowledgement makes it the message's data.
+        /// </summary>
+        private EnumErrCom Write(Message m, IEnumerable<KeyValuePair<MessageParameter, object>> values)
         {
-            EnumErrCom ret = Exchange(CreateMessageToSend(m, true, data), out byte[] reply);
-            if (ret == EnumErrCom.OK && Esito(reply) == EnumErrEsitoCmd.ESITO_OK)
-                Store(m, data);
+            EnumErrCom ret;
+            lock (LinkLock)
+            {
+                ret = m.CommandRead != null ? Fetch(m) : EnumErrCom.OK;
+                byte[] data = (byte[])m.LastRead.Clone();
+                foreach (KeyValuePair<MessageParameter, object> v in values)
+                    v.Key.Encode(data, v.Value);
+                byte[] reply = null;
+                if (ret == EnumErrCom.OK)
+                    ret = Exchange(CreateMessageToSend(m, true, data), out reply);
+                if (ret == EnumErrCom.OK && Esito(reply) == EnumErrEsitoCmd.ESITO_OK)
+                    Store(m, data);
+            }
+            Dispaccio.Instance.MessageUpdated(m);
             return ret;
         }
 
-        /// <summary>Writes a message's block now (wait) or through the queue.</summary>
-        public void WriteMessage(Message m, byte[] data, bool wait)
+        /// <summary>Writes values of parameters of one message now (wait) or through the queue.</summary>
+        public void WriteMessage(Message m, List<KeyValuePair<MessageParameter, object>> values, bool wait)
         {
             if (wait)
-                Check(Write(m, data));
+                Check(Write(m, values));
             else
-                Enqueue(new Operation(Operation.OpTypeEnum.UpdateMessage, m, data));
+                Enqueue(new Operation(Operation.OpTypeEnum.UpdateMessage, m, values));
         }
 
         /// <summary>Queues a read of a message; wait reads it now.</summary>
@@ -315,7 +365,10 @@ namespace Seltefen.Priv
                 return EnumErrEsitoCmd.ERR_COM;
             EnumErrEsitoCmd esito = Esito(reply);
             if (read && esito == EnumErrEsitoCmd.ESITO_OK)
+            {
                 Store(m, GetCampoData(reply));
+                d.MessageUpdated(m);
+            }
             return esito;
         }
 
@@ -377,12 +430,10 @@ namespace Seltefen.Priv
             switch (op.OpType)
             {
                 case Operation.OpTypeEnum.UpdateMessage:
-                    return op.Param1 is byte[] data ? Write((Message)op.Obj, data) : ReadMessage((Message)op.Obj);
+                    return op.Param1 is List<KeyValuePair<MessageParameter, object>> values ? Write((Message)op.Obj, values) : ReadMessage((Message)op.Obj);
                 case Operation.OpTypeEnum.UpdateParameter:
                     MessageParameter mp = (MessageParameter)op.Obj;
-                    byte[] buf = (byte[])mp.Message.LastRead.Clone();
-                    mp.Encode(buf, op.Param1);
-                    return Write(mp.Message, buf);
+                    return Write(mp.Message, new[] { new KeyValuePair<MessageParameter, object>(mp, op.Param1) });
                 case Operation.OpTypeEnum.ReadMapAndAxis: case Operation.OpTypeEnum.ReadMap: case Operation.OpTypeEnum.WriteMap: case Operation.OpTypeEnum.RestoreMapAndAxis: case Operation.OpTypeEnum.RestoreAxis: case Operation.OpTypeEnum.WriteAxis: case Operation.OpTypeEnum.EraseMap:
                     return RunMap(op);
                 default:

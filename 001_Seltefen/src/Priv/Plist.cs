@@ -1,8 +1,9 @@
 /*
  * Batch of parameter writes: Add collects name = value pairs, Execute writes them. The values are
- * encoded into a copy of their message's data; each changed message then goes to the unit through
- * the communication engine when one is connected, or else replaces the message's data, and its
- * parameters notify the change. The batch is then cleared.
+ * encoded into a copy of their message's data to find the messages they change; the values of each
+ * changed message then go to the unit through the communication engine when one is connected, or
+ * else the copy replaces the message's data, and its parameters notify the change. The batch is
+ * then cleared.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -57,7 +58,7 @@ namespace Seltefen.Priv
                 MotoreComunicazione engine = Dispaccio.Instance.MotoreComunicazione;
                 if (engine != null && engine.IsConnected)
                 {
-                    engine.WriteMessage(g.Key, data, waitForCompletion);
+                    engine.WriteMessage(g.Key, g.ToList(), waitForCompletion);
                 }
                 else
                 {
