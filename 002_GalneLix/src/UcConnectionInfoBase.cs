@@ -70,6 +70,8 @@ namespace GalneLix
             HidePB1();
             if (connected)
                 SetActiveConnectionInfo();
+            else
+                Dispaccio.Instance.MotoreComunicazione.ComunicationStop(true);
             _stopSearchCom = true;
         }
 
