@@ -49,14 +49,15 @@ namespace Seltefen
 
     public enum EnumMapType
     {
-        NA = -1,
+        // The values are Map.Type numbers: NA is the fuel map (0).
+        NA = 0,
         _1_Adapt_Cond = 1,
         _2_Min_Adapt_Cond = 2,
         _3_Cond_Cost = 3,
         _4_Adapt_Retta = 4,
         _5_Adapt_Cond_OBD = 5, ADAPTIVITA_OBD_MAP = 5,
         _6_Min_Adapt_Cond_OBD = 6,
-        // Map.Type numbers: 0 fuel map, 7 line, 8 and 9 the line's petrol and gas samples, 11 its pivots.
+        // 7 line, 8 and 9 the line's petrol and gas samples, 11 its pivots.
         LINE_2 = 10,
         fuelsContribution = 12
     }

@@ -43,16 +43,14 @@ namespace Seltefen
         }
 
         /// <summary>
-        /// The index held by a current-cell parameter, kept inside 0..length-1; 0 when the
-        /// parameter is missing.
+        /// The point of the map's axis (x: columns, else rows) where the engine runs now, from the
+        /// axis's current-cell parameter; 0 when the parameter is missing.
         /// </summary>
-        internal static int Pointer(string parameterName, int length)
+        internal static int Pointer(Map m, bool x)
         {
-            Parametro p = string.IsNullOrEmpty(parameterName) ? null : Dispaccio.Instance.ViewModelOneInstance.GetParametroByName(parameterName);
-            int index = SELTEFENConvert.ToInt32(p?.Value);
-            if (index > length - 1)
-                index = length - 1;
-            return index < 0 ? 0 : index;
+            string name = x ? m.ParaNameCurrValueX : m.ParaNameCurrValueY;
+            Parametro p = string.IsNullOrEmpty(name) ? null : Dispaccio.Instance.ViewModelOneInstance.GetParametroByName(name);
+            return p == null ? 0 : System.Math.Max(0, m.AxisIndexOf(x, p.ValueDouble));
         }
 
         /// <summary>How many of the two adaptive maps (petrol and gas) the unit has enabled: 0, 1 or 2.</summary>
@@ -181,7 +179,7 @@ namespace Seltefen
         protected override void Calculate()
         {
             Map m = AdatMaps.Find(EnumMapType.ADAPTIVITA_OBD_MAP);
-            ValueInternal = m == null ? 0 : AdatMaps.Pointer(m.ParaNameCurrValueX, m.xAxisLength);
+            ValueInternal = m == null ? 0 : AdatMaps.Pointer(m, true);
         }
     }
 
@@ -202,7 +200,7 @@ namespace Seltefen
         protected override void Calculate()
         {
             Map m = AdatMaps.Find(EnumMapType.ADAPTIVITA_OBD_MAP);
-            ValueInternal = m == null ? 0 : AdatMaps.Pointer(m.ParaNameCurrValueY, m.yAxisLength);
+            ValueInternal = m == null ? 0 : AdatMaps.Pointer(m, false);
         }
     }
 
@@ -226,8 +224,8 @@ namespace Seltefen
             double value = 0;
             if (cells != null)
             {
-                int row = AdatMaps.Pointer(m.ParaNameCurrValueY, cells.Rows.Count);
-                int column = AdatMaps.Pointer(m.ParaNameCurrValueX, cells.Columns.Count - 1) + 1;
+                int row = AdatMaps.Pointer(m, false);
+                int column = AdatMaps.Pointer(m, true) + 1;
                 if (row < cells.Rows.Count && column < cells.Columns.Count)
                     value = SELTEFENConvert.ToDouble(cells.Rows[row][column]);
             }

@@ -6,6 +6,7 @@
  */
 using System.Collections.Generic;
 using System.Linq;
+using Seltefen.Common;
 using Seltefen.Priv;
 
 namespace Seltefen
@@ -38,8 +39,9 @@ namespace Seltefen
     }
 
     /// <summary>
-    /// Running mean of the gas pressure PRES_GAS over its last readings; FUNC CompRecalcPressEasy
-    /// copies it into RTTabCompGasCentra_EX.
+    /// Running mean of the gas pressure PRES_GAS over its last readings, each reading counting
+    /// whether the pressure changed or not; FUNC CompRecalcPressEasy copies it into
+    /// RTTabCompGasCentra_EX.
     /// </summary>
     public class ParametroEx_RTTabCompGas_Mean_EX : ParametroEx
     {
@@ -51,36 +53,36 @@ namespace Seltefen
         {
             ParaNameList.Add("PRES_GAS");
             Init();
+            Models.MessageParameter pressure = Dispaccio.Instance.GetMessageParameter("PRES_GAS");
+            if (pressure != null)
+                pressure.Read += (s, e) => Take(SELTEFENConvert.ToDouble(pressure.Value));
+        }
+
+        private void Take(double reading)
+        {
+            lock (last)
+            {
+                last.Enqueue(reading);
+                while (last.Count > Readings)
+                    last.Dequeue();
+            }
+            ForceUPropertyChangedEvent();
         }
 
         protected override void Calculate()
         {
-            Parametro pressure = Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("PRES_GAS");
             lock (last)
-            {
-                if (pressure != null)
-                {
-                    last.Enqueue(pressure.ValueDouble);
-                    while (last.Count > Readings)
-                        last.Dequeue();
-                }
                 ValueInternal = last.Count == 0 ? 0d : System.Math.Round(last.Average(), 2);
-            }
         }
     }
 
     /// <summary>
-    /// Centre of the gas pressure compensation table, kept in the unit as TAB_CPRE; setting Value
-    /// writes it there (offline the program then puts 44 in TAB_CPRE itself).
+    /// Centre of the gas pressure compensation table, in the unit of the pressures: the value the
+    /// program last gave it (FUNC CompRecalcPressEasy gives it the mean pressure), which
+    /// Shared.RecalcPressure uses.
     /// </summary>
     public class ParametroEx_RTTabCompGasCentra_EX : ParametroEx
     {
-        // Plainest reading: the centre is TAB_CPRE, the value the program itself sets offline right after.
-        public ParametroEx_RTTabCompGasCentra_EX()
-        {
-            ParaNameList.Add("TAB_CPRE");
-            Init();
-        }
     }
 
     /// <summary>

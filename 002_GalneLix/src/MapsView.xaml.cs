@@ -30,6 +30,9 @@ namespace GalneLix
         /// <summary>Parameters of the operating point: X on the column axis, Y on the row axis.</summary>
         private Parametro curX, curY;
 
+        /// <summary>The map shown.</summary>
+        private Map shown;
+
         public MapsView()
         {
             InitializeComponent();
@@ -58,6 +61,7 @@ namespace GalneLix
         public void Refresh()
         {
             Map map = Dispaccio.Instance.ViewModelOneInstance?.GetMapsDataByName(MapName)?.Map;
+            shown = map;
             grid1.ItemsSource = map?.dataToUse?.DefaultView;
 
             if (curX != null)
@@ -156,11 +160,10 @@ namespace GalneLix
         /// <summary>Frames the cell whose axis values are nearest the operating point.</summary>
         private void PlaceCurValBox()
         {
-            if (!(grid1.ItemsSource is DataView view) || curX == null || curY == null)
+            if (shown == null || curX == null || curY == null)
                 return;
-            DataTable t = view.Table;
-            int column = 1 + Nearest(t.Columns.Cast<DataColumn>().Skip(1).Select(c => SELTEFENConvert.ToDouble(c.ColumnName)), curX.ValueDouble);
-            int row = Nearest(t.Rows.Cast<DataRow>().Select(r => SELTEFENConvert.ToDouble(r[0])), curY.ValueDouble);
+            int column = 1 + shown.AxisIndexOf(true, curX.ValueDouble);
+            int row = shown.AxisIndexOf(false, curY.ValueDouble);
             DataGridCell cell = row < 0 ? null : Cell(grid1, row, column);
             if (cell == null)
                 return;
@@ -168,13 +171,6 @@ namespace GalneLix
             curValBox.Margin = new Thickness(p.X, p.Y, 0, 0);
             curValBox.Width = cell.ActualWidth;
             curValBox.Height = cell.ActualHeight;
-        }
-
-        /// <summary>Index of the axis value nearest v (-1 for an empty axis).</summary>
-        private static int Nearest(IEnumerable<double> axis, double v)
-        {
-            List<double> a = axis.ToList();
-            return a.Count == 0 ? -1 : a.IndexOf(a.OrderBy(x => Math.Abs(x - v)).First());
         }
 
         private void CurrentValue_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -189,6 +185,13 @@ namespace GalneLix
                 .Where(c => c.Column.DisplayIndex > 0)
                 .Select(c => (grid1.Items.IndexOf(c.Item), c.Column.DisplayIndex))
                 .ToList();
+        }
+
+        /// <summary>A column is headed by its point of the axis (the caption of the map's column).</summary>
+        private void grid1_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
+        {
+            if (grid1.ItemsSource is DataView view)
+                e.Column.Header = view.Table.Columns[e.PropertyName].Caption;
         }
 
         private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

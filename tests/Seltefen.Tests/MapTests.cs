@@ -31,6 +31,7 @@ namespace Seltefen.Tests
         {
             Assert.True(engine.Connetti(Port));
             MapsData map = Vm.GetMapsDataByName("Carburation");
+            DataTable shown = map.Map.dataToUse;
             Vm.ApplicationStatus.CurrentMapModificationMode = 2;
             Vm.ApplicationStatus.CurrentMapModificationValue = "5";
 
@@ -46,10 +47,12 @@ namespace Seltefen.Tests
             Assert.Equal(-1, Cell(map, 1, 1));
             map.Undo();
             Assert.True(TestEnv.Eventually(() => sim.GetMapData("MAP_CARB")[16] == 0));
+            Assert.Equal(0, (int)shown.Rows[1][1]);
 
             sim.SetMapData("MAP_CARB", new byte[] { 7 });
             map.ReadMap();
-            Assert.True(TestEnv.Eventually(() => Cell(map, 0, 1) == 7));
+            Assert.True(TestEnv.Eventually(() => (int)shown.Rows[0][1] == 7));
+            Assert.Same(shown, map.Map.dataToUse);
 
             sim.SetMapData("MAP_ADAT_BENZ", new byte[] { 9 });
             Vm.AdaptMapBenz.ActivateByRequest(true);
@@ -221,11 +224,59 @@ namespace Seltefen.Tests
 
             for (int i = 0; i < 57; i++)
                 d.Plist.Add("COMP_PRESS_GAS_VAL_" + i, 100 + 10 * i);
-            d.Plist.Add("TAB_CPRE", 200);
             d.Plist.Execute();
+            Vm.RTTabCompGasCentra_EX.Value = 200;
             sh.RecalcPressure(true);
             Assert.Equal(new[] { 100, 0, -20, -70 }, new[] { 0, 10, 15, 56 }.Select(i => Convert.ToInt32(Vm.GetParametroByName("COMP_PRESS_GAS_PERC_" + i).Value)));
             Assert.Equal(-20.0, Vm.GetCompDataByName("COMP_PRESS_GAS").Data.Rows[15]["Y"]);
+        }
+
+        [Fact]
+        public void TheSteadyGasPressureBecomesTheCentreTheCompensationUses()
+        {
+            Assert.True(engine.Connetti(Port));
+            for (int i = 0; i < 57; i++)
+                d.Plist.Add("COMP_PRESS_GAS_VAL_" + i, 100 + 10 * i);
+            d.Plist.Execute(false, true);
+            sim.SetValue("PRES_GAS", 400);
+            Assert.True(TestEnv.Eventually(() => Vm.RTTabCompGas_Mean_EX.ValueDouble == 400));
+
+            Vm.RTTabCompGasCentra_EX.Value = Vm.RTTabCompGas_Mean_EX.Value;
+            sh.RecalcPressure(true);
+
+            Assert.Equal(new[] { 100, 0, -39 }, new[] { 10, 30, 56 }.Select(i => Convert.ToInt32(Vm.GetParametroByName("COMP_PRESS_GAS_PERC_" + i).Value)));
+        }
+
+        [Fact]
+        public void TheFuelMapEditorsTypeNamesTheFuelMap()
+        {
+            int type = sh.GetEnumAsDictionary<EnumMapType>().First(x => x.Value == EnumMapType.NA.ToString()).Key;
+            Assert.Equal("MAP_CARB", d.Maps.First(x => x.Type == type).CodMap);
+        }
+
+        [Fact]
+        public void TheAdaptivityPointersFollowTheCellWhereTheEngineRuns()
+        {
+            Assert.All(d.Maps.Where(m => m.Type != 11), m => Assert.True(Vm.GetParametroByName(m.ParaNameCurrValueX).Exist));
+            Write("RPM", 2000);
+            Write("PRES_MAP", 1000);
+            Write("TEMPOINIETTATA_0", 5000);
+            Assert.Equal(new[] { 3.0, 4.0 }, new[] { Vm.ADATMAPRPMPOINTER_EX.ValueDouble, Vm.ADATMAPVCMPOINTER_EX.ValueDouble });
+
+            Vm.AdaptMapBenz.Map.SetValue(3, 5, 42);
+            sh.RefreshAdatBoxMap();
+            Assert.Equal(42.0, Vm.ADATMEDIAISTO.ValueDouble);
+        }
+
+        [Fact]
+        public void EveryPivotPositionComesBackFromTheLineChart()
+        {
+            for (int start = 0; start < 196; start += 16)
+            {
+                int[] pivots = Enumerable.Range(start, Math.Min(16, 196 - start)).ToArray();
+                Vm.PivotList.SetAllPivot(pivots, Vm.Line.Map.dataToUse);
+                Assert.Equal(pivots.Select(p => (double)p), Vm.ChartLine.DataLine.Select(p => p.X * 1000 / 128));
+            }
         }
     }
 }

@@ -214,8 +214,8 @@ namespace Seltefen.Common
             }
             if (!any)
                 return false;
-            benz.dataToUse = calc;
-            isto.dataToUse = corr;
+            benz.UseData(calc);
+            isto.UseData(corr);
             return true;
         }
 
@@ -248,8 +248,8 @@ namespace Seltefen.Common
         /// Recalculates the gas pressure compensation table (COMP_PRESS_GAS): the gas injected grows
         /// with its pressure, so at each pressure of the table the time is corrected by centre /
         /// pressure - 1 (in percent, within the range of its parameter), the centre being
-        /// RTTabCompGasCentra_EX in the unit of the pressures. execute writes it at once, else it
-        /// waits in Plist.
+        /// RTTabCompGasCentra_EX in the unit of the pressures. execute writes it at once, and the table
+        /// is read again once the unit has taken it; else it waits in Plist.
         /// </summary>
         public void RecalcPressure(bool execute)
         {
@@ -264,7 +264,7 @@ namespace Seltefen.Common
             }
             if (!execute)
                 return;
-            Dispaccio.Instance.Plist.Execute();
+            Dispaccio.Instance.Plist.Execute(false, true);
             comp.UpdateData();
         }
 

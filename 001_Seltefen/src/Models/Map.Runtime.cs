@@ -69,6 +69,29 @@ namespace Seltefen.Models
                 ShowAxes(t);
         }
 
+        /// <summary>
+        /// The point of an axis nearest to a value of the parameter that follows it (ParaNameCurrValueX /
+        /// ParaNameCurrValueY), an axis value counting x/yAxisMultiplier units of that parameter; -1 for an
+        /// empty axis.
+        /// </summary>
+        public int AxisIndexOf(bool x, double value)
+        {
+            int k = Math.Max(1, x ? xAxisMultiplier : yAxisMultiplier);
+            int[] axis = GetAxis(x);
+            int best = -1;
+            for (int i = 0; i < axis.Length; i++)
+                if (best < 0 || Math.Abs(axis[i] * k - value) < Math.Abs(axis[best] * k - value))
+                    best = i;
+            return best;
+        }
+
+        /// <summary>The data in use takes the rows of t, a table of this map; it stays the same table, so what shows it follows.</summary>
+        public void UseData(DataTable t)
+        {
+            for (int r = 0; r < t.Rows.Count; r++)
+                dataToUse.Rows[r].ItemArray = t.Rows[r].ItemArray;
+        }
+
         private void ShowAxes(DataTable t)
         {
             int[] ax = GetAxis(true), ay = GetAxis(false);

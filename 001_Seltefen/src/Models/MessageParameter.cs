@@ -25,6 +25,9 @@ namespace Seltefen.Models
         /// <summary>Raised when the decoded value changes, or on a forced change event.</summary>
         internal event EventHandler Changed;
 
+        /// <summary>Raised on every reading of the message's data, whether the value changed or not.</summary>
+        internal event EventHandler Read;
+
         /// <summary>Bytes taken in the data block.</summary>
         public int Size
         {
@@ -92,9 +95,11 @@ namespace Seltefen.Models
                     observers.Add(observer);
         }
 
-        /// <summary>Notifies the observers when the value changed since the last event, or always when forced.</summary>
+        /// <summary>A reading of the message's data: notifies the observers when the value changed since the last event, or always when forced.</summary>
         public void DoChangeEvent(bool force = false)
         {
+            if (!force)
+                Read?.Invoke(this, EventArgs.Empty);
             object v = Value;
             if (!force && Equals(v, lastNotified))
                 return;

@@ -41,7 +41,8 @@ namespace Seltefen.Priv
         /// <summary>A point of the chart from a point of the line (axis units, correction in percent).</summary>
         internal static ValueChartLine Point(double x, double percent)
         {
-            return new ValueChartLine(x * Line.MsPerUnit, 1 + percent / 100);
+            // x * 128 / 1000, as the line editor writes it back, so that its X * 1000 / 128 gives x again.
+            return new ValueChartLine(x * 128 / 1000, 1 + percent / 100);
         }
 
         /// <summary>Recalculates both series from the line and the pivots in use and announces them ("Line", "LineFull").</summary>

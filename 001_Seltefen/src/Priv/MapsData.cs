@@ -125,7 +125,7 @@ namespace Seltefen.Priv
             {
                 if (undo.Count == 0)
                     return;
-                Map.dataToUse = undo.Pop();
+                Map.UseData(undo.Pop());
                 Queue(Operation.OpTypeEnum.WriteMap);
             }
             Changed();
@@ -137,7 +137,7 @@ namespace Seltefen.Priv
             lock (sync)
             {
                 undo.Clear();
-                Map.dataToUse = Map.dataOriginalFromEcu.Copy();
+                Map.UseData(Map.dataOriginalFromEcu);
             }
             Changed();
         }
@@ -293,7 +293,7 @@ namespace Seltefen.Priv
             }
             // Without a unit a write makes the data in use the map's data, and an erase clears it.
             if (type == Operation.OpTypeEnum.EraseMap)
-                Map.dataToUse = Map.NewTable();
+                Map.UseData(Map.NewTable());
             if (type == Operation.OpTypeEnum.WriteMap || type == Operation.OpTypeEnum.RestoreMapAndAxis || type == Operation.OpTypeEnum.EraseMap)
                 Map.dataOriginalFromEcu = Map.dataToUse.Copy();
             Changed();
@@ -308,7 +308,7 @@ namespace Seltefen.Priv
             {
                 Map.dataOriginalFromEcu = t;
                 if (!Dispaccio.Instance.MotoreComunicazione.IsQueued(this, Operation.OpTypeEnum.WriteMap))
-                    Map.dataToUse = t.Copy();
+                    Map.UseData(t);
             }
             Changed();
         }

@@ -117,6 +117,7 @@ namespace Seltefen.Priv
         public Parametro VK_MASK => Parameter("VK_MASK");
 
         public ParametroEx ADAPTIVITYMAPTYPE_EX => Computed("ADAPTIVITYMAPTYPE_EX");
+        public ParametroEx ADAPTIVITYOBDBACKBENZERR => Computed("ADAPTIVITYOBDBACKBENZERR");
         public ParametroEx ADAPTIVITYOBDSELECTIVEERR => Computed("ADAPTIVITYOBDSELECTIVEERR");
         public ParametroEx ADAPTIVITYOBDSTAUS_EX => Computed("ADAPTIVITYOBDSTAUS_EX");
         public ParametroEx ADATMAPENABLED_EX => Computed("ADATMAPENABLED_EX");
