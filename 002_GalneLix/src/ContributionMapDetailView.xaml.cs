@@ -1,6 +1,6 @@
 /*
  * Code-behind for the contribution-map detail view; its constructor only loads its XAML layout,
- * which holds an empty GrdMain.
+ * which holds the contribution map editor.
  */
 using System.CodeDom.Compiler;
 using System.Windows;

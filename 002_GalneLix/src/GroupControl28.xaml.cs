@@ -1,6 +1,9 @@
 /*
- * Panel with a minus and a plus button, defined entirely in markup.
+ * Panel with a minus and a plus button; OnBtnMenoClick and OnBtnPiuClick pass on their clicks to
+ * the editor that holds the panel.
  */
+using System;
+
 namespace GalneLix
 {
     /// <summary>
@@ -8,9 +11,22 @@ namespace GalneLix
     /// </summary>
     public partial class GroupControl28
     {
+        public event EventHandler OnBtnMenoClick;
+        public event EventHandler OnBtnPiuClick;
+
         public GroupControl28()
         {
             this.InitializeComponent();
+        }
+
+        private void Meno_OnBtnClick(object sender, EventArgs e)
+        {
+            OnBtnMenoClick?.Invoke(this, e);
+        }
+
+        private void Piu_OnBtnClick(object sender, EventArgs e)
+        {
+            OnBtnPiuClick?.Invoke(this, e);
         }
     }
 }

@@ -1,5 +1,5 @@
 /*
- * Loads ucLineControl and MultiplierControl, which overlap in one cell of GrdMain.
+ * Loads the line's commands (LineTabOri), MultiplierControl and below them ucLineControl.
  */
 namespace GalneLix;
 

@@ -1,5 +1,6 @@
 /*
- * Loads an empty user control; the constructor does nothing beyond InitializeComponent.
+ * The commands of the correction line: default line, alignment, erasing the samples, conversion to
+ * the map and the map saved before; the constructor does nothing beyond InitializeComponent.
  */
 using System.Windows.Controls;
 

@@ -22,7 +22,7 @@ using Seltefen.Priv;
 
 namespace GalneLix
 {
-    public partial class MapsView : UserControl
+    public partial class MapsView : UserControl, IRefresh
     {
         private static readonly Brush IncreasedBrush = Brushes.Tomato;
         private static readonly Brush DecreasedBrush = Brushes.DeepSkyBlue;

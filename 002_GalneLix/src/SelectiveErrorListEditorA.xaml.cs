@@ -1,8 +1,8 @@
 /*
  * Lets the user add and remove five-character fault codes kept in the selective-error parameters
  * from ERRORESELETTIVO_00 onward, with the slot count taken from the numeric value of
- * ADAPTIVITYOBDSELECTIVEERR. Adding trims and upper-cases the typed text, rejects it unless it has
- * five characters and is missing from listb, then encodes it into the first slot holding 0.
+ * ADAPTIVITYOBDSELECTIVEERR. Adding trims and upper-cases the typed text, rejects it unless it is a
+ * trouble code and is missing from listb, then encodes it into the first slot holding 0.
  * Removing decodes each slot above 0 and writes 0 into the first one that matches the selected
  * entry. Failures show a translated alert and stop the handler.
  */
@@ -55,8 +55,8 @@ namespace GalneLix
             var text = txt.Text.Trim().ToUpper();
             var shared = new Seltefen.Common.Shared();
             // The check runs after trimming and upper-casing, so " p0420 " becomes P0420 and
-            // passes.
-            if (text.Length != 5)
+            // passes; a text that is no trouble code (wrong length, "X1234") encodes to 0.
+            if (shared.EncodeDTSData(text) == 0)
             {
                 Seltefen.Priv.Dispaccio.Instance.CommonUseIntance.AlertMSGShow(Seltefen.Priv.Dispaccio.Instance.GetTranslation("txt_391"), true);
                 return;

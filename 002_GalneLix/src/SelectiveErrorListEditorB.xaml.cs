@@ -1,7 +1,7 @@
 /*
  * Lets the user add and remove five-character fault codes stored in the selective-error parameters
  * ERRORESELETTIVO_12 to ERRORESELETTIVO_23. Adding trims and upper-cases the typed text, checks
- * its length and whether listb already shows it, encodes it, and writes it into the first slot
+ * that it is a trouble code and whether listb already shows it, encodes it, and writes it into the first slot
  * holding 0. Removing decodes each slot above 0 and writes 0 into the first one that matches the
  * selected entry. Every failed check shows a translated alert and ends the handler.
  */
@@ -52,9 +52,9 @@ namespace GalneLix
         {
             var text = txt.Text.Trim().ToUpper();
             var shared = new Seltefen.Common.Shared();
-            // Length is checked after trimming, so " p0420 " passes as P0420, while a
-            // four-character code is rejected with txt_391.
-            if (text.Length != 5)
+            // The code is checked after trimming, so " p0420 " passes as P0420, while a
+            // four-character code or one that is no trouble code ("X1234") is rejected with txt_391.
+            if (shared.EncodeDTSData(text) == 0)
             {
                 Seltefen.Priv.Dispaccio.Instance.CommonUseIntance.AlertMSGShow(Seltefen.Priv.Dispaccio.Instance.GetTranslation("txt_391"), true);
                 return;

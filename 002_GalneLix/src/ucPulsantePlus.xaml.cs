@@ -1,13 +1,23 @@
 /*
- * A "+" button.
+ * A "+" button; OnBtnClick passes on its click.
  */
+using System;
+using System.Windows;
+
 namespace GalneLix
 {
     public partial class ucPulsantePlus : System.Windows.Controls.UserControl
     {
+        public event EventHandler OnBtnClick;
+
         public ucPulsantePlus()
         {
             InitializeComponent();
+        }
+
+        private void btn_Click(object sender, RoutedEventArgs e)
+        {
+            OnBtnClick?.Invoke(this, e);
         }
     }
 }
