@@ -1,6 +1,8 @@
 /*
  * Panel with a minus and a plus button; OnBtnMenoClick and OnBtnPiuClick pass on their clicks to
- * the editor that holds the panel.
+ * the editor that holds the panel. Beside them the way a click changes the cells is chosen
+ * (ApplicationStatus.CurrentMapModificationMode, 1 to 6) with its value
+ * (CurrentMapModificationValue).
  */
 using System;
 
