@@ -31,6 +31,7 @@ namespace Seltefen
         public bool Loaded { get; set; }
         /// <summary>Its settings were taken from a recording being loaded.</summary>
         public bool Loading { get; set; }
-        public bool LoadedFromFile { get; set; }
+        /// <summary>False only while a file is being loaded into the scope; markers are redrawn when it is true.</summary>
+        public bool LoadedFromFile { get; set; } = true;
     }
 }

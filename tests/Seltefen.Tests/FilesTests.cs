@@ -1,30 +1,25 @@
 /*
  * Scope recording, logger and configuration files: the configuration written to a file and read
- * back, the header rules, and a recording sampled from the simulated unit, marked, zipped and
- * loaded again offline the way the program's ScopeSave and ConfigFileLoader do it.
+ * back, the header rules, a configuration file written into the simulated unit, and a recording
+ * sampled from it, marked and read back from its file by a model built offline from the
+ * configuration the file holds.
  */
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Data;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
-using System.Xml.Serialization;
 using Ionic.Zip;
 using Seltefen.Common;
 using Seltefen.Models;
 using Seltefen.Priv;
 using Seltefen.Scope;
-using UnitSimulator;
 using Xunit;
 
 namespace Seltefen.Tests
 {
     [Collection("Dispaccio")]
-    public class FilesTests
+    public class FilesTests : SimulatedUnitTests
     {
         private static string TempFile(string name)
         {
@@ -41,7 +36,6 @@ namespace Seltefen.Tests
         [Fact]
         public void ConfigurationIsWrittenEncryptedAndReadBackIntoTheParameters()
         {
-            Dispaccio d = TestEnv.Offline();
             ViewModelOne vm = d.ViewModelOneInstance;
             Shared sh = new Shared();
             vm.STATO_COM.UpdateValue(2);
@@ -83,7 +77,6 @@ namespace Seltefen.Tests
         [Fact]
         public void HeaderOfAnotherDistributionOrFirmwareIsRefusedAndAKnownFirmwareBecomesTheOneInUse()
         {
-            Dispaccio d = TestEnv.Offline();
             ViewModelOne vm = d.ViewModelOneInstance;
             Shared sh = new Shared();
             Firmware own = vm.FirmManager.FirmwareInUse;
@@ -123,203 +116,110 @@ namespace Seltefen.Tests
         }
 
         [Fact]
-        public void RecordingIsSampledMarkedSavedAsAZipAndLoadedAgainOffline()
+        public void ConfigurationFileWrittenIntoAConnectedUnitSendsOnlyTheMessagesThatHaveAWriteCommand()
         {
-            Simulator sim = new Simulator();
-            sim.Start(0);
-            Dispaccio d = TestEnv.Offline();
-            MotoreComunicazione engine = d.MotoreComunicazione;
-            try
-            {
-                sim.SetValue("RPM", 1500);
-                sim.SetValue("TEMP", 253);
-                Assert.True(engine.Connetti("tcp://127.0.0.1:" + sim.Port));
-                ViewModelOne vm = d.ViewModelOneInstance;
-                Seltefen.Scope.Scope scope = vm.Scope;
-                Assert.Equal(10, vm.ChartSeriesDataList.Count);
-                Assert.Equal("RPM", vm.ChartSeriesDataList[0].ParameterName);
-                Batches batches = new Batches();
-                scope.PROVA.Subscribe(batches);
-                Redraws redraws = new Redraws();
-                scope.Subscribe(redraws);
+            sim.SetValue("N_CIL", 4);
+            sim.SetValue("TEMPOINIETTATAGAS", 4000);
+            Assert.True(engine.Connetti(Port));
+            Shared sh = new Shared();
+            string file = TempFile("Unit.cfg");
+            sh.WriteConfigurationToFile(file, false);
+            string plain = Plain(file);
+            Assert.Contains("TEMPOINIETTATAGAS=4000", plain);
+            File.WriteAllText(file, plain.Replace("N_CIL=4", "N_CIL=6").Replace("TEMPOINIETTATAGAS=4000", "TEMPOINIETTATAGAS=1234"));
 
-                // J46: recording, live samples, a mark while recording.
-                scope.Start();
-                Assert.True(TestEnv.Eventually(() => scope.ScopeData.Rows.Count >= 3 && batches.Count >= 3));
-                Assert.Equal(1500, scope.PROVA.samples.Single(x => x.IDSender.IDsender == "RPM").IDSender.ValueChart);
-                Assert.Equal(25.3, scope.PROVA.samples.Single(x => x.IDSender.IDsender == "TEMP").IDSender.ValueChart, 6);
-                TimeSpan at = (TimeSpan)scope.ScopeData.Rows[1][0];
-                scope.MarkerAdd(new Marker { Value = at, Comment = "overtake", TickTimerApi = engine.TimerApi.AbsoluteTimemSec, Type = Marker.TypeUser });
-                Assert.True(scope.MarkerFlag);
-                Assert.True(redraws.Count > 0);
+            Assert.Equal(EnumReadDataFile.OK, sh.ReadConfigurationFromFile(file));
+            sh.UpdateAllParameterFromFile(EnumConstByte.ALL_PARAMETERS, true);
 
-                scope.Pause();
-                Assert.True(TestEnv.Eventually(() => !scope.IsRunning && !scope.Pausa));
-                int rows = scope.ScopeData.Rows.Count;
-                Thread.Sleep(400);
-                Assert.Equal(rows, scope.ScopeData.Rows.Count);
-                Assert.Equal(new[] { Marker.TypeStart, Marker.TypeUser, Marker.TypeStop }, scope.Markers.Select(x => x.Type));
-                Assert.Equal(scope.Markers.Select(x => (object)x.Value), vm.SCOPEMARKERS_EX.Options.Keys);
-                Assert.Equal("1500", scope.ScopeData.Rows[rows - 1]["RPM"]);
-
-                // J47: saved as ScopeSave does, with the unit's configuration.
-                vm.ChartSeriesDataList[0].ColorLine = "#FF000000";
-                vm.ChartSeriesDataList[1].Visible = false;
-                string zipFile = TempFile("Logger" + SELTEFENFileExtension.LoggerExt);
-                SaveRecording(d, vm, zipFile);
-
-                // Loaded offline as ConfigFileLoader does, once the unit is let go.
-                engine.ComunicationStop(true);
-                engine.PortClose();
-                ViewModelOne loaded = LoadRecording(d, zipFile);
-
-                Assert.NotSame(vm, loaded);
-                Assert.Equal(1500, SELTEFENConvert.ToInt32(loaded.GetParametroByName("RPM").Value));
-                Seltefen.Scope.Scope shown = loaded.Scope;
-                Assert.Equal(rows, shown.ScopeData.Rows.Count);
-                Assert.Equal(at, (TimeSpan)shown.ScopeData.Rows[1][0]);
-                Assert.Equal("25.3", shown.ScopeData.Rows[rows - 1]["TEMP"]);
-                Assert.Equal(new[] { "", "overtake", "" }, shown.Markers.Select(x => x.Comment));
-                Assert.Equal(3, loaded.SCOPEMARKERS_EX.Options.Count);
-                Assert.Equal("#FF000000", loaded.ChartSeriesDataList[0].ColorString);
-                loaded.ChartSeriesDataList[0].ColorLine = string.Empty;
-                Assert.Matches("^#FF[0-9A-F]{6}$", loaded.ChartSeriesDataList[0].ColorString);
-                Assert.NotEqual("#FF000000", loaded.ChartSeriesDataList[0].ColorString);
-                Assert.False(loaded.ChartSeriesDataList[1].Visible);
-                Assert.True(loaded.ChartSeriesDataList[1].Loading);
-                Assert.True(shown.LoggerMode);
-                Assert.True(loaded.ChartData.Maximum > 0);
-
-                // ScopeLoad: the samples of the zip, or of an older file that is the table alone.
-                Seltefen.Scope.Scope.ReadLogFileToDT(zipFile);
-                Assert.Equal(rows, shown.ScopeData.Rows.Count);
-                Assert.Empty(shown.Markers);
-                string old = TempFile("Logger" + SELTEFENFileExtension.LoggerExtOld);
-                shown.ScopeData.WriteXml(old);
-                Seltefen.Scope.Scope.ReadLogFileToDT(old);
-                Assert.Equal("1500", shown.ScopeData.Rows[0]["RPM"]);
-            }
-            finally
-            {
-                engine.ComunicationStop(true);
-                engine.PortClose();
-                sim.Stop();
-            }
+            Assert.Equal(6, Convert.ToInt32(sim.GetValue("N_CIL")));
+            Assert.Equal(4000, Convert.ToInt32(sim.GetValue("TEMPOINIETTATAGAS")));
+            Assert.True(engine.IsConnected);
         }
 
-        /// <summary>The zip of FUNC=#=ScopeSave (CommonUseWin).</summary>
-        private static void SaveRecording(Dispaccio d, ViewModelOne vm, string file)
+        [Fact]
+        public void RecordingIsSampledMarkedAndReadBackFromItsFileOfflineWithNoMaskRead()
         {
+            sim.SetValue("RPM", 1500);
+            sim.SetValue("TEMP", 253);
+            Assert.True(engine.Connetti(Port));
+            ViewModelOne vm = d.ViewModelOneInstance;
+            Masking mask = vm.FirmManager.MaskRead;
+            Seltefen.Scope.Scope scope = vm.Scope;
+            Assert.Equal(10, vm.ChartSeriesDataList.Count);
+            Assert.Equal("RPM", vm.ChartSeriesDataList[0].ParameterName);
+            Batches batches = new Batches();
+            scope.PROVA.Subscribe(batches);
+            Redraws redraws = new Redraws();
+            scope.Subscribe(redraws);
+
+            // Recording: live samples, a mark while recording.
+            scope.Start();
+            Assert.True(TestEnv.Eventually(() => scope.ScopeData.Rows.Count >= 3 && batches.Count >= 3));
+            Assert.Equal(1500, scope.PROVA.samples.Single(x => x.IDSender.IDsender == "RPM").IDSender.ValueChart);
+            Assert.Equal(25.3, scope.PROVA.samples.Single(x => x.IDSender.IDsender == "TEMP").IDSender.ValueChart, 6);
+            TimeSpan at = (TimeSpan)scope.ScopeData.Rows[1][0];
+            scope.MarkerAdd(new Marker { Value = at, Comment = "overtake", TickTimerApi = engine.TimerApi.AbsoluteTimemSec, Type = Marker.TypeUser });
+            Assert.True(scope.MarkerFlag);
+            Assert.True(redraws.Count > 0);
+
+            // The pause is taken by the next sampling cycle, which writes the samples to LoggerFileTemp.
+            scope.Pause();
+            Assert.True(TestEnv.Eventually(() => !scope.IsRunning && !scope.Pausa));
+            int rows = scope.ScopeData.Rows.Count;
+            Thread.Sleep(400);
+            Assert.Equal(rows, scope.ScopeData.Rows.Count);
+            Assert.Equal(new[] { Marker.TypeStart, Marker.TypeUser, Marker.TypeStop }, scope.Markers.Select(x => x.Type));
+            Assert.Equal(scope.Markers.Select(x => (object)x.Value), vm.SCOPEMARKERS_EX.Options.Keys);
+            Assert.Equal("1500", scope.ScopeData.Rows[rows - 1]["RPM"]);
+
+            // A recording file: the samples of LoggerFileTemp as Logger.xml, with the unit's configuration.
+            string zipFile = TempFile("Logger" + SELTEFENFileExtension.LoggerExt);
+            new Shared().WriteConfigurationToFile(d.Folders.TempCfgFile, true);
             using (ZipFile zip = new ZipFile())
+            using (MemoryStream logger = new MemoryStream())
             {
                 DataTable loggerTable = new DataTable();
-                lock (vm.Scope.ObLock)
-                    loggerTable.ReadXml(d.Folders.LoggerFileTemp);
-                zip.AddEntry("Logger.xml", Xml(w => loggerTable.WriteXml(w)));
-
-                DataTable dt = new DataTable("Marker");
-                dt.Columns.Add("Value", typeof(TimeSpan));
-                dt.Columns.Add("Comment");
-                dt.Columns.Add("TickTimerApi");
-                dt.Columns.Add("Type");
-                foreach (Marker m in vm.Scope.Markers)
-                    dt.Rows.Add(new object[] { m.Value, m.Comment, m.TickTimerApi, m.Type });
-                zip.AddEntry("Markers.xml", Xml(w => dt.WriteXml(w)));
-
-                XmlSerializer x3 = new XmlSerializer(typeof(BindingList<ChartSeriesData>));
-                zip.AddEntry("ChartSeriesData.xml", Xml(w => x3.Serialize(w, new BindingList<ChartSeriesData>(vm.ChartSeriesDataList))));
-
-                new Shared().WriteConfigurationToFile(d.Folders.TempCfgFile, true);
+                loggerTable.ReadXml(d.Folders.LoggerFileTemp);
+                loggerTable.WriteXml(logger);
+                zip.AddEntry("Logger.xml", logger.ToArray());
                 zip.AddEntry(Path.GetFileName(d.Folders.TempCfgFile), File.ReadAllBytes(d.Folders.TempCfgFile));
-                File.Delete(d.Folders.TempCfgFile);
-                zip.Save(file);
+                zip.Save(zipFile);
             }
-        }
 
-        private static byte[] Xml(Action<StreamWriter> write)
-        {
-            using (MemoryStream stream = new MemoryStream())
-            using (StreamWriter writer = new StreamWriter(stream, Encoding.UTF8))
-            {
-                write(writer);
-                writer.Flush();
-                return stream.ToArray();
-            }
-        }
-
-        /// <summary>ConfigFileLoader.LoadConfigurationFromZip (CommonUseWin.4), on the path of a file the lists know.</summary>
-        private static ViewModelOne LoadRecording(Dispaccio d, string file)
-        {
+            // Offline with no unit read: the configuration names the firmware and mask of the new model.
+            TestEnv.Offline();
+            Assert.Null(d.ViewModelOneInstance.FirmManager.MaskRead);
             Shared sh = new Shared();
-            using (ZipFile zip = ZipFile.Read(file))
-            {
-                using (FileStream cfg = new FileStream(d.Folders.TempCfgFile, FileMode.Create))
-                    zip.Entries.First(x => x.FileName.Contains(Path.GetFileNameWithoutExtension(d.Folders.TempCfgFile))).Extract(cfg);
-                Assert.Equal(EnumReadDataFile.OK, sh.ReadConfigurationFromFile(d.Folders.TempCfgFile));
-                Assert.True(sh.CanLoadOffline());
-                d.Init();
-                foreach (Message m in d.MessageList)
-                    m.LastRead = new byte[128];
-                sh.ReadConfigurationFromFile(d.Folders.TempCfgFile);
-                sh.UpdateAllParameterFromFile(EnumConstByte.ALL_PARAMETERS, true);
+            Assert.Equal(EnumReadDataFile.OK, sh.ReadConfigurationFromFile(d.Folders.TempCfgFile));
+            Assert.True(sh.CanLoadOffline());
+            d.Init();
+            sh.ReadConfigurationFromFile(d.Folders.TempCfgFile);
+            sh.UpdateAllParameterFromFile(EnumConstByte.ALL_PARAMETERS, true);
+            ViewModelOne loaded = d.ViewModelOneInstance;
+            Assert.NotSame(vm, loaded);
+            Assert.Equal(1500, SELTEFENConvert.ToInt32(loaded.GetParametroByName("RPM").Value));
+            Seltefen.Scope.Scope shown = loaded.Scope;
+            Assert.NotSame(scope, shown);
+            Assert.Equal(mask.TextCode, shown.MaskLoad.TextCode);
 
-                ViewModelOne vm = d.ViewModelOneInstance;
-                Dictionary<string, string> header = new CriptCom(true).DecriptMsg(File.ReadAllText(d.Folders.TempCfgFile))
-                    .Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Where(x => x.StartsWith("H"))
-                    .ToDictionary(x => x.Split('=')[0], x => x.Split('=')[1]);
-                vm.Scope.ScopeData.Clear();
-                vm.ChartSeriesDataList.Clear();
-                vm.Scope = new Seltefen.Scope.Scope(d.FirmwarerList.First(x => x.CodFirmware == header["HFirmware"]), d.MaskingList.First(x => x.TextCode == header["HMaskingCode"]));
+            Seltefen.Scope.Scope.ReadLogFileToDT(zipFile);
+            Assert.Equal(rows, shown.ScopeData.Rows.Count);
+            Assert.Equal(at, (TimeSpan)shown.ScopeData.Rows[1][0]);
+            Assert.Equal("25.3", shown.ScopeData.Rows[rows - 1]["TEMP"]);
+            shown.CheckMinAndMax_All();
+            shown.LoadDone();
+            Assert.True(shown.LoggerMode);
+            Assert.True(loaded.ChartData.Maximum > 0);
 
-                using (MemoryStream loggerStream = new MemoryStream())
-                {
-                    zip["Logger.xml"].Extract(loggerStream);
-                    loggerStream.Position = 0;
-                    vm.Scope.Clear();
-                    using (DataTable scopeData = vm.Scope.ScopeData.Copy())
-                    {
-                        scopeData.ReadXml(loggerStream);
-                        vm.Scope.ScopeData = scopeData.Copy();
-                    }
-                }
-                using (MemoryStream markersStream = new MemoryStream())
-                {
-                    zip["Markers.xml"].Extract(markersStream);
-                    markersStream.Position = 0;
-                    using (DataTable markersTable = new DataTable("Marker"))
-                    {
-                        markersTable.Columns.Add("Value", typeof(TimeSpan));
-                        markersTable.Columns.Add("Comment");
-                        markersTable.Columns.Add("TickTimerApi");
-                        markersTable.Columns.Add("Type");
-                        markersTable.ReadXml(markersStream);
-                        vm.Scope.MarkerAddRange(markersTable.Rows.OfType<DataRow>().Select(r => new Marker
-                        {
-                            Value = (TimeSpan)r[0],
-                            Comment = (string)r[1],
-                            TickTimerApi = Convert.ToDouble(r[2]),
-                            Type = Convert.ToInt32(r[3])
-                        }).ToList());
-                    }
-                }
-                using (MemoryStream seriesStream = new MemoryStream())
-                {
-                    zip["ChartSeriesData.xml"].Extract(seriesStream);
-                    seriesStream.Position = 0;
-                    foreach (ChartSeriesData x in (BindingList<ChartSeriesData>)new XmlSerializer(typeof(BindingList<ChartSeriesData>)).Deserialize(seriesStream))
-                    {
-                        ChartSeriesData series = vm.ChartSeriesDataList.FirstOrDefault(c => c.ParameterName == x.ParameterName);
-                        series.Loading = true;
-                        series.Offset = x.Offset;
-                        series.ColorString = x.ColorString;
-                        series.Visible = x.Visible;
-                    }
-                }
-                vm.ChartSeriesDataList.First().LoadedFromFile = true;
-                vm.Scope.CheckMinAndMax_All();
-                vm.Scope.LoadDone();
-                return vm;
-            }
+            // A file that cannot be read leaves the recording shown; an older file is the table alone.
+            string bad = TempFile("Bad" + SELTEFENFileExtension.LoggerExt);
+            File.WriteAllText(bad, "not a recording");
+            Assert.ThrowsAny<Exception>(() => Seltefen.Scope.Scope.ReadLogFileToDT(bad));
+            Assert.Equal(rows, shown.ScopeData.Rows.Count);
+            string old = TempFile("Logger" + SELTEFENFileExtension.LoggerExtOld);
+            shown.ScopeData.WriteXml(old);
+            Seltefen.Scope.Scope.ReadLogFileToDT(old);
+            Assert.Equal("1500", shown.ScopeData.Rows[0]["RPM"]);
         }
 
         private class Batches : IObserver<ValueLine>

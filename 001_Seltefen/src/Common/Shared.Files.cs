@@ -98,6 +98,8 @@ namespace Seltefen.Common
         /// Writes the values of the last file read through Plist (to the unit when connected);
         /// forceWrite writes messages whose data they do not change as well. The plainest reading of
         /// which: ALL_PARAMETERS takes every value, another constant only the values equal to it.
+        /// Only the parameters of messages that have a write command are written: the others (the
+        /// unit's live data) are already in the model from ReadConfigurationFromFile.
         /// </summary>
         public void UpdateAllParameterFromFile(EnumConstByte which, bool forceWrite)
         {
@@ -105,7 +107,7 @@ namespace Seltefen.Common
             foreach (KeyValuePair<string, string> v in fileValues)
             {
                 MessageParameter mp = d.GetMessageParameter(v.Key);
-                if (mp == null)
+                if (mp == null || mp.Message.CommandWrite == null)
                     continue;
                 object value = FileValue(mp, v.Value);
                 if (which == EnumConstByte.ALL_PARAMETERS || SELTEFENConvert.ToDoubleFromConfig(value) == (byte)which)

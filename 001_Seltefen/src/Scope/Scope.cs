@@ -260,14 +260,15 @@ namespace Seltefen.Scope
         }
 
         /// <summary>
-        /// Reads the samples of a recording file into the Scope in use, whose samples and markers it
-        /// clears first: the Logger.xml of a zip, or an older file that is that table alone.
+        /// Reads the samples of a recording file into the Scope in use: the Logger.xml of a zip, or
+        /// an older file that is that table alone. The file is read first; only once it has been read
+        /// are the samples and markers in use cleared and the file's samples put in their place, so a
+        /// file that cannot be read throws and leaves the recording in use as it was.
         /// </summary>
         public static void ReadLogFileToDT(string fileName)
         {
             Scope scope = Dispaccio.Instance.ViewModelOneInstance.Scope;
-            scope.Clear();
-            DataTable dt = scope.ScopeData.Copy();
+            DataTable dt = scope.ScopeData.Clone();
             if (ZipFile.IsZipFile(fileName))
             {
                 using (ZipFile zip = ZipFile.Read(fileName))
@@ -282,6 +283,7 @@ namespace Seltefen.Scope
             {
                 dt.ReadXml(fileName);
             }
+            scope.Clear();
             lock (scope.ObLock)
                 scope.ScopeData = dt;
         }
