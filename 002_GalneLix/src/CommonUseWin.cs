@@ -440,6 +440,7 @@ namespace GalneLix
                                 if (Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.SwWorkingMode != EnumWorkingMode.OFF_LINE)
                                 {
                                     Dispaccio.Instance.ViewModelOneInstance.Scope.Start();
+                                    MainSystem.NotifyPropertyChanged("LoggerMode");
                                 }
                                 break;
                             case "ScopePause":
@@ -550,7 +551,7 @@ namespace GalneLix
                                                         DataRowCollection rwColl =
                                                             Dispaccio.Instance.ViewModelOneInstance
                                                                 .Scope.ScopeData.Rows;
-                                                        if (rwColl.Count > 1)
+                                                        if (ooRunWorkerCompletedEventArgs.Error == null && rwColl.Count > 1)
                                                         {
                                                             DateTime loggerStart =
                                                                 Convert.ToDateTime(

@@ -1,5 +1,6 @@
 /*
- * Scope screen: the recording commands and the list of lines on the left of the charts.
+ * Scope screen: the recording, file and colour commands and the list of lines on the left of the
+ * charts, and under them the slider over a recording from a file.
  */
 namespace GalneLix
 {

@@ -8,7 +8,10 @@
  * MaxEMinOBD, which are shared by all charts and kept between calls. Markers are the TimeSpan keys
  * of SCOPEMARKERS_EX Options, drawn as red dashed AxisSection lines on every chart's X axis, and
  * blue marks the selected one. The mouse handlers are attached by CrossHair, so DrowChart,
- * DrowLine or CrossHair must run before the mouse features respond.
+ * DrowLine or CrossHair must run before the mouse features respond; the holder runs CrossHair once
+ * it is built, and RemoveEvents before each drawing that runs it again. Stored values are read as
+ * the Scope writes them, invariant text. The holder follows the Scope in use (Follow), draws a
+ * recording from a file when one is in place (ShowLoggerMode) and a part of it (DrowSegmentAt).
  */
 using Seltefen;
 using Seltefen.Priv;
@@ -64,12 +67,70 @@ namespace GalneLix
         /// last one processed decides the SCOPEOBDPERC axis.
         /// </summary>
         private double[] MaxEMinOBD = new double[2];
+        /// <summary>The Scope the holder and its charts are subscribed to.</summary>
+        private Seltefen.Scope.Scope followed;
         public gcScopeHolder()
         {
             InitializeComponent();
             // Subscribes only after InitializeComponent has run, so the named chart controls from
             // the XAML already exist when this holder is registered with the Scope model.
-            Dispaccio.Instance.ViewModelOneInstance.Scope.Subscribe(this);
+            (followed = Dispaccio.Instance.ViewModelOneInstance.Scope).Subscribe(this);
+            // The marker handlers answer while recording as well, before any drawing.
+            CrossHair();
+        }
+
+        /// <summary>
+        /// Another Scope is in use (a new model at each connection, or a file loaded into a new
+        /// Scope): the holder subscribes to it and each chart takes its batches and its lines.
+        /// </summary>
+        public void Follow()
+        {
+            if (followed == Dispaccio.Instance.ViewModelOneInstance.Scope)
+            {
+                return;
+            }
+            (followed = Dispaccio.Instance.ViewModelOneInstance.Scope).Subscribe(this);
+            foreach (ucScopeControl chart in new ChildControls().GetChildren(this, 1).OfType<ucScopeControl>())
+            {
+                chart.Scope_LoadDoneEvent(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// A recording from a file is in place (LoggerMode): the live charts are kept aside and the
+        /// recording is drawn from its start, every line to be drawn again. Once recording goes on
+        /// (LoggerMode false), the charts come back to the live ones, emptied for the new samples.
+        /// </summary>
+        public void ShowLoggerMode()
+        {
+            if (followed.LoggerMode)
+            {
+                SaveLastSample();
+                IsAlreadyStarted = true;
+                Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.ForEach(x => x.Loaded = false);
+                RemoveEvents();
+                DrowChart();
+            }
+            else
+            {
+                QuickLoad();
+                IsAlreadyStarted = false;
+            }
+        }
+
+        /// <summary>
+        /// Draws the part of the recording shown that starts at seconds and is as wide as the time
+        /// window in use (ChartData.XTic), and scrolls every chart to it.
+        /// </summary>
+        public void DrowSegmentAt(int seconds)
+        {
+            TimeSpan from = TimeSpan.FromSeconds(seconds);
+            TimeSpan to = from + (TimeSpan)(Dispaccio.Instance.ViewModelOneInstance.ChartData.XTic.Value ?? ChartData.Window);
+            DrowChartSegment(new DateTime(from.Ticks), new DateTime(to.Ticks));
+            foreach (ucScopeControl chart in new ChildControls().GetChildren(this, 1).OfType<ucScopeControl>())
+            {
+                chart.ScrollChart(from.Ticks, to.Ticks, TimeSpan.FromSeconds(Dispaccio.Instance.ViewModelOneInstance.ChartData.Maximum).Ticks, 0);
+            }
         }
 
         /// <summary>
@@ -175,7 +236,7 @@ namespace GalneLix
                         // example, a sample at 1.5 s becomes 15,000,000.
                         List<double> xRowColumns = new List<double>(dt.AsEnumerable().Select(x => Convert.ToDouble(((TimeSpan)x[0]).Ticks)));
 
-                        List<double> yRowColumns = new List<double>(dt.AsEnumerable().Select(x => Convert.ToDouble(x[line.Tag.ToString()].ToString().Replace('.', ','))));
+                        List<double> yRowColumns = new List<double>(dt.AsEnumerable().Select(x => Convert.ToDouble(x[line.Tag.ToString()].ToString(), System.Globalization.CultureInfo.InvariantCulture)));
 
                         foreach (double tempTime in xRowColumns)
                         {
@@ -448,7 +509,7 @@ namespace GalneLix
 
                     List<double> xRowColumns = new List<double>(dt.AsEnumerable().Select(x => Convert.ToDouble(((TimeSpan)x[0]).Ticks)));
 
-                    List<double> yRowColumns = new List<double>(dt.AsEnumerable().Select(x => Convert.ToDouble(x[line.Tag.ToString()].ToString().Replace('.', ','))));
+                    List<double> yRowColumns = new List<double>(dt.AsEnumerable().Select(x => Convert.ToDouble(x[line.Tag.ToString()].ToString(), System.Globalization.CultureInfo.InvariantCulture)));
 
                     foreach (double tempTime in xRowColumns)
                     {
@@ -585,7 +646,7 @@ namespace GalneLix
                     {
                         List<double> xRowColumns = new List<double>(dt.AsEnumerable().Select(x => Convert.ToDouble(((TimeSpan)x[0]).Ticks)));
 
-                        List<double> yRowColumns = new List<double>(dt.AsEnumerable().Select(x => Convert.ToDouble(x[line.Tag.ToString()].ToString().Replace('.', ','))));
+                        List<double> yRowColumns = new List<double>(dt.AsEnumerable().Select(x => Convert.ToDouble(x[line.Tag.ToString()].ToString(), System.Globalization.CultureInfo.InvariantCulture)));
 
                         foreach (double tempTime in xRowColumns)
                         {
@@ -1627,6 +1688,11 @@ namespace GalneLix
 
             DataTable tempDT = Dispaccio.Instance.ViewModelOneInstance.Scope.ScopeData;
             DataRow dr = null;
+            // A marker needs a sample to stand on; the handler answers before any recording too.
+            if (tempDT.Rows.Count == 0)
+            {
+                return;
+            }
             // Same nearest-row search as the mouse-move handler, so the new marker lands on the
             // chosen row's exact time, not on the raw click position.
             if (((TimeSpan)tempDT.Rows[0][0]).Ticks <= temp)
@@ -1680,11 +1746,17 @@ namespace GalneLix
 
         /// <summary>
         /// Rebuilds the marker sections and nudges layout so they are redrawn. It does this only
-        /// when recording is stopped and the first entry of ChartSeriesDataList was loaded from a
-        /// file.
+        /// when recording is stopped and no file is being loaded (LoadedFromFile of the first entry
+        /// of ChartSeriesDataList).
         /// </summary>
         public void ForceUPropertyChangedEvent()
         {
+            // The Scope may tell from the engine's thread; the charts are redrawn on their own.
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvoke(new Action(ForceUPropertyChangedEvent));
+                return;
+            }
             if (!Dispaccio.Instance.ViewModelOneInstance.Scope.IsRunning && Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.FirstOrDefault().LoadedFromFile)
             {
                 ClearAllMarker();

@@ -6,7 +6,10 @@
  * re-evaluate their visibility. Each OnCompleted notification runs Read, which adds the latest
  * sample of every parameter to its series by position, rescales Y for RPM, beeps on a pending
  * marker, slides the X window to the stopwatch time and drops old points past 90. The axis limits
- * are notifying properties bound from the XAML, so assigning them is how the view updates.
+ * are notifying properties bound from the XAML, so assigning them is how the view updates. The
+ * batches come from the engine's thread, so Read runs on the chart's own thread. When another Scope
+ * comes into use (a new model, a file loaded into a new Scope), Scope_LoadDoneEvent subscribes to it
+ * and builds the lines again for its series.
  */
 using System;
 using System.ComponentModel;
@@ -136,6 +139,8 @@ namespace GalneLix
 
         ChartDiProva PROVA = new ChartDiProva();
         private IDisposable cancellation;
+        /// <summary>The Scope whose batches the chart takes.</summary>
+        private Seltefen.Scope.Scope followed;
 
         /// <summary>
         /// Extra seconds added to the 10-second X window by SetAxisLimits and ScrollChart.
@@ -218,7 +223,7 @@ namespace GalneLix
         /// </summary>
         public virtual void Subscribe()
         {
-            cancellation = Dispaccio.Instance.ViewModelOneInstance.Scope.PROVA.Subscribe(this);
+            cancellation = (followed = Dispaccio.Instance.ViewModelOneInstance.Scope).PROVA.Subscribe(this);
         }
 
         public virtual void Unsubscribe()
@@ -240,11 +245,19 @@ namespace GalneLix
         }
 
         /// <summary>
-        /// Each completed batch produces exactly one Read, which appends one point per series.
+        /// Each completed batch produces exactly one Read, which appends one point per series. It
+        /// runs on the chart's thread, once FindLine has built the lines, and only while the Scope
+        /// of the batch is still the one in use.
         /// </summary>
         public virtual void OnCompleted()
         {
-            Read();
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (init && followed == Dispaccio.Instance.ViewModelOneInstance.Scope)
+                {
+                    Read();
+                }
+            }));
         }
 
         private void Read()
@@ -529,8 +542,22 @@ namespace GalneLix
             }
         }
 
-        private void Scope_LoadDoneEvent(object sender, EventArgs e)
+        /// <summary>
+        /// Another Scope is in use (Dispaccio.Init made a new model, or a loaded file made a new
+        /// Scope): the chart leaves the old one, takes the batches of the new one and builds its lines
+        /// again for the new series. Nothing changes while the Scope it follows is still in use.
+        /// </summary>
+        internal void Scope_LoadDoneEvent(object sender, EventArgs e)
         {
+            if (followed == Dispaccio.Instance.ViewModelOneInstance.Scope)
+            {
+                return;
+            }
+            cancellation.Dispose();
+            Subscribe();
+            Chart.Series.Clear();
+            init = false;
+            FindLine();
         }
 
         /// <summary>
