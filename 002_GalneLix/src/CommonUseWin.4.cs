@@ -490,7 +490,7 @@ namespace GalneLix
                     {
                         if (Dispaccio.Instance.DistributionInUse.CodDistribution == splittedLines["HDistribution"])
                         {
-                            if (maskRead.TextCode == splittedLines["HMaskingCode"])
+                            if (maskRead?.TextCode == splittedLines["HMaskingCode"])
                             {
                                 // Both branches compare firmware codes, but this one uses the
                                 // firmware captured before the load and the else-if uses the
@@ -515,7 +515,7 @@ namespace GalneLix
                         else
                             Dispaccio.Instance.CommonUseIntance.AlertMSGShow(Dispaccio.Instance.GetTranslation("txt_240"), true);
                     }
-                    else if (maskRead.TextCode == splittedLines["HMaskingCode"])
+                    else if (maskRead?.TextCode == splittedLines["HMaskingCode"])
                     {
                         // When Execution.Ver is true, distribution is not checked, and the same
                         // mask with the same firmware neither rebuilds Scope nor shows an alert.
@@ -619,6 +619,7 @@ namespace GalneLix
                 Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.FirstOrDefault().LoadedFromFile = true;
                 Dispaccio.Instance.ViewModelOneInstance.Scope.CheckMinAndMax_All();
                 Dispaccio.Instance.ViewModelOneInstance.Scope.LoadDone();
+                MainSystem.NotifyPropertyChanged("LoggerMode");
                 Owner.CanCloseUpdateMessage = true;
                 Owner.UpdateMSGClose();
             }

@@ -519,6 +519,34 @@ namespace GalneLix
                                 break;
                             case "ScopeStop":
                                 break;
+                            case "FileManagerLoad":
+                                {
+                                    // A recording with the unit's configuration: the one named, or one chosen.
+                                    OpenFileDialog fd = new OpenFileDialog();
+                                    fd.InitialDirectory = Dispaccio.Instance.Folders.FolderLogger;
+                                    fd.Filter = SELTEFENFileExtension.LoggerDesc + "|*" + SELTEFENFileExtension.LoggerExt;
+                                    fd.CheckFileExists = true;
+                                    if (param.Length > 0)
+                                    {
+                                        fd.FileName = Path.Combine(Dispaccio.Instance.Folders.FolderLogger, param[0]);
+                                    }
+                                    if (param.Length > 0 || fd.ShowDialog() == true)
+                                    {
+                                        new ConfigFileLoader { FileDialog = fd, Owner = this }.RunUpdateOnUiThread();
+                                    }
+                                }
+                                break;
+                            case "FileManagerSave":
+                                // Saved as a recording: the unit's configuration with the samples in use.
+                                lock (Dispaccio.Instance.ViewModelOneInstance.Scope.ObLock)
+                                {
+                                    if (!Dispaccio.Instance.ViewModelOneInstance.Scope.IsRunning)
+                                    {
+                                        Directory.CreateDirectory(Path.GetDirectoryName(Dispaccio.Instance.Folders.LoggerFileTemp));
+                                        Dispaccio.Instance.ViewModelOneInstance.Scope.ScopeData.WriteXml(Dispaccio.Instance.Folders.LoggerFileTemp, XmlWriteMode.WriteSchema);
+                                    }
+                                }
+                                goto case "ScopeSave";
                             case "ScopeLoad":
                                 {
                                     var fd = new OpenFileDialog();

@@ -29,7 +29,7 @@ namespace GalneLix
       Dispaccio.Instance.CommonUseIntance.RefreshMainWindow(true);
     }
 
-    private void ucSave_OnBtnClick(object sender, EventArgs e)
+    internal void ucSave_OnBtnClick(object sender, EventArgs e)
     {
       btnLoad.SelectedFunction = false;
       btnSave.SelectedFunction = true;

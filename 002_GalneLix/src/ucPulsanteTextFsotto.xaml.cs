@@ -1,6 +1,7 @@
 /*
- * A tab-like button with a caption: SelectedFunction marks it as the function in use (it shows
- * pressed). A click passes on through OnBtnClick; the owner decides which button is selected.
+ * A tab-like button with a caption (TradCode): SelectedFunction marks it as the function in use
+ * (it shows pressed). A click passes on through OnBtnClick; the owner decides which button is
+ * selected.
  */
 using System;
 using System.Windows;
@@ -26,6 +27,13 @@ namespace GalneLix
                 selectedFunction = value;
                 btn.IsChecked = value;
             }
+        }
+
+        /// <summary>The caption, by translation code.</summary>
+        public string TradCode
+        {
+            get { return lbl.TradCode; }
+            set { lbl.TradCode = value; }
         }
 
         private void btn_Click(object sender, RoutedEventArgs e)
