@@ -72,7 +72,7 @@ namespace Seltefen
     /// </summary>
     public class ParametroEx_ADAPTIVITYMAPTYPE_EX : ParametroEx
     {
-        // Plainest reading: the only map-type setting the program writes is MAT_RETTA_MASK (matrix or line).
+        // The map-type setting is MAT_RETTA_MASK (matrix or line).
         public ParametroEx_ADAPTIVITYMAPTYPE_EX()
         {
             ParaNameList.Add(ParametersNameList.MAT_RETTA_MASK.ToString());
@@ -216,7 +216,7 @@ namespace Seltefen
             Init();
         }
 
-        // Plainest reading of "media isto": the instantaneous cell of the adaptive map (type 1), each cell holding a mean correction.
+        // "Media isto": the instantaneous cell of the adaptive map (type 1), each cell holding a mean correction.
         protected override void Calculate()
         {
             Map m = AdatMaps.Find(EnumMapType._1_Adapt_Cond);
@@ -238,7 +238,7 @@ namespace Seltefen
     /// </summary>
     public class ParametroEx_TARGET_ADAT_EX : ParametroEx
     {
-        // Plainest reading: the map adaptivity aims at the unit's adaptivity target OBD_OBIETTIVO, as the OBD one does.
+        // The map adaptivity aims at the unit's adaptivity target OBD_OBIETTIVO, as the OBD one does.
         public ParametroEx_TARGET_ADAT_EX()
         {
             ParaNameList.Add(ParametersNameList.OBD_OBIETTIVO.ToString());
@@ -259,7 +259,7 @@ namespace Seltefen
             Init();
         }
 
-        // Plainest reading: warn as soon as one of the two adaptive maps is enabled.
+        // Warns as soon as one of the two adaptive maps is enabled.
         protected override void Calculate()
         {
             ValueInternal = AdatMaps.EnabledCount() > 0;

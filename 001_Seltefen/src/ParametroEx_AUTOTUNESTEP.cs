@@ -171,7 +171,7 @@ namespace Seltefen
             Init();
         }
 
-        // Plainest reading: ball 1 is lit by adaptivity type 1, the only ball the program names.
+        // Ball 1 is lit by adaptivity type 1, the only ball the program names.
         protected override void Calculate()
         {
             ValueInternal = Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.TUNEADATSELECT == 1;

@@ -96,8 +96,8 @@ namespace Seltefen.Common
 
         /// <summary>
         /// Writes the values of the last file read through Plist (to the unit when connected);
-        /// forceWrite writes messages whose data they do not change as well. The plainest reading of
-        /// which: ALL_PARAMETERS takes every value, another constant only the values equal to it.
+        /// forceWrite writes messages whose data they do not change as well. Which values:
+        /// ALL_PARAMETERS takes every value, another constant only the values equal to it.
         /// Only the parameters of messages that have a write command are written: the others (the
         /// unit's live data) are already in the model from ReadConfigurationFromFile.
         /// </summary>

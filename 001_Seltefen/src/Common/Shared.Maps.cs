@@ -132,7 +132,7 @@ namespace Seltefen.Common
                 double sum = 0, weights = 0;
                 foreach (DataRow r in mapData.Rows)
                 {
-                    // Plainest reading of the unit's carburation type (TIPO_CARB_MASK): set, each row weighs by its rpm; clear, all weigh the same.
+                    // The unit's carburation type (TIPO_CARB_MASK): set, each row weighs by its rpm; clear, all weigh the same.
                     double w = weighRows ? SELTEFENConvert.ToDouble(r[0]) : 1;
                     sum += w * SELTEFENConvert.ToDouble(r[c]);
                     weights += w;

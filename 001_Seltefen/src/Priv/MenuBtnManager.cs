@@ -14,7 +14,7 @@ namespace Seltefen.Priv
 
         public bool HasContribMap => Vm.Contribution != null;
 
-        // Plainest reading: the contribution of the fuels can be edited while the unit keeps cylinders on petrol (ABIL_CIL_FUEL_PORT).
+        // The contribution of the fuels can be edited while the unit keeps cylinders on petrol (ABIL_CIL_FUEL_PORT).
         public bool ContribMapEnabled => Vm.ABIL_CIL_FUEL_PORT.ValueBool;
     }
 }
