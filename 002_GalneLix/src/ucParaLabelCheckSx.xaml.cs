@@ -1,13 +1,13 @@
 /*
- * An on/off parameter: the check box on the left of its caption. OnChecked and OnUnChecked pass
- * on the box's changes; Refresh shows the caption again in the language in use.
+ * An on/off parameter: the check box on the left of its caption; ticking the box writes the
+ * parameter. OnChecked and OnUnChecked pass on the box's changes.
  */
 using System;
 using System.Windows;
 
 namespace GalneLix
 {
-    public partial class ucParaLabelCheckSx : System.Windows.Controls.UserControl
+    public partial class ucParaLabelCheckSx : ucParaBase
     {
         public event EventHandler OnChecked;
         public event EventHandler OnUnChecked;
@@ -17,9 +17,10 @@ namespace GalneLix
             InitializeComponent();
         }
 
-        public void Refresh()
+        protected override void BindParameter()
         {
-            lbl.Refresh();
+            BindCaption(lbl);
+            BindValue(chk, System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty, nameof(Seltefen.Parametro.ValueBool), true);
         }
 
         private void chk_Checked(object sender, RoutedEventArgs e)

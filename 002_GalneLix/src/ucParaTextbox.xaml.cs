@@ -1,17 +1,24 @@
 /*
- * A parameter typed in a text box, without caption. The typed text is taken when Enter is pressed,
- * or when SimulaEnter does the same for a button that confirms the panel.
+ * A parameter typed in a text box, without caption. The box shows the parameter's value; the
+ * typed text is written to the parameter when Enter is pressed, or when SimulaEnter does the same
+ * for a button that confirms the panel.
  */
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 
 namespace GalneLix
 {
-    public partial class ucParaTextbox : UserControl
+    public partial class ucParaTextbox : ucParaBase
     {
         public ucParaTextbox()
         {
             InitializeComponent();
+        }
+
+        protected override void BindParameter()
+        {
+            BindValue(txt, TextBox.TextProperty, nameof(Seltefen.Parametro.Value), true, UpdateSourceTrigger.Explicit);
         }
 
         public void SimulaEnter()
