@@ -1,10 +1,11 @@
 /*
  * Unlocks a higher user level (_toGo): it shows the challenge code (_Cod, also put on the
  * clipboard by the caller) and asks for the answer the maker gives for it. The dialog returns true
- * only when the answer typed equals the expected one (_Codv); a wrong answer is refused and may be
- * typed again, Cancel returns false.
+ * only when the answer typed is one of the expected ones (_Codv, a '#'-delimited list); a wrong
+ * answer is refused and may be typed again, Cancel returns false.
  */
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Seltefen;
@@ -21,7 +22,7 @@ namespace GalneLix
         /// <summary>The challenge shown to the user.</summary>
         public string _Cod { get; set; }
 
-        /// <summary>The answer that unlocks the level.</summary>
+        /// <summary>The answers that unlock the level, '#'-delimited.</summary>
         public string _Codv { get; set; }
 
         /// <summary>The level the answer unlocks (the caller applies it).</summary>
@@ -35,7 +36,7 @@ namespace GalneLix
 
         private void btnOK_OnBtnClick(object sender, EventArgs e)
         {
-            if (!string.IsNullOrEmpty(_Codv) && string.Equals(txtCodv.Text.Trim(), _Codv, StringComparison.Ordinal))
+            if (!string.IsNullOrEmpty(_Codv) && _Codv.Split(new[] { '#' }, StringSplitOptions.RemoveEmptyEntries).Contains(txtCodv.Text.Trim(), StringComparer.Ordinal))
             {
                 DialogResult = true;
                 return;
