@@ -254,10 +254,23 @@ namespace GalneLix {
             GalneLix.StaticInfo.HideCockpit = true;
         }
 
+        /// <summary>The step the wizard's buttons follow (that of the model in use when last shown).</summary>
+        private global::Seltefen.ParametroEx step;
+
+        /// <summary>Each step of the wizard shows its buttons again.</summary>
+        private void Step_OnChange(object sender, global::System.EventArgs e) {
+            foreach (string button in new[] { "AUTOTUNEBTNSTART", "AUTOTUNEBTNOK", "AUTOTUNEBTNSKIP", "AUTOTUNEBTNCANCEL", "AUTOTUNEBTNWIZMAP", "AUTOTUNEBTNCUSTOMERMAP", "AUTOTUNEBTNOBD" })
+                global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroEXByName(button)?.ForceVisualUpdate();
+        }
+
         private void ViewBase_IsVisibleChanged(object sender, global::System.Windows.DependencyPropertyChangedEventArgs e) {
             // Same three steps as AutotuneList_04, in the same order: delete the saved tune file,
             // set the step to 0, then run the selection command.
             if ((bool)e.NewValue) {
+                if (step != global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.AUTOTUNESTEP) {
+                    step = global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.AUTOTUNESTEP;
+                    step.OnChange += Step_OnChange;
+                }
                 if (global::System.IO.File.Exists(global::Seltefen.Priv.Dispaccio.Instance.Folders.FileTuneSave)) {
                     global::System.IO.File.Delete(global::Seltefen.Priv.Dispaccio.Instance.Folders.FileTuneSave);
                 }
