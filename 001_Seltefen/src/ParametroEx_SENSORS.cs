@@ -87,9 +87,8 @@ namespace Seltefen
 
     /// <summary>
     /// Hours left to the service of the gas solenoid valve (SOL_ORESERVICE). FUNC
-    /// InfoResetManutenzione calls UpdateSameValue to write it again and restart the count, but
-    /// Parametro.UpdateSameValue is not virtual and writes nothing without a MessageParameter, so
-    /// that call does not reach SOL_ORESERVICE until the base forwards it; SetValore(Value) does.
+    /// InfoResetManutenzione calls UpdateSameValue, which writes the value to SOL_ORESERVICE again
+    /// and restarts the count.
     /// </summary>
     public class ParametroEx_SOL_ORESERVICE_EX : ParametroEx
     {

@@ -83,6 +83,36 @@ namespace Seltefen.Tests
         }
 
         [Fact]
+        public void ExpiryWarningTellsTheDaysLeftOnlyWhenNearAndAsked()
+        {
+            TestCommonUse ui = new TestCommonUse();
+            DateTime expire = d.DistributionInUse.ExpireDate;
+            bool warn = d.DistributionInUse.EnableExpireWarning;
+            d.CommonUseIntance = ui;
+            try
+            {
+                d.DistributionInUse.EnableExpireWarning = true;
+                d.DistributionInUse.ExpireDate = DateTime.UtcNow.Date.AddDays(Shared.ExpireWarningDays + 1);
+                new Shared().CheckExpireWarning();
+                Assert.Empty(ui.Alerts);
+
+                d.DistributionInUse.ExpireDate = DateTime.UtcNow.Date.AddDays(12);
+                new Shared().CheckExpireWarning();
+                Assert.Contains("12", Assert.Single(ui.Alerts));
+
+                d.DistributionInUse.EnableExpireWarning = false;
+                new Shared().CheckExpireWarning();
+                Assert.Single(ui.Alerts);
+            }
+            finally
+            {
+                d.CommonUseIntance = null;
+                d.DistributionInUse.ExpireDate = expire;
+                d.DistributionInUse.EnableExpireWarning = warn;
+            }
+        }
+
+        [Fact]
         public void ProfileIsSavedAndLoadedAgainAndFoldersAreCreated()
         {
             d.CreatePath();

@@ -154,6 +154,38 @@ namespace Seltefen.Tests
         }
     
         [Fact]
+        public void TheKitIsReadFromTheUnitsConfiguration()
+        {
+            sim.SetValue("CONFIG_ECU", 9);
+            Assert.True(engine.Connetti(Port));
+            Assert.Null(d.ViewModelOneInstance.FirmManager.KitCodKit);
+
+            sim.SetValue("CONFIG_ECU", 0);
+            engine.RichiestaAggiornamentoMessaggio(d.ViewModelOneInstance.CONFIG_ECU.CodMessage, true);
+
+            Assert.Equal("KIT01", d.ViewModelOneInstance.FirmManager.KitCodKit);
+            Assert.Equal("1.0", d.ViewModelOneInstance.FirmManager.KitVersion);
+        }
+
+        [Fact]
+        public void ServiceCountAndLevelSensorResetsWriteTheProgramsValuesAgain()
+        {
+            Assert.True(engine.Connetti(Port));
+            engine.StopPollingProcess(true);
+            object service = d.ViewModelOneInstance.SOL_ORESERVICE_EX.Value;
+            ParametroEx level = d.ViewModelOneInstance.GetParametroEXByName("TIPOSENSLEVEL_EX");
+            sim.SetValue("SOL_ORESERVICE", 77);
+            sim.SetValue("TIPO_SENS_LEVEL", 3);
+
+            d.ViewModelOneInstance.SOL_ORESERVICE_EX.UpdateSameValue();
+            level.SetValore(level.Value);
+
+            Assert.True(TestEnv.Eventually(() => engine.OperationsToDo.Count == 0));
+            Assert.Equal(Convert.ToInt32(service), Convert.ToInt32(sim.GetValue("SOL_ORESERVICE")));
+            Assert.Equal(Convert.ToInt32(level.Value), Convert.ToInt32(sim.GetValue("TIPO_SENS_LEVEL")));
+        }
+
+        [Fact]
         public void DemoModeWorksOnTheDefaultsWithoutAUnit()
         {
             engine.GoDemo(string.Empty);

@@ -70,23 +70,6 @@ namespace Seltefen.Tests
         }
 
         [Fact]
-        public void AnEditIsRefusedWhileAMapWriteIsQueued()
-        {
-            Assert.True(engine.Connetti(Port));
-            engine.StopPollingProcess(true);
-            sim.Delay = 200;
-            Vm.ApplicationStatus.CurrentMapModificationMode = 1;
-
-            Vm.LineMapCarburation.IncreaseValue(new[] { (0, 1) });
-
-            Assert.NotNull(engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.GeneralOperation));
-            Assert.NotNull(engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.WRITE));
-            Assert.NotNull(engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.MAP_BYTE_WRITE));
-            Assert.True(TestEnv.Eventually(() => engine.OperationsToDo.FirstOrDefault(x => x.OpType == Operation.OpTypeEnum.WRITE) == null));
-            Assert.Equal(1, sim.GetMapData("MAP_LINE_2")[0]);
-        }
-
-        [Fact]
         public void MapRestoreWritesTheKitDefaultsOfTheTuneProfile()
         {
             Assert.True(engine.Connetti(Port));

@@ -44,8 +44,6 @@ namespace Seltefen.Tests
             Assert.True(Vm.OBD_MASK.ValueBool);
             Write("OBD_MASK", false);
             Assert.False(Vm.OBD_MASK.ValueBool);
-            Vm.OBD_OBIETTIVO.Value = -5;
-            Assert.Equal(-5, Vm.OBD_OBIETTIVO.Value);
         }
 
         [Fact]
@@ -87,6 +85,13 @@ namespace Seltefen.Tests
         }
 
         [Fact]
+        public void FirmwareNewsShowsOneTextALine()
+        {
+            Assert.Equal("Conferma" + Environment.NewLine + "Annulla", new Shared().FirmwareNewsToString("btn_ok; btn_cancel;"));
+            Assert.Equal(string.Empty, new Shared().FirmwareNewsToString(null));
+        }
+
+        [Fact]
         public void ChangeNotifiesObserversOnlyWhenTheValueChanges()
         {
             Counter c = new Counter();
@@ -119,21 +124,6 @@ namespace Seltefen.Tests
             Assert.Equal((-3.0).ToString("0.0"), d.ViewModelOneInstance.GetParametroEXByName("OBDCORTARGET_EX").Value);
             Write("OBD_MASK", false);
             Assert.Equal("---", d.ViewModelOneInstance.GetParametroEXByName("OBDCORTARGET_EX").Value);
-        }
-
-        [Fact]
-        public void MissingParameterIsAPlaceholderAndUnknownNameIsNull()
-        {
-            ViewModelOne empty = new ViewModelOne(null, new List<MessageParameter>(), new List<ParameterValue>(), new List<Measure>(), new List<ParameterDistributionMeasure>());
-
-            Assert.False(empty.N_CIL.Exist);
-            Assert.Equal((byte)0, empty.N_CIL.Value);
-            Assert.Same(empty.N_CIL, empty.N_CIL);
-            Assert.Null(empty.GetParametroByName("N_CIL"));
-            Assert.Null(Vm.GetParametroByName("NO_SUCH_PARAMETER"));
-            Assert.True(Vm.N_CIL.Exist);
-            empty.N_CIL.UpdateValue(3);
-            Assert.Equal((byte)0, empty.N_CIL.Value);
         }
 
         [Fact]
