@@ -121,13 +121,15 @@ namespace Seltefen
     }
 
     /// <summary>
-    /// Checkbox that shows the contribution on the carburation map; the program keeps its state
-    /// (unchecked at start). It is visible only when the firmware has a contribution map.
+    /// Checkbox that shows the contribution on the carburation map, captioned with the contribution
+    /// map's name; the program keeps its state (unchecked at start). It is visible only when the
+    /// firmware has a contribution map.
     /// </summary>
     public class ParametroEx_SHOW_CONTRIB : ParametroEx
     {
         public ParametroEx_SHOW_CONTRIB()
         {
+            CodTranslation = "ContributionMap";
             ValueInternal = false;
             Init();
         }
