@@ -29,8 +29,7 @@ namespace GalneLix
             else
             {
                 _stopSearchCom = true;
-                Dispaccio.Instance.MotoreComunicazione.ComunicationStop(true);
-                Dispaccio.Instance.MotoreComunicazione.PortClose();
+                Dispaccio.Instance.CommonUseIntance.ExecuteCommand("FUNC=#=CloseComunication");
             }
         }
 

@@ -2,7 +2,6 @@
  * The popup of the gas level sensor's choice: the level the sensor reads now and the thresholds of
  * the level lamps, live, beside the main window until closed.
  */
-using System;
 using System.Windows;
 using Seltefen.Priv;
 
@@ -14,11 +13,6 @@ namespace GalneLix
         {
             InitializeComponent();
             DataContext = Dispaccio.Instance.ViewModelOneInstance;
-        }
-
-        private void btnClose_OnBtnClick(object sender, EventArgs e)
-        {
-            Close();
         }
     }
 }
