@@ -36,11 +36,16 @@ namespace Seltefen
             return vm?.GetParametroByName(name) ?? vm?.GetParametroEXByName(name);
         }
 
-        /// <summary>To be called once ParaNameList is filled: subscribes to the inputs and calculates.</summary>
+        /// <summary>
+        /// To be called once ParaNameList is filled: subscribes to the inputs and calculates. With no
+        /// translation code of its own, the caption is the first input's.
+        /// </summary>
         protected void Init()
         {
             foreach (string name in ParaNameList)
                 Input(name)?.Subscribe(this);
+            if (CodTranslation == null && ParaNameList.Count > 0)
+                CodTranslation = Input(ParaNameList[0])?.CodTranslation;
             SetOptions();
             Calculate();
         }
