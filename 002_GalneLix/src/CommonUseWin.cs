@@ -193,6 +193,7 @@ namespace GalneLix
                                             }
                                             else
                                             {
+                                                Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage(Dispaccio.Instance.ViewModelOneInstance.DIAGRES01.CodMessage);
                                                 string s = string.Empty;
                                                 int led = 1;
                                                 bool diagFail = false;
@@ -301,6 +302,7 @@ namespace GalneLix
                                             }
                                             else
                                             {
+                                                Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage(Dispaccio.Instance.ViewModelOneInstance.DIAGRES01.CodMessage);
                                                 string failedInj = string.Empty;
                                                 for (int i = 1; i <= nCil; i++)
                                                 {
@@ -501,10 +503,12 @@ namespace GalneLix
                             case "SWITCHGAS":
                                 if (Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.SwWorkingMode == EnumWorkingMode.ONLINE)
                                 {
-                                    Dispaccio.Instance.ViewModelOneInstance.FORCE_SWIT_MASK.UpdateValue(1);
+                                    Dispaccio.Instance.Plist.Add("FORCE_SWIT_MASK", 1);
+                                    Dispaccio.Instance.Plist.Execute(true, true);
                                     while (Dispaccio.Instance.ViewModelOneInstance.FORCE_SWIT_MASK.ValueBool)
                                     {
                                         Thread.Sleep(50);
+                                        Dispaccio.Instance.MotoreComunicazione.RichiestaAggiornamentoMessaggio(Dispaccio.Instance.ViewModelOneInstance.FORCE_SWIT_MASK.CodMessage, true);
                                     }
                                     Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.IsSwitchingAlim = false;
                                 }
@@ -787,9 +791,11 @@ namespace GalneLix
                                 }
                                 break;
                             case "rtMAPADCLow":
+                                RequestPressureReading();
                                 Dispaccio.Instance.ViewModelOneInstance.rtMAP_pressureSensor.ADCLow = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.PRES_MAP.Value);
                                 break;
                             case "rtMAPADCHigh":
+                                RequestPressureReading();
                                 Dispaccio.Instance.ViewModelOneInstance.rtMAP_pressureSensor.ADCHigh = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.PRES_MAP.Value);
                                 break;
                             case "rtMAPWrite":
@@ -1012,9 +1018,11 @@ namespace GalneLix
                                 this.OpenFormDialog("CompAll");
                                 break;
                             case "rtPRESADCLow":
+                                RequestPressureReading();
                                 Dispaccio.Instance.ViewModelOneInstance.rtPRES_pressureSensor.ADCLow = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.PRES_GAS.Value);
                                 break;
                             case "rtPRESADCHigh":
+                                RequestPressureReading();
                                 Dispaccio.Instance.ViewModelOneInstance.rtPRES_pressureSensor.ADCHigh = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.PRES_GAS.Value);
                                 break;
                             case "AutotuneStart":
@@ -1279,6 +1287,7 @@ namespace GalneLix
                                             }
                                             else
                                             {
+                                                Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage(Dispaccio.Instance.ViewModelOneInstance.DIAGRES01.CodMessage);
                                                 if (SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.DIAGRES01.Value) == SELTEFENConvert.ToInt32(EnumErrEsitoCmd.ESITO_OK))
                                                 {
                                                     Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.DiagText = Dispaccio.Instance.GetTranslation("txt_180");

@@ -5,7 +5,7 @@
  * the profile's last port (which may be the simulated unit's tcp://host:port) and the serial ports
  * of the PC. listCom offers the same ports to pick from, after the entry "0" that means none;
  * loopConnectionKey is the entry being tried. The search ends stopped (_stopSearchCom), connected
- * or not, and stops early when _stopSearchCom is set.
+ * or not, and stops early when _stopSearchCom is set or at a unit whose firmware must be updated.
  */
 using System.Collections.Generic;
 using System.IO.Ports;
@@ -66,11 +66,14 @@ namespace GalneLix
             {
                 loopConnectionKey = i + 1;
                 connected = Dispaccio.Instance.MotoreComunicazione.Connetti(ports[i]);
+                // A unit whose firmware is not in the lists leaves its port open, for the update.
+                if (Dispaccio.Instance.MotoreComunicazione.PortOpen())
+                    break;
             }
             HidePB1();
             if (connected)
                 SetActiveConnectionInfo();
-            else
+            else if (!Dispaccio.Instance.MotoreComunicazione.PortOpen())
                 Dispaccio.Instance.MotoreComunicazione.ComunicationStop(true);
             _stopSearchCom = true;
         }

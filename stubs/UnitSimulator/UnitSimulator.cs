@@ -3,7 +3,8 @@
  * unit's frames on a loopback TCP port, from the same data set the program reads. It keeps the
  * bytes of each message of one firmware in memory: the version read answers the firmware code and
  * the mask text, a read answers the message's bytes, a write stores them and acknowledges, and any
- * other command of a message (diagnostics, error erase, SET_VERGINE) answers a result code. It keeps
+ * other command of a message (diagnostics, error erase, SET_VERGINE) answers a result code; the
+ * error erase (CMD_ER_INT_ER) also clears the block of the stored errors (that of NUM_ERR). It keeps
  * the maps of the firmware too (UnitSimulator.Maps.cs). Its bootloader takes a firmware image
  * (BOOT_START, BOOT_WRITE, BOOT_END) and, when the image is the FileData of a firmware of the data
  * set and its checksum is right, reports that firmware's code from then on.
@@ -228,6 +229,11 @@ namespace UnitSimulator
             lock (blocks)
             {
                 Block b = blocks.FirstOrDefault(x => x.Read.SequenceEqual(new[] { cmd }.Concat(payload)));
+                if (b != null && Result == 0 && b.Message.CodMessage == "CMD_ER_INT_ER")
+                {
+                    byte[] errors = blocks.First(x => x.Message.CodMessage == parameters["NUM_ERR"].CodMessage).Data;
+                    Array.Clear(errors, 0, errors.Length);
+                }
                 if (b != null)
                     return Reply(cmd, Result, b.Data);
                 b = blocks.FirstOrDefault(x => x.Write != null && x.Write[0] == cmd && payload.Take(x.Write.Length - 1).SequenceEqual(x.Write.Skip(1)));

@@ -111,7 +111,7 @@ namespace Seltefen.Common
                 if (!ProcedureUnit.Online || ProcedureUnit.Read("STATO_ALIM") != 3)
                 {
                     RestoreOffsets(backup);
-                    ProcedureUnit.Alert("txt_199");
+                    ProcedureUnit.End("txt_199", round);
                     return;
                 }
                 ProcedureUnit.Read("TEMPOINIETTATA_0");
@@ -119,8 +119,7 @@ namespace Seltefen.Common
                 double mean = times.Values.DefaultIfEmpty(0).Average();
                 if (times.Values.All(t => Math.Abs(t - mean) <= LevellingTolerance * mean))
                 {
-                    d.CommonUseIntance?.MessageProgressUpdate(d.GetTranslation("txt_852"), false, LevellingRounds);
-                    ProcedureUnit.Alert("txt_852");
+                    ProcedureUnit.End("txt_852", LevellingRounds);
                     return;
                 }
                 if (round == LevellingRounds)
@@ -137,7 +136,7 @@ namespace Seltefen.Common
                 Thread.Sleep(LevellingSettleMs);
             }
             RestoreOffsets(backup);
-            ProcedureUnit.Alert("txt_853");
+            ProcedureUnit.End("txt_853", LevellingRounds);
         }
 
         private static void RestoreOffsets(Dictionary<int, short> backup)
@@ -344,13 +343,12 @@ namespace Seltefen.Common
             }
             if (ok && engine.Connetti(port))
             {
-                FirmwareProgress("txt_858", total, total);
-                ProcedureUnit.Alert("txt_858");
+                FirmwareProgress("txt_858", total, total, true);
             }
             else
             {
                 d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode = EnumWorkingMode.NotWorking;
-                ProcedureUnit.Alert("txt_859");
+                FirmwareProgress("txt_859", (int)(fm.PBValue * total / 100), total, true);
             }
         }
 
@@ -368,13 +366,16 @@ namespace Seltefen.Common
             return Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage(m.CodMessage, false, true) == EnumErrEsitoCmd.ESITO_OK;
         }
 
-        private static void FirmwareProgress(string code, int value, int total)
+        /// <summary>The update's progress on the firmware manager and in the progress window; end closes the progress with the outcome.</summary>
+        private static void FirmwareProgress(string code, int value, int total, bool end = false)
         {
             Dispaccio d = Dispaccio.Instance;
             rtFirmwareManager fm = d.ViewModelOneInstance.FirmManager;
             fm.ProgressTradCode = code;
             fm.PBValue = 100m * value / total;
-            if (value == 0)
+            if (end)
+                ProcedureUnit.End(code, value);
+            else if (value == 0)
                 d.CommonUseIntance?.MessageProgressShow(d.GetTranslation(code), false, total);
             else
                 d.CommonUseIntance?.MessageProgressUpdate(d.GetTranslation(code), false, value);
@@ -415,17 +416,18 @@ namespace Seltefen.Common
             {
                 Thread.Sleep(ProcedureUnit.ObdPollMs);
                 int ecus = ProcedureUnit.Read(ParametersNameList.OBD_NUM_ECU.ToString());
-                d.CommonUseIntance?.MessageProgressUpdate(d.GetTranslation("txt_860"), false, ecus > 0 ? steps : step);
+                if (ecus == 0)
+                    d.CommonUseIntance?.MessageProgressUpdate(d.GetTranslation("txt_860"), false, step);
                 if (ecus > 0)
                 {
-                    ProcedureUnit.Alert("txt_861", ecus);
+                    ProcedureUnit.End("txt_861", steps, ecus);
                     d.CommonUseIntance?.RefreshMainWindow(false);
                     return;
                 }
             }
             d.Plist.Add(ParametersNameList.OBD_MASK.ToString(), 0);
             d.Plist.Execute(false, true);
-            ProcedureUnit.Alert("txt_862");
+            ProcedureUnit.End("txt_862", steps);
         }
 
         /// <summary>
@@ -752,6 +754,13 @@ namespace Seltefen.Common
         public static void Alert(string code, object value)
         {
             Dispaccio.Instance.AlertMSGShow(Dispaccio.Instance.GetTranslation(code).Replace("#1", SELTEFENConvert.ToString(value)), true);
+        }
+
+        /// <summary>Ends a procedure that shows its progress: the progress window shows the outcome at progVal with its close button, and the outcome is told.</summary>
+        public static void End(string code, int progVal, object value = null)
+        {
+            Dispaccio.Instance.CommonUseIntance?.MessageProgressUpdate(Dispaccio.Instance.GetTranslation(code).Replace("#1", SELTEFENConvert.ToString(value)), true, progVal);
+            Alert(code, value);
         }
     }
 }

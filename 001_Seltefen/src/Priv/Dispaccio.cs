@@ -14,6 +14,7 @@ using System.Text;
 using Seltefen.Common;
 using Seltefen.Interface;
 using Seltefen.Models;
+using Seltefen.Models.Rt;
 using Seltefen.Repo;
 
 namespace Seltefen.Priv
@@ -122,6 +123,20 @@ namespace Seltefen.Priv
             return true;
         }
 
+        /// <summary>
+        /// The gate of a unit locked by its password (PWDBLOCCOECU_ABIL = 1): the program's password
+        /// window (PasswordVerification, FUNC VerPsw) decides passwordOK. True when the unit is not
+        /// locked, when its password was given, or when a distribution with a read-only level let the
+        /// user in at it once the tries ran out.
+        /// </summary>
+        public bool ECUAccess()
+        {
+            passwordOK = ViewModelOneInstance?.GetParametroByName(ParametersNameList.PWDBLOCCOECU_ABIL.ToString())?.ValueDouble != 1;
+            if (!passwordOK)
+                CommonUseIntance?.OpenFormDialog("PasswordVerification");
+            return passwordOK || (DistributionInUse.NoPasswordLevel && ViewModelOneInstance.ApplicationStatus.UserLevel == EnumUserLevel.NoPassword);
+        }
+
         #endregion
 
         #region model of the firmware in use
@@ -196,6 +211,37 @@ namespace Seltefen.Priv
         {
             foreach (MessageParameter mp in m.MessageParameters ?? new List<MessageParameter>())
                 mp.DoChangeEvent();
+            if (m.MessageParameters?.Any(x => x.Parameter.Name == "OBDPIDSUPP_00_A" || x.Parameter.Name == "VALFRZOBD_00_A" || x.Parameter.Name == "TABPIDREQOBD_00") == true)
+                UpdateOBDTester();
+        }
+
+        /// <summary>
+        /// What the unit read from the car for the OBD tester: the PIDs the car supports (its answers
+        /// to PIDs 00, 20 and 40 in OBDPIDSUPP_nn_A..D, the highest bit of A being PID nn+1), its
+        /// identification (OBDVIN_01..06) and its freeze frame of the PIDs of the request slots
+        /// (VALFRZOBD_xx_A..D for the PID of TABPIDREQOBD_xx), decoded into FreezeValue.
+        /// </summary>
+        private void UpdateOBDTester()
+        {
+            ViewModelOne vm = ViewModelOneInstance;
+            if (vm == null)
+                return;
+            List<string> supported = new List<string>();
+            foreach (int first in new[] { 0x00, 0x20, 0x40 })
+                for (int i = 0; i < 32; i++)
+                    if ((SELTEFENConvert.ToInt32(vm.GetParametroByName("OBDPIDSUPP_" + first.ToString("X2") + "_" + (char)('A' + i / 8))?.Value) & (0x80 >> (i % 8))) != 0)
+                        supported.Add((first + i + 1).ToString("X2"));
+            PidSupportedList = supported;
+            for (int i = 1; i <= 6; i++)
+                typeof(rtApplicationStatus).GetProperty("OBDVIN_0" + i).SetValue(vm.ApplicationStatus, SELTEFENConvert.ToString(vm.GetParametroByName("OBDVIN_0" + i)?.Value));
+            for (int slot = 0; slot < 16; slot++)
+            {
+                string xx = slot.ToString("X2");
+                string pid = SELTEFENConvert.ToInt32(vm.GetParametroByName("TABPIDREQOBD_" + xx)?.Value).ToString("X2");
+                byte[] frame = "ABCD".Select(c => (byte)SELTEFENConvert.ToInt32(vm.GetParametroByName("VALFRZOBD_" + xx + "_" + c)?.Value)).ToArray();
+                foreach (PidParameter p in PidParameterList.Where(x => pid != "00" && x.PID == pid))
+                    p.CalcValue(frame, true);
+            }
         }
 
         /// <summary>The unit has 16 request slots for monitored PIDs (TABPIDREQOBD_00..0F).</summary>

@@ -107,7 +107,8 @@ namespace Seltefen.Priv
         /// Connects to the unit on port: reads its version, resolves firmware and mask, builds the
         /// model, reads every message and goes online with polling (WEBRESPONSE when the port is
         /// the simulator's address). False when the unit does not answer, when ComunicationStop(true)
-        /// ends it, or when its firmware is not in the lists (FirmwareMissed).
+        /// ends it, when its firmware is not in the lists (FirmwareMissed; the port stays open for
+        /// the update), or when the unit is locked and its password not given (Dispaccio.ECUAccess).
         /// </summary>
         public bool Connetti(string port)
         {
@@ -133,8 +134,10 @@ namespace Seltefen.Priv
             fm.FirmwareMissed = fw == null;
             if (fw == null)
             {
+                // No release of the lists to compare with: the update is the mandatory one.
+                fm.FirmwareLastAvail = null;
                 SetMode(EnumWorkingMode.NotWorking);
-                Status.ConnectionStatusString = d.GetTranslation("txt_017");
+                Status.ConnectionStatusString = d.GetTranslation("txt_018");
                 return false;
             }
 
@@ -154,6 +157,8 @@ namespace Seltefen.Priv
                     return Disconnected(d.GetTranslation("txt_004"));
             if (ReadMaps() != EnumErrCom.OK)
                 return Disconnected(d.GetTranslation("txt_004"));
+            if (!d.ECUAccess())
+                return Disconnected(d.GetTranslation("txt_psw_wrong"));
 
             lock (stateLock)
             {
@@ -227,9 +232,10 @@ namespace Seltefen.Priv
             polling = start;
         }
 
+        /// <summary>Stops polling, whatever the argument; the queued operations still run.</summary>
         public void StopPollingProcess(bool stop)
         {
-            polling = !stop;
+            polling = false;
         }
 
         /// <summary>Works without a unit: the model of the chosen firmware (cmd, else the one in use) with every parameter at its default.</summary>
@@ -354,9 +360,10 @@ namespace Seltefen.Priv
 
         /// <summary>
         /// Sends a message outside the polling and waits for the unit's result code: with write,
-        /// its write command and data; with read, the reply's data becomes the message's data.
+        /// its write command and data; else its read command, whose reply's data becomes the
+        /// message's data unless read is false.
         /// </summary>
-        public EnumErrEsitoCmd ExecuteLockingMessage(object codMessage, bool read = false, bool write = false)
+        public EnumErrEsitoCmd ExecuteLockingMessage(object codMessage, bool read = true, bool write = false)
         {
             Dispaccio d = Dispaccio.Instance;
             string cod = SELTEFENConvert.ToString(codMessage);
@@ -364,7 +371,7 @@ namespace Seltefen.Priv
             if (Check(Exchange(CreateMessageToSend(m, write), out byte[] reply)) != EnumErrCom.OK)
                 return EnumErrEsitoCmd.ERR_COM;
             EnumErrEsitoCmd esito = Esito(reply);
-            if (read && esito == EnumErrEsitoCmd.ESITO_OK)
+            if (read && !write && esito == EnumErrEsitoCmd.ESITO_OK)
             {
                 Store(m, GetCampoData(reply));
                 d.MessageUpdated(m);

@@ -44,6 +44,8 @@ namespace Seltefen.Priv
             foreach (Type t in typeof(ParametroEx).Assembly.GetTypes().Where(x => x.IsSubclassOf(typeof(ParametroEx)) && !x.IsAbstract && x.GetConstructor(Type.EmptyTypes) != null).OrderBy(x => x.Name))
                 AddComputed(t.Name.Substring("ParametroEx_".Length), () => (ParametroEx)Activator.CreateInstance(t));
             Guarded("PidParameterData", () => PidParameterData = new PidParameterData());
+            Guarded("FreezeDataGrid", () => FreezeDataGrid = new PidParameterData { Switch = 1 });
+            Guarded("InstallerDataGrid", () => InstallerDataGrid = new InstallerDataGrid());
             PIDs pids = null;
             Guarded("PIDs", () => pids = new PIDs());
             foreach (PID pid in pids?.ListaDeiPid ?? new List<PID>())
@@ -81,10 +83,16 @@ namespace Seltefen.Priv
 
         public PidParameterData PidParameterData { get; set; }
 
-        /// <summary>The parameters bound by the grid object of that class (null when there is none).</summary>
+        /// <summary>The freeze frame of the car's OBD ECU (the PID grid in its freeze-frame layout), shown by FreezeMap.</summary>
+        public PidParameterData FreezeDataGrid { get; set; }
+
+        /// <summary>The unit's installer data, shown by InfoMap.</summary>
+        public InstallerDataGrid InstallerDataGrid { get; set; }
+
+        /// <summary>The parameters bound by the grid object a binding names (its property here; null when there is none).</summary>
         public List<string> GetGridBindingParametersByGridClassName(string name)
         {
-            return PidParameterData != null && PidParameterData.GetType().Name == name ? PidParameterData.BindingParameters : null;
+            return (name == null ? null : GetType().GetProperty(name)?.GetValue(this) as DatagridBase)?.BindingParameters;
         }
 
         public rtApplicationStatus ApplicationStatus { get; set; }
