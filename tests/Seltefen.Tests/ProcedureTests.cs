@@ -50,17 +50,34 @@ namespace Seltefen.Tests
         {
             public int ProgressMax;
             public readonly List<int> Progress = new List<int>();
+            public bool Closable;
             public int Refreshes;
             public string Code, Codes;
             public EnumUserLevel? ToGo;
+            /// <summary>What the user types in the password window; the dialogs opened.</summary>
+            public string Password;
+            public readonly List<string> Dialogs = new List<string>();
 
             public override void MessageProgressShow(string text, bool closeButton, int progMax)
             {
                 ProgressMax = progMax;
                 Progress.Clear();
+                Closable = closeButton;
             }
 
-            public override void MessageProgressUpdate(string text, bool closeButton, int progVal) => Progress.Add(progVal);
+            public override void MessageProgressUpdate(string text, bool closeButton, int progVal)
+            {
+                Progress.Add(progVal);
+                Closable = closeButton;
+            }
+
+            /// <summary>The password window as FUNC VerPsw plays it.</summary>
+            public override void OpenFormDialog(string formName)
+            {
+                Dialogs.Add(formName);
+                if (formName == "PasswordVerification")
+                    TestEnv.D.passwordOK = TestEnv.D.PasswordECUVerifyAccess(Password);
+            }
             public override void RefreshMainWindow(bool forced) => Refreshes++;
 
             public override void UnlokCode(string c, string v, EnumUserLevel toGo)
@@ -141,6 +158,7 @@ namespace Seltefen.Tests
             Assert.Equal(new[] { 0, 100, -100, 0 }, Enumerable.Range(0, 4).Select(i => Unit("INJ_OFFSET_N" + i)));
             Assert.Equal(Text("txt_852"), ui.Alerts.Last());
             Assert.Equal(Shared.LevellingRounds, ui.ProgressMax);
+            Assert.True(ui.Closable);
 
             // The engine leaves gas once the offsets move: the offsets go back to what they were.
             for (int i = 0; i < 4; i++)
@@ -158,6 +176,7 @@ namespace Seltefen.Tests
             Assert.Equal(new[] { 10, 20, 30, 40 }, Enumerable.Range(0, 4).Select(i => Unit("INJ_OFFSET_N" + i)));
             Assert.Equal(40, Status.INJ_OFFSET_N3_BK);
             Assert.Equal(Text("txt_199"), ui.Alerts.Last());
+            Assert.True(ui.Closable);
         }
 
         [Fact]
@@ -255,10 +274,13 @@ namespace Seltefen.Tests
         {
             Firmware fw = d.FirmwarerList[0];
             string old = "010401012026" + fw.CodFirmware.Substring(12);
+            Assert.True(engine.Connetti(Port));
             sim.ReportFirmware(old);
             Assert.False(engine.Connetti(Port));
             rtFirmwareManager fm = d.ViewModelOneInstance.FirmManager;
             Assert.True(fm.FirmwareMissed);
+            Assert.Equal(EnumFirmwareUpdateType.Mandatory, fm.UpdateFirmwareType);
+            Assert.Equal(Text("txt_018"), Status.ConnectionStatusString);
 
             sim.Result = 1;
             shared.WriteFirmware();
@@ -275,6 +297,7 @@ namespace Seltefen.Tests
             Assert.Equal(EnumWorkingMode.ONLINE, Status.SwWorkingMode);
             Assert.Equal(6, ui.ProgressMax);
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, ui.Progress);
+            Assert.True(ui.Closable);
             Assert.Equal(100m, fm.PBValue);
         }
 
@@ -370,6 +393,7 @@ namespace Seltefen.Tests
             shared.InizializzaCanaleOBD();
             Assert.Equal(1, Unit("OBD_MASK"));
             Assert.Equal(Text("txt_861").Replace("#1", "1"), ui.Alerts.Last());
+            Assert.True(ui.Closable);
             Assert.True(Eventually(() => shared.OBDPIDIndex((byte)EnumOBDPIDDecodeType.SHORT_TERM_FUEL_TRIM_BANK1) >= 0
                 && Enumerable.Range(0, 16).Any(i => Unit("TABPIDREQOBD_" + i.ToString("X2")) == 0x06)));
             Assert.True(d.PidParameterList.Where(x => x.PID == "03").All(x => x.FixedSelection && x.IsSelected));
@@ -385,14 +409,158 @@ namespace Seltefen.Tests
         }
 
         [Fact]
-        public void LockingMessagesOfTheProgramReachTheUnit()
+        public void LockedUnitIsOpenedOnlyWithItsPassword()
+        {
+            sim.SetValue("PWDBLOCCOECU_ABIL", 1);
+            for (int i = 0; i < 8; i++)
+                sim.SetValue("PWDBLOCCOECU_P" + i, (byte)"Gas-2026"[i]);
+
+            ui.Password = "Gas-2025";
+            Assert.False(engine.Connetti(Port));
+            Assert.Equal(new[] { "PasswordVerification" }, ui.Dialogs);
+            Assert.Equal(EnumWorkingMode.OFF_LINE, Status.SwWorkingMode);
+            Assert.Equal(Text("txt_psw_wrong"), Status.ConnectionStatusString);
+
+            ui.Password = "Gas-2026";
+            Assert.True(engine.Connetti(Port));
+            Assert.True(d.passwordOK);
+            Assert.Equal(EnumWorkingMode.ONLINE, Status.SwWorkingMode);
+        }
+
+        [Fact]
+        public void DiagnosticShowsTheResultTheUnitGivesAfterTheTest()
         {
             Assert.True(engine.Connetti(Port));
-            string[] codes = { "DIAG_EV", "DIAG_INJGAS", "DIAG_SWITCH", "DIAG_DTC_SEQ", "CMD_ER_INT_ER", enumCommandName.SET_VERGINE.ToString() };
+            sim.SetValue("DIAGRES01", 2);
 
-            Assert.All(codes, x => Assert.Equal(EnumErrEsitoCmd.ESITO_OK, engine.ExecuteLockingMessage(x)));
-            sim.Result = 1;
-            Assert.All(codes, x => Assert.Equal(EnumErrEsitoCmd.ESITO_KO, engine.ExecuteLockingMessage(x)));
+            // As FUNC DiagEV once the unit has run the test.
+            Assert.Equal(EnumErrEsitoCmd.ESITO_OK, engine.ExecuteLockingMessage("DIAG_EV"));
+            engine.ExecuteLockingMessage(d.ViewModelOneInstance.DIAGRES01.CodMessage);
+            Assert.Equal(2, d.ViewModelOneInstance.DIAGRES01.ValueDouble);
+        }
+
+        [Fact]
+        public void PressureCalibrationTakesTwoReadingsAndWritesTheLine()
+        {
+            sim.SetValue("PRES_MAP", 800);
+            Assert.True(engine.Connetti(Port));
+            ViewModelOne vm = d.ViewModelOneInstance;
+
+            // As FUNC rtMAPADCLow, rtMAPADCHigh and rtMAPWrite, each reading once the unit's value shows.
+            vm.rtMAP_pressureSensor.ADCLow = Convert.ToInt32(vm.PRES_MAP.Value);
+            sim.SetValue("PRES_MAP", 3000);
+            Assert.True(Eventually(() => vm.PRES_MAP.ValueDouble == 3000));
+            vm.rtMAP_pressureSensor.ADCHigh = Convert.ToInt32(vm.PRES_MAP.Value);
+            vm.rtMAP_pressureSensor.CalculateMQ();
+            vm.PRESMAPM.UpdateValue(vm.rtMAP_pressureSensor.M);
+            vm.PRESMAPQ.UpdateValue(vm.rtMAP_pressureSensor.Q);
+
+            // Sensor 0 of the data set: 200 and 1000 mbar at the two readings.
+            Assert.True(Eventually(() => Unit("PRESMAPM") == 364 && Unit("PRESMAPQ") == -91));
+        }
+
+        [Fact]
+        public void SwitchWaitEndsWhenTheUnitHasSwitched()
+        {
+            int cycles = 0;
+            using (new Behaviour(() =>
+            {
+                if (Unit("FORCE_SWIT_MASK") == 1 && ++cycles == 10)
+                {
+                    sim.SetValue("STATO_COM", 3);
+                    sim.SetValue("FORCE_SWIT_MASK", 0);
+                }
+            }))
+            {
+                Assert.True(engine.Connetti(Port));
+                Parametro force = d.ViewModelOneInstance.FORCE_SWIT_MASK;
+
+                // As FUNC SWITCHGAS.
+                d.Plist.Add("FORCE_SWIT_MASK", 1);
+                d.Plist.Execute(true, true);
+                Stopwatch sw = Stopwatch.StartNew();
+                while (force.ValueBool && sw.ElapsedMilliseconds < 5000)
+                {
+                    Thread.Sleep(50);
+                    engine.RichiestaAggiornamentoMessaggio(force.CodMessage, true);
+                }
+                Assert.Equal(10, cycles);
+                Assert.False(force.ValueBool);
+                Assert.Equal(3, Unit("STATO_COM"));
+            }
+        }
+
+        [Fact]
+        public void StoppedPollingLeavesTheValuesUntilStartedAgain()
+        {
+            Assert.True(engine.Connetti(Port));
+            Parametro map = d.ViewModelOneInstance.PRES_MAP;
+
+            engine.StopPollingProcess(false);
+            Thread.Sleep(300);
+            sim.SetValue("PRES_MAP", 1234);
+            Thread.Sleep(1000);
+            Assert.Equal(0, map.ValueDouble);
+
+            engine.StartPollingProcess(true);
+            Assert.True(Eventually(() => map.ValueDouble == 1234));
+        }
+
+        [Fact]
+        public void ObdTesterAndFreezeGridShowTheCarsAnswers()
+        {
+            sim.SetValue("OBDPIDSUPP_00_A", 0x88);
+            sim.SetValue("OBDPIDSUPP_00_B", 0x10);
+            sim.SetValue("OBDVIN_01", "WVWZZZ1JZXW000001");
+            sim.SetValue("TABPIDREQOBD_00", 0x0C);
+            sim.SetValue("VALFRZOBD_00_A", 0x1A);
+            sim.SetValue("VALFRZOBD_00_B", 0xF8);
+            Assert.True(engine.Connetti(Port));
+            ViewModelOne vm = d.ViewModelOneInstance;
+
+            Assert.Equal(new[] { "01", "05", "0C" }, d.PidSupportedList);
+            Assert.Equal(3, vm.PidParameterData.DataXGrid.Count);
+            Assert.Equal("WVWZZZ1JZXW000001", Status.OBDVIN_01);
+            Assert.Equal(string.Empty, Status.OBDVIN_02);
+            Assert.Equal("1726 rpm", vm.FreezeDataGrid.DataXGrid.Cast<System.Data.DataRowView>().Single(x => x[0].ToString() == "12")[2]);
+        }
+
+        [Fact]
+        public void InstallerGridHoldsTheUnitsSlotsAndFollowsAReset()
+        {
+            sim.SetValue("DATIINST_TYPE_01", 1);
+            sim.SetValue("DATIINST_DATE_01", 20250314);
+            sim.SetValue("DATIINST_PC_01", "ABCD1234");
+            Assert.True(engine.Connetti(Port));
+            InstallerDataGrid grid = d.ViewModelOneInstance.InstallerDataGrid;
+            int changes = 0;
+            grid.PropertyChanged += (s, e) => changes++;
+
+            System.Data.DataView v = grid.DataXGrid;
+            Assert.Equal(Shared.InstallerSlots, v.Count);
+            Assert.Equal(new object[] { "1", "1", "20250314", "WRITE", new DateTime(2025, 3, 14).ToShortDateString(), "ABCD1234" }, v[1].Row.ItemArray);
+            Assert.Equal(string.Empty, v[0][3]);
+
+            // As FUNC InfoInstallerReset#1.
+            d.Plist.Add("DATIINST_TYPE_01", 255);
+            d.Plist.Execute();
+            Assert.True(Eventually(() => changes > 0 && grid.DataXGrid[1][3].ToString() == string.Empty));
+            Assert.Equal(255, Unit("DATIINST_TYPE_01"));
+        }
+
+        [Fact]
+        public void ErrorEraseClearsTheUnitsStoredErrors()
+        {
+            sim.SetValue("NUM_ERR", 2);
+            sim.SetValue("ERRMEM01", 1);
+            Assert.True(engine.Connetti(Port));
+            Assert.Equal(1, d.ViewModelOneInstance.ERRMEM01.ValueDouble);
+
+            // As FUNC ErrClearAll online.
+            Assert.Equal(EnumErrEsitoCmd.ESITO_OK, engine.ExecuteLockingMessage("CMD_ER_INT_ER"));
+            engine.ExecuteLockingMessage(d.ViewModelOneInstance.ERRMEM01.CodMessage, true, false);
+            Assert.Equal(0, Unit("NUM_ERR"));
+            Assert.Equal(0, d.ViewModelOneInstance.ERRMEM01.ValueDouble);
         }
 
         [Fact]
