@@ -8,7 +8,7 @@
  * the maps of the firmware too (UnitSimulator.Maps.cs). Its bootloader takes a firmware image
  * (BOOT_START, BOOT_WRITE, BOOT_END) and, when the image is the FileData of a firmware of the data
  * set and its checksum is right, reports that firmware's code from then on.
- * Frame: 0x41, destination, length (frame length - 2), command, payload, XOR.
+ * Its frames are those of the library's Frame (Seltefen.GestioneDati).
  * Usage: UnitSimulator <port> [firmware code] [mask text]
  */
 using System;
@@ -20,6 +20,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Seltefen.Common;
+using Seltefen.GestioneDati;
 using Seltefen.Models;
 using Seltefen.Repo;
 
@@ -191,14 +192,14 @@ namespace UnitSimulator
         private static byte[] ReadFrame(Stream s)
         {
             int start;
-            while ((start = s.ReadByte()) != 0x41)
+            while ((start = s.ReadByte()) != Frame.Start)
                 if (start < 0)
                     return null;
             int dest = s.ReadByte(), len = s.ReadByte();
             if (dest < 0 || len < 3)
                 return null;
             byte[] f = new byte[len + 2];
-            f[0] = 0x41;
+            f[0] = Frame.Start;
             f[1] = (byte)dest;
             f[2] = (byte)len;
             for (int n = 3; n < f.Length; n++)
@@ -214,13 +215,10 @@ namespace UnitSimulator
         /// <summary>The reply to a request, or null for a frame that is not for the unit or is damaged.</summary>
         private byte[] Answer(byte[] f)
         {
-            byte ck = 0;
-            for (int n = 0; n < f.Length - 1; n++)
-                ck ^= f[n];
-            if (f[1] != 0x02 || ck != f[f.Length - 1])
+            if (f[1] != Frame.ToUnit || !SELTEFENConvert.CheckCheckSum(f))
                 return null;
             byte cmd = f[3];
-            byte[] payload = f.Skip(4).Take(f.Length - 5).ToArray();
+            byte[] payload = Frame.Payload(f);
             if (cmd == readVersion)
                 return Reply(cmd, 0, version);
             if (bootloader.TryGetValue(cmd, out Message boot))
@@ -276,16 +274,7 @@ namespace UnitSimulator
 
         private static byte[] Reply(byte cmd, byte result, byte[] data)
         {
-            byte[] r = new byte[6 + data.Length];
-            r[0] = 0x41;
-            r[1] = 0x01;
-            r[2] = (byte)(r.Length - 2);
-            r[3] = cmd;
-            r[4] = result;
-            Array.Copy(data, 0, r, 5, data.Length);
-            for (int n = 0; n < r.Length - 1; n++)
-                r[r.Length - 1] ^= r[n];
-            return r;
+            return Frame.Build(Frame.ToPc, cmd, new[] { result }.Concat(data).ToArray());
         }
 
         public static void Main(string[] args)

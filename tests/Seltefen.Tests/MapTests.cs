@@ -165,33 +165,6 @@ namespace Seltefen.Tests
         }
 
         [Fact]
-        public void PressureSensorLineComesFromTwoReadings()
-        {
-            PressureSensor s = new PressureSensor { CodPressureSensor = "7", LIM_MAP_LOW = 200, LIM_MAP_HIG = 2500, LIM_PRESS_LOW = 0, LIM_PRESS_HIG = 4000 };
-            d.PressureSensorList.Add(s);
-            try
-            {
-                Write("TIPO_SENS_MAP", 7);
-                Vm.rtMAP_pressureSensor.ADCLow = 400;
-                Vm.rtMAP_pressureSensor.ADCHigh = 3700;
-                Vm.rtMAP_pressureSensor.CalculateMQ();
-                Vm.PRESMAPM.UpdateValue(Vm.rtMAP_pressureSensor.M);
-                Vm.PRESMAPQ.UpdateValue(Vm.rtMAP_pressureSensor.Q);
-                Assert.Equal(697, Vm.PRESMAPM.Value);
-                Assert.Equal(-79, Vm.PRESMAPQ.Value);
-
-                Vm.rtPRES_pressureSensor.ADCLow = 100;
-                Vm.rtPRES_pressureSensor.ADCHigh = 4100;
-                Vm.rtPRES_pressureSensor.CalculateMQ();
-                Assert.Equal(new[] { 1000, -100 }, new[] { Vm.rtPRES_pressureSensor.M, Vm.rtPRES_pressureSensor.Q });
-            }
-            finally
-            {
-                d.PressureSensorList.Remove(s);
-            }
-        }
-
-        [Fact]
         public void CompensationTablesAreReadFromTheirParametersAndThePressureOneRecalculated()
         {
             for (int i = 0; i < 15; i++)

@@ -29,7 +29,7 @@ namespace Seltefen.Common
         /// STATO_COM (0 petrol, 3 gas; a switch in progress goes back to petrol) and waits until the
         /// unit's supply state STATO_ALIM follows; txt_850 when it does not within SwitchTimeoutMs.
         /// </summary>
-        // Plainest reading of a forced switch: the switch state written directly, where SWITCHGAS asks the unit through FORCE_SWIT_MASK.
+        // A forced switch writes the switch state directly, where SWITCHGAS asks the unit through FORCE_SWIT_MASK.
         public void SwitchAlim()
         {
             Dispaccio d = Dispaccio.Instance;
@@ -88,7 +88,7 @@ namespace Seltefen.Common
         /// (txt_852). The offsets are kept first in INJ_OFFSET_Nn_BK and written back when the
         /// levelling does not succeed (txt_853) or the engine leaves gas (txt_199).
         /// </summary>
-        // Plainest reading: the petrol ECU's time of each cylinder on gas is the measure, the gas injector's offset the correction.
+        // The petrol ECU's time of each cylinder on gas is the measure, the gas injector's offset the correction.
         public void LivellamentoAutomatico()
         {
             Dispaccio d = Dispaccio.Instance;
@@ -201,7 +201,7 @@ namespace Seltefen.Common
         /// purposes (IsSkippingInstallerData). The record joins the write batch: with execute the
         /// batch is written now, else by the caller's Plist.Execute.
         /// </summary>
-        // Plainest reading: a record is the operation, its date and this PC; the kind 3 the program protects is the production record.
+        // A record is the operation, its date and this PC; the kind 3 the program protects is the production record.
         public void WriteInstallerData(EnumECUCfgOperationType operation, bool execute)
         {
             Dispaccio d = Dispaccio.Instance;
@@ -233,7 +233,7 @@ namespace Seltefen.Common
         /// for it ('#'-separated); one unlocked before is taken at once. The other levels (read-only,
         /// production, ...) are not changed from here.
         /// </summary>
-        // Plainest reading of UserLevelInc on a three-level button: past SuperExpert it goes back to Standard.
+        // UserLevelInc steps a three-level button: past SuperExpert it goes back to Standard.
         public void ChangeUserLevel(EnumChangeUserLevelSWOrigin origin)
         {
             Dispaccio d = Dispaccio.Instance;
@@ -280,7 +280,7 @@ namespace Seltefen.Common
         /// read (txt_858). A refusal or a lost link stops the update (txt_859): the unit stays in
         /// its bootloader, to be written again.
         /// </summary>
-        // Plainest reading of the Firmwares columns: FileData is the image in hex, MemoryToWrite its start address in hex.
+        // Firmwares columns: FileData is the image in hex, MemoryToWrite its start address in hex.
         public void WriteFirmware()
         {
             Dispaccio d = Dispaccio.Instance;
@@ -465,7 +465,7 @@ namespace Seltefen.Common
         /// <summary>Largest spread of the readings of a steady value, as a share of their mean.</summary>
         public const double AutotuneSteadyTolerance = 0.1;
 
-        // Plainest reading: AutotuneType1..3 follow the map buttons in their order (wizard map, customer map, OBD).
+        // AutotuneType1..3 follow the map buttons in their order (wizard map, customer map, OBD).
         /// <summary>TUNEADATSELECT of the OBD adaptivity (FUNC AutotuneType3, the OBD button).</summary>
         public const int AutotuneObdSelection = 3;
 
