@@ -143,6 +143,7 @@ namespace Seltefen.Priv
         public ParametroEx SCOPEMARKERS_EX => Computed("SCOPEMARKERS_EX");
         public ParametroEx SHOW_CONTRIB => Computed("SHOW_CONTRIB");
         public ParametroEx SOL_ORESERVICE_EX => Computed("SOL_ORESERVICE_EX");
+        public ParametroEx TABSMAGMASK_EX => Computed("TABSMAGMASK_EX");
         public ParametroEx TARGET_ADAT_EX => Computed("TARGET_ADAT_EX");
         public ParametroEx TICKBADBIT_EX => Computed("TICKBADBIT_EX");
         public ParametroEx WARNING_ADATENABLED_EX => Computed("WARNING_ADATENABLED_EX");
