@@ -4,31 +4,16 @@
  * (FirmManager.UpdateFirmwareEnabled). The bar and text follow the update. While the unit is being
  * written the window cannot be closed: the update closes it (CloseWindow, which sets canClose).
  */
-using System.ComponentModel;
-using System.Windows;
 using Seltefen.Priv;
 
 namespace GalneLix
 {
-    public partial class FirmwareUpdate : Window
+    public partial class FirmwareUpdate : FirmwareWindowBase
     {
         public FirmwareUpdate()
         {
             InitializeComponent();
             DataContext = Dispaccio.Instance.ViewModelOneInstance;
-        }
-
-        /// <summary>Set by the program when it closes the window itself.</summary>
-        public bool canClose { get; set; }
-
-        private void btnClose_Click(object sender, RoutedEventArgs e)
-        {
-            Close();
-        }
-
-        private void Window_Closing(object sender, CancelEventArgs e)
-        {
-            e.Cancel = !canClose && Dispaccio.Instance.ViewModelOneInstance.FirmManager.IsUpdatingFirmware;
         }
     }
 }

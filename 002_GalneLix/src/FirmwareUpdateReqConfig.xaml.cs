@@ -5,31 +5,16 @@
  * an update (FirmManager.UpdateFirmwareEnabled). While the unit is being written the window cannot
  * be closed: the writing closes it (CloseWindow, which sets canClose).
  */
-using System.ComponentModel;
-using System.Windows;
 using Seltefen.Priv;
 
 namespace GalneLix
 {
-    public partial class FirmwareUpdateReqConfig : Window
+    public partial class FirmwareUpdateReqConfig : FirmwareWindowBase
     {
         public FirmwareUpdateReqConfig()
         {
             InitializeComponent();
             DataContext = Dispaccio.Instance.ViewModelOneInstance;
-        }
-
-        /// <summary>Set by the program when it closes the window itself.</summary>
-        public bool canClose { get; set; }
-
-        private void btnClose_Click(object sender, RoutedEventArgs e)
-        {
-            Close();
-        }
-
-        private void Window_Closing(object sender, CancelEventArgs e)
-        {
-            e.Cancel = !canClose && Dispaccio.Instance.ViewModelOneInstance.FirmManager.IsUpdatingFirmware;
         }
     }
 }
