@@ -124,7 +124,7 @@ namespace Seltefen
 
         /// <summary>
         /// Resource key: red while the adaptivity neither runs nor is enabled, yellow while it
-        /// acquires, transparent once enabled (the callers leave the colours open: a status light).
+        /// acquires, transparent once enabled: a status light.
         /// </summary>
         public string Brush
         {

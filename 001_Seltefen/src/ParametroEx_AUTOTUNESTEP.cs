@@ -218,7 +218,7 @@ namespace Seltefen
 
         public double LimMax => System.Math.Max(Selected?.MaximumCalibrationTime ?? 0, LimMin);
 
-        // The callers leave the widths open: each yellow band is half the green band, and as much again is red beyond it.
+        // Each yellow band is half the green band, and as much again is red beyond it.
         public double GialMin => (LimMax - LimMin) / 2;
 
         public double GialMax => GialMin;

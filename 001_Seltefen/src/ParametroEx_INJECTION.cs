@@ -105,8 +105,7 @@ namespace Seltefen
         }
 
         /// <summary>
-        /// Resource key: transparent with no point set, yellow with some, red with the whole table
-        /// (the callers leave the colours open).
+        /// Resource key: transparent with no point set, yellow with some, red with the whole table.
         /// </summary>
         public string Brush
         {

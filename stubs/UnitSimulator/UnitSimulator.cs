@@ -218,7 +218,7 @@ namespace UnitSimulator
             if (f[1] != Frame.ToUnit || !SELTEFENConvert.CheckCheckSum(f))
                 return null;
             byte cmd = f[3];
-            byte[] payload = Frame.Payload(f);
+            byte[] payload = Frame.Slice(f, Frame.Header, f.Length - Frame.Header - 1);
             if (cmd == readVersion)
                 return Reply(cmd, 0, version);
             if (bootloader.TryGetValue(cmd, out Message boot))

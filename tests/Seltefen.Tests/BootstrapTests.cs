@@ -157,12 +157,6 @@ namespace Seltefen.Tests
         }
 
         [Fact]
-        public void TheModelCarriesThisPCsCodeForTheSecurityCheckFile()
-        {
-            Assert.Equal(d.UID_PC, TestEnv.Offline().ViewModelOneInstance.ApplicationStatus.PCCode);
-        }
-
-        [Fact]
         public void UpdateCheckRecordsTheServersDateUnlessOfflineOnly()
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);

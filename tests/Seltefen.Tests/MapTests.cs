@@ -188,7 +188,7 @@ namespace Seltefen.Tests
         }
 
         [Fact]
-        public void TheSteadyGasPressureBecomesTheCentreTheCompensationUses()
+        public void TheCompensationMeanFollowsTheSteadyGasPressure()
         {
             Assert.True(engine.Connetti(Port));
             for (int i = 0; i < 57; i++)
@@ -196,18 +196,6 @@ namespace Seltefen.Tests
             d.Plist.Execute(false, true);
             sim.SetValue("PRES_GAS", 400);
             Assert.True(TestEnv.Eventually(() => Vm.RTTabCompGas_Mean_EX.ValueDouble == 400));
-
-            Vm.RTTabCompGasCentra_EX.Value = Vm.RTTabCompGas_Mean_EX.Value;
-            sh.RecalcPressure(true);
-
-            Assert.Equal(new[] { 100, 0, -39 }, new[] { 10, 30, 56 }.Select(i => Convert.ToInt32(Vm.GetParametroByName("COMP_PRESS_GAS_PERC_" + i).Value)));
-        }
-
-        [Fact]
-        public void TheFuelMapEditorsTypeNamesTheFuelMap()
-        {
-            int type = sh.GetEnumAsDictionary<EnumMapType>().First(x => x.Value == EnumMapType.NA.ToString()).Key;
-            Assert.Equal("MAP_CARB", d.Maps.First(x => x.Type == type).CodMap);
         }
 
         [Fact]

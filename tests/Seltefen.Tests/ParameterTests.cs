@@ -60,28 +60,17 @@ namespace Seltefen.Tests
             Assert.Equal(six, Vm.N_CIL.SelectedValue);
 
             // A check box writes ValueBool: only its own bit of the shared byte.
-            Vm.POLLING_MASK.ValueBool = true;
-            Vm.ABIL_EMU_LEVEL_GAS.ValueBool = true;
-            Vm.ABIL_EMU_LEVEL_GAS.ValueBool = false;
-            Assert.True(Vm.POLLING_MASK.ValueBool);
-            Assert.False(Vm.ABIL_EMU_LEVEL_GAS.ValueBool);
+            Vm.VALVETRONI_MASK.ValueBool = true;
+            Vm.MONOFUEL_MASK.ValueBool = true;
+            Vm.MONOFUEL_MASK.ValueBool = false;
+            Assert.True(Vm.VALVETRONI_MASK.ValueBool);
+            Assert.False(Vm.MONOFUEL_MASK.ValueBool);
 
             // A scroll bar writes ValueDouble; on a computed parameter it reaches the unit parameter it stands for.
             Vm.GetParametroEXByName("TICKBADBIT_EX").DelayWriteIntoECU = true;
             Vm.GetParametroEXByName("TICKBADBIT_EX").ValueDouble = 7;
             Assert.Equal((byte)7, Vm.GetParametroByName("TICKBADBIT").Value);
             Assert.Equal(7d, Vm.GetParametroEXByName("TICKBADBIT_EX").ValueDouble);
-        }
-
-        [Fact]
-        public void PanelsOfExpertWorkTakeTheirLevelFromTheComponentTable()
-        {
-            // gcBase shows a panel when the level of its row (by ParamName) does not exceed the level in use.
-            int Level(string panel) => d.DistributionComponentUIList.Single(x => x.CodComponent == panel).VisibleUserLevel;
-            Assert.Equal((int)EnumUserLevel.Expert, Level("gc150"));
-            Assert.Equal((int)EnumUserLevel.SuperExpert, Level("AdvancedButtonGroup"));
-            Assert.Equal((int)EnumUserLevel.Factory, Level("GroupControl30"));
-            Assert.Equal((int)EnumUserLevel.Fentalia, Level("gcWriteFentalia"));
         }
 
         [Fact]

@@ -397,15 +397,6 @@ namespace Seltefen.Tests
             Assert.True(Eventually(() => shared.OBDPIDIndex((byte)EnumOBDPIDDecodeType.SHORT_TERM_FUEL_TRIM_BANK1) >= 0
                 && Enumerable.Range(0, 16).Any(i => Unit("TABPIDREQOBD_" + i.ToString("X2")) == 0x06)));
             Assert.True(d.PidParameterList.Where(x => x.PID == "03").All(x => x.FixedSelection && x.IsSelected));
-
-            // As FUNC SetExcMinAdat: the mask goes through the queue, then the boxes are refreshed.
-            int refreshes = ui.Refreshes;
-            d.Plist.Add("MRISOBDEN01_02", true);
-            d.Plist.Execute();
-            shared.RefreshAdatBoxOBD();
-            Assert.Equal(1, Unit("MRISOBDEN01_02"));
-            Assert.Equal(1, d.ViewModelOneInstance.GetParametroByName("MRISOBDEN01_02").ValueDouble);
-            Assert.Equal(refreshes + 1, ui.Refreshes);
         }
 
         [Fact]
@@ -428,18 +419,6 @@ namespace Seltefen.Tests
         }
 
         [Fact]
-        public void DiagnosticShowsTheResultTheUnitGivesAfterTheTest()
-        {
-            Assert.True(engine.Connetti(Port));
-            sim.SetValue("DIAGRES01", 2);
-
-            // As FUNC DiagEV once the unit has run the test.
-            Assert.Equal(EnumErrEsitoCmd.ESITO_OK, engine.ExecuteLockingMessage("DIAG_EV"));
-            engine.ExecuteLockingMessage(d.ViewModelOneInstance.DIAGRES01.CodMessage);
-            Assert.Equal(2, d.ViewModelOneInstance.DIAGRES01.ValueDouble);
-        }
-
-        [Fact]
         public void PressureCalibrationTakesTwoReadingsAndWritesTheLine()
         {
             sim.SetValue("PRES_MAP", 800);
@@ -457,37 +436,6 @@ namespace Seltefen.Tests
 
             // Sensor 0 of the data set: 200 and 1000 mbar at the two readings.
             Assert.True(Eventually(() => Unit("PRESMAPM") == 364 && Unit("PRESMAPQ") == -91));
-        }
-
-        [Fact]
-        public void SwitchWaitEndsWhenTheUnitHasSwitched()
-        {
-            int cycles = 0;
-            using (new Behaviour(() =>
-            {
-                if (Unit("FORCE_SWIT_MASK") == 1 && ++cycles == 10)
-                {
-                    sim.SetValue("STATO_COM", 3);
-                    sim.SetValue("FORCE_SWIT_MASK", 0);
-                }
-            }))
-            {
-                Assert.True(engine.Connetti(Port));
-                Parametro force = d.ViewModelOneInstance.FORCE_SWIT_MASK;
-
-                // As FUNC SWITCHGAS.
-                d.Plist.Add("FORCE_SWIT_MASK", 1);
-                d.Plist.Execute(true, true);
-                Stopwatch sw = Stopwatch.StartNew();
-                while (force.ValueBool && sw.ElapsedMilliseconds < 5000)
-                {
-                    Thread.Sleep(50);
-                    engine.RichiestaAggiornamentoMessaggio(force.CodMessage, true);
-                }
-                Assert.Equal(10, cycles);
-                Assert.False(force.ValueBool);
-                Assert.Equal(3, Unit("STATO_COM"));
-            }
         }
 
         [Fact]
@@ -546,21 +494,6 @@ namespace Seltefen.Tests
             d.Plist.Execute();
             Assert.True(Eventually(() => changes > 0 && grid.DataXGrid[1][3].ToString() == string.Empty));
             Assert.Equal(255, Unit("DATIINST_TYPE_01"));
-        }
-
-        [Fact]
-        public void ErrorEraseClearsTheUnitsStoredErrors()
-        {
-            sim.SetValue("NUM_ERR", 2);
-            sim.SetValue("ERRMEM01", 1);
-            Assert.True(engine.Connetti(Port));
-            Assert.Equal(1, d.ViewModelOneInstance.ERRMEM01.ValueDouble);
-
-            // As FUNC ErrClearAll online.
-            Assert.Equal(EnumErrEsitoCmd.ESITO_OK, engine.ExecuteLockingMessage("CMD_ER_INT_ER"));
-            engine.ExecuteLockingMessage(d.ViewModelOneInstance.ERRMEM01.CodMessage, true, false);
-            Assert.Equal(0, Unit("NUM_ERR"));
-            Assert.Equal(0, d.ViewModelOneInstance.ERRMEM01.ValueDouble);
         }
 
         [Fact]

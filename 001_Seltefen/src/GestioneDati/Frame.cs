@@ -36,11 +36,5 @@ namespace Seltefen.GestioneDati
             Array.Copy(frame, start, r, 0, r.Length);
             return r;
         }
-
-        /// <summary>The arguments and data of a request, or the result code and data of a reply.</summary>
-        public static byte[] Payload(byte[] frame)
-        {
-            return Slice(frame, Header, frame.Length - Header - 1);
-        }
     }
 }

@@ -7,39 +7,27 @@ namespace Seltefen.Priv
 {
     public partial class ViewModelOne
     {
-        public Parametro ABIL_EMU_LEVEL_GAS => Parameter("ABIL_EMU_LEVEL_GAS");
         public Parametro BANCATE_CIL_0 => Parameter("BANCATE_CIL_0");
         public Parametro BANCATE_CIL_1 => Parameter("BANCATE_CIL_1");
         public Parametro BANCATE_CIL_2 => Parameter("BANCATE_CIL_2");
         public Parametro BANCATE_CIL_3 => Parameter("BANCATE_CIL_3");
-        public Parametro CRIDEX_ABSP_MASK => Parameter("CRIDEX_ABSP_MASK");
-        public Parametro CRIDEX_BAT_MASK => Parameter("CRIDEX_BAT_MASK");
-        public Parametro CRIDEX_MULTI_MASK => Parameter("CRIDEX_MULTI_MASK");
-        public Parametro CRIDEX_TMORTO_MASK => Parameter("CRIDEX_TMORTO_MASK");
         public Parametro INJ_OFFSET_N0 => Parameter("INJ_OFFSET_N0");
         public Parametro INJ_OFFSET_N1 => Parameter("INJ_OFFSET_N1");
         public Parametro INJ_OFFSET_N2 => Parameter("INJ_OFFSET_N2");
         public Parametro INJ_OFFSET_N3 => Parameter("INJ_OFFSET_N3");
-        public Parametro LAMBDA_1 => Parameter("LAMBDA_1");
-        public Parametro LAMBDA_2 => Parameter("LAMBDA_2");
-        public Parametro LEV_TIMER => Parameter("LEV_TIMER");
         public Parametro NUMSEQINJG0 => Parameter("NUMSEQINJG0");
         public Parametro NUMSEQINJG1 => Parameter("NUMSEQINJG1");
         public Parametro NUMSEQINJG2 => Parameter("NUMSEQINJG2");
         public Parametro NUMSEQINJG3 => Parameter("NUMSEQINJG3");
         public Parametro NUM_ERR => Parameter("NUM_ERR");
         public Parametro NUM_ERR_MEM => Parameter("NUM_ERR_MEM");
-        public Parametro POLLING_MASK => Parameter("POLLING_MASK");
         public Parametro PWDBLOCCOECU_ABIL => Parameter("PWDBLOCCOECU_ABIL");
         public Parametro RESETINF => Parameter("RESETINF");
-        public Parametro TAB_CRIDEX => Parameter("TAB_CRIDEX");
         public Parametro TEMPOINIETTATAGAS => Parameter("TEMPOINIETTATAGAS");
         public Parametro TEMPOINIETTATA_1 => Parameter("TEMPOINIETTATA_1");
         public Parametro TEMPOINIETTATA_2 => Parameter("TEMPOINIETTATA_2");
         public Parametro TEMPOINIETTATA_3 => Parameter("TEMPOINIETTATA_3");
-        public Parametro TEMP_FINE_GAS => Parameter("TEMP_FINE_GAS");
         public Parametro TIME_PART_EMER => Parameter("TIME_PART_EMER");
-        public Parametro T_RETRO_TEMP => Parameter("T_RETRO_TEMP");
 
         public ParametroEx AUTOTUNEBTNCANCEL => Computed("AUTOTUNEBTNCANCEL");
         public ParametroEx AUTOTUNEBTNCUSTOMERMAP => Computed("AUTOTUNEBTNCUSTOMERMAP");
