@@ -126,8 +126,14 @@ namespace Seltefen
             set
             {
                 options = value;
-                Notify(nameof(Options));
+                Notify(nameof(Options), nameof(SelectedValue));
             }
+        }
+
+        /// <summary>Builds the values again, in the language and for the user level in use.</summary>
+        public virtual void SetOptions()
+        {
+            Options = null;
         }
 
         public virtual KeyValuePair<object, ComboboxItemDefinition> SelectedValue

@@ -57,11 +57,14 @@ namespace Seltefen
                 ValueInternal = Input(ParaNameList[0])?.Value;
         }
 
-        /// <summary>The base options are those of the first input.</summary>
-        public virtual void SetOptions()
+        /// <summary>The base options are those of the first input, built again.</summary>
+        public override void SetOptions()
         {
             if (ParaNameList.Count > 0)
+            {
+                Input(ParaNameList[0])?.SetOptions();
                 Options = Input(ParaNameList[0])?.Options;
+            }
         }
 
         protected void ForceUpdateOptions()

@@ -26,6 +26,7 @@ namespace Seltefen
         public ParametroEx_AUTOTUNESTEP()
         {
             ValueInternal = (int)MasterSlave.AutotuneStepEnum.AUTOTUNE_FASE0_INZIO_PROCEDURA;
+            Description = "par_autotunestep";
             Init();
         }
 

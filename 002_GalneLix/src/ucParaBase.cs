@@ -72,10 +72,11 @@ namespace GalneLix
             BindValue(box, Selector.SelectedItemProperty, nameof(Parametro.SelectedValue), true);
         }
 
-        /// <summary>Shows the caption again in the language in use, and checks the level.</summary>
+        /// <summary>Shows the caption and the values again in the language in use, and checks the level.</summary>
         public override void Refresh()
         {
             caption?.lblTitle.GetBindingExpression(TextBlock.TextProperty)?.UpdateTarget();
+            Parametro?.SetOptions();
             base.Refresh();
         }
 

@@ -1,8 +1,9 @@
 /*
  * A button with a caption. Tx is the caption's label (a dependency property, so markup can give
- * it from a resource); TradCode sets the caption by translation code, and Refresh shows it again
- * in the language in use. OnBtnClick, OnBtnPreviewMouseDown and OnBtnPreviewMouseUp pass on the
- * button's click, mouse press and release; Command and CommandParameter are handed to the button.
+ * it from a resource), shown as the button's content; TradCode sets the caption by translation
+ * code, and Refresh shows it again in the language in use. OnBtnClick, OnBtnPreviewMouseDown and
+ * OnBtnPreviewMouseUp pass on the button's click, mouse press and release; Command and
+ * CommandParameter are handed to the button.
  */
 using System;
 using System.Windows;
@@ -13,7 +14,7 @@ namespace GalneLix
     public partial class ucPulsanteText : System.Windows.Controls.UserControl
     {
         public static readonly DependencyProperty TxProperty =
-            DependencyProperty.Register("Tx", typeof(ucLabel), typeof(ucPulsanteText));
+            DependencyProperty.Register("Tx", typeof(ucLabel), typeof(ucPulsanteText), new PropertyMetadata((d, e) => ((ucPulsanteText)d).btn.Content = e.NewValue));
         public static readonly DependencyProperty CommandProperty =
             DependencyProperty.Register("Command", typeof(ICommand), typeof(ucPulsanteText));
         public static readonly DependencyProperty CommandParameterProperty =
@@ -49,13 +50,13 @@ namespace GalneLix
 
         public string TradCode
         {
-            get { return lbl.TradCode; }
-            set { lbl.TradCode = value; }
+            get { return Tx.TradCode; }
+            set { Tx.TradCode = value; }
         }
 
         public void Refresh()
         {
-            lbl.Refresh();
+            Tx.Refresh();
         }
 
         private void btn_Click(object sender, RoutedEventArgs e)

@@ -74,6 +74,25 @@ namespace Seltefen.Tests
         }
 
         [Fact]
+        public void DropDownValuesAreBuiltAgainInTheLanguageInUse()
+        {
+            ParametroEx cylinders = Vm.GetParametroEXByName("AUTOTUNECIL");
+            Assert.Contains(cylinders.Options.Values, x => x.ToString() == "1 cilindro");
+            d.LoadTranslations("EN");
+            try
+            {
+                // As RefreshMainWindow after LANGUAGE=#=EN, through each control's Refresh.
+                cylinders.SetOptions();
+                Assert.Contains(cylinders.Options.Values, x => x.ToString() == "1 cylinder");
+                Assert.Contains(Vm.N_CIL.Options.Values, x => x.ToString() == "1 cylinder");
+            }
+            finally
+            {
+                d.LoadTranslations("IT");
+            }
+        }
+
+        [Fact]
         public void FirmwareNewsShowsOneTextALine()
         {
             Assert.Equal("Conferma" + Environment.NewLine + "Annulla", new Shared().FirmwareNewsToString("btn_ok; btn_cancel;"));

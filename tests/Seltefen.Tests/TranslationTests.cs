@@ -11,13 +11,14 @@ namespace Seltefen.Tests
     [Collection("Dispaccio")]
     public class TranslationTests
     {
-        private readonly Dispaccio d = TestEnv.D;
+        private readonly Dispaccio d = TestEnv.Offline();
 
         /// <summary>
         /// The codes the program shows: in the sources, comments left out, the literals given to GetTranslation
         /// or TradCode, the txt_/btn_/par_/menu_ literals of the code and the parameters whose Description or
-        /// CodTranslation is shown; in the data set, the functions, the scope lines, the parameter options and
-        /// the OBD PIDs with their results. Each needs a text in every dictionary of the distribution.
+        /// CodTranslation is shown, and the captions of the parameters the screens name with ParamName; in the
+        /// data set, the functions, the scope lines, the parameter options and the OBD PIDs with their results.
+        /// Each needs a text in every dictionary of the distribution.
         /// </summary>
         [Fact]
         public void EveryCodeTheProgramShowsHasATextInEachDictionary()
@@ -29,13 +30,16 @@ namespace Seltefen.Tests
             Func<string, string> read = ext => string.Join("\n", new[] { "002_GalneLix", "001_Seltefen" }
                 .SelectMany(p => Directory.GetFiles(Path.Combine(root, p, "src"), "*" + ext, SearchOption.AllDirectories)).Where(f => f.EndsWith(ext))
                 .Select(f => stringOrComment.Replace(File.ReadAllText(f), m => "/<".Contains(m.Value[0]) ? string.Empty : m.Value)));
-            string cs = read(".cs"), all = cs + read(".xaml");
+            string cs = read(".cs"), xaml = read(".xaml"), all = cs + xaml;
             List<Models.Parameter> parameters = d.Rep.GetAllParameters().ToList();
 
             List<string> codes = Regex.Matches(all, @"(?:GetTranslation\(\s*|TradCode\s*=\s*)""([^""{]+)""").Cast<Match>()
                 .Concat(Regex.Matches(cs, @"""((?:txt|btn|par|menu)_\w+)""").Cast<Match>()).Select(m => m.Groups[1].Value)
                 .Concat(Regex.Matches(all, @"\b([A-Z][A-Z0-9_]*)\.(?:Description|CodTranslation)\b").Cast<Match>()
                     .Select(m => parameters.FirstOrDefault(p => p.Name == m.Groups[1].Value)?.CodTranslation))
+                .Concat(Regex.Matches(xaml, @"<local:ucParaLabel\w+[^>]*\bParamName=""(\w+)""").Cast<Match>().Select(m => m.Groups[1].Value)
+                    .Select(n => new { n, p = (Parametro)d.ViewModelOneInstance.GetParametroByName(n) ?? d.ViewModelOneInstance.GetParametroEXByName(n) })
+                    .Where(x => x.p != null).Select(x => string.IsNullOrEmpty(x.p.CodTranslation) ? x.n + " (no caption)" : x.p.CodTranslation))
                 .Concat(d.DistributionFunctionList.Select(x => x.CodFunction))
                 .Concat(parameters.Where(p => (p.TAG ?? string.Empty).Contains("SCOPE")).Select(p => p.CodTranslation))
                 .Concat(d.Rep.GetAllParameterValues(d.DistributionInUse.CodDistribution).Select(x => x.CodTranslation))
