@@ -25,7 +25,6 @@ namespace Seltefen.Tests
             Assert.Single(d.MaskingList);
             Assert.Single(d.FirmwarerList);
             Assert.Matches("^[0-9A-F]{32}$", d.UID_PC);
-            Assert.Equal(3, d.passwordTry);
         }
 
         [Fact]

@@ -54,9 +54,10 @@ namespace Seltefen.Tests
             public int Refreshes;
             public string Code, Codes;
             public EnumUserLevel? ToGo;
-            /// <summary>What the user types in the password window; the dialogs opened.</summary>
+            /// <summary>What the user types in the password window; the dialogs opened; the tries each password window offered.</summary>
             public string Password;
             public readonly List<string> Dialogs = new List<string>();
+            public readonly List<int> Tries = new List<int>();
 
             public override void MessageProgressShow(string text, bool closeButton, int progMax)
             {
@@ -75,8 +76,10 @@ namespace Seltefen.Tests
             public override void OpenFormDialog(string formName)
             {
                 Dialogs.Add(formName);
-                if (formName == "PasswordVerification")
-                    TestEnv.D.passwordOK = TestEnv.D.PasswordECUVerifyAccess(Password);
+                if (formName != "PasswordVerification")
+                    return;
+                Tries.Add(TestEnv.D.passwordTry);
+                TestEnv.D.passwordOK = TestEnv.D.PasswordECUVerifyAccess(Password);
             }
             public override void RefreshMainWindow(bool forced) => Refreshes++;
 
@@ -420,10 +423,15 @@ namespace Seltefen.Tests
             Assert.Equal(new[] { "PasswordVerification" }, ui.Dialogs);
             Assert.Equal(EnumWorkingMode.OFF_LINE, Status.SwWorkingMode);
             Assert.Equal(Text("txt_psw_wrong"), Status.ConnectionStatusString);
+            Assert.Equal(0, d.ViewModelOneInstance.GetParametroByName("PWDBLOCCOECU_P0").ValueDouble);
+            Assert.Null(d.ViewModelOneInstance.FirmManager.MaskRead);
 
+            // The tries used up at one connection are all given again at the next.
+            d.passwordTry = 0;
             ui.Password = "Gas-2026";
             Assert.True(engine.Connetti(Port));
             Assert.True(d.passwordOK);
+            Assert.Equal(new[] { 3, 3 }, ui.Tries);
             Assert.Equal(EnumWorkingMode.ONLINE, Status.SwWorkingMode);
         }
 

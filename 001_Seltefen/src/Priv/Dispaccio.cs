@@ -67,7 +67,6 @@ namespace Seltefen.Priv
             DistributionComponentUIList = Rep.GetAllDistributionComponentUIs(DistributionInUse.CodDistribution).ToList();
             PressureSensorList = Rep.GetAllPressureSensors().Where(x => x.DistributionsCodList.Contains(cod)).ToList();
             UID_PC = MakeUidPc();
-            passwordTry = 3;
             Plist = new Plist();
             MotoreComunicazione = new MotoreComunicazione();
         }
@@ -125,13 +124,14 @@ namespace Seltefen.Priv
 
         /// <summary>
         /// The gate of a unit locked by its password (PWDBLOCCOECU_ABIL = 1): the program's password
-        /// window (PasswordVerification, FUNC VerPsw) decides passwordOK. True when the unit is not
-        /// locked, when its password was given, or when a distribution with a read-only level let the
-        /// user in at it once the tries ran out.
+        /// window (PasswordVerification, FUNC VerPsw) decides passwordOK, with 3 tries at each
+        /// connection. True when the unit is not locked, when its password was given, or when a
+        /// distribution with a read-only level let the user in at it once the tries ran out.
         /// </summary>
         public bool ECUAccess()
         {
             passwordOK = ViewModelOneInstance?.GetParametroByName(ParametersNameList.PWDBLOCCOECU_ABIL.ToString())?.ValueDouble != 1;
+            passwordTry = 3;
             if (!passwordOK)
                 CommonUseIntance?.OpenFormDialog("PasswordVerification");
             return passwordOK || (DistributionInUse.NoPasswordLevel && ViewModelOneInstance.ApplicationStatus.UserLevel == EnumUserLevel.NoPassword);

@@ -108,7 +108,8 @@ namespace Seltefen.Priv
         /// model, reads every message and goes online with polling (WEBRESPONSE when the port is
         /// the simulator's address). False when the unit does not answer, when ComunicationStop(true)
         /// ends it, when its firmware is not in the lists (FirmwareMissed; the port stays open for
-        /// the update), or when the unit is locked and its password not given (Dispaccio.ECUAccess).
+        /// the update), or when the unit is locked and its password not given (Dispaccio.ECUAccess):
+        /// then the locked unit's data go and the program is back on the offline model.
         /// </summary>
         public bool Connetti(string port)
         {
@@ -158,7 +159,12 @@ namespace Seltefen.Priv
             if (ReadMaps() != EnumErrCom.OK)
                 return Disconnected(d.GetTranslation("txt_004"));
             if (!d.ECUAccess())
+            {
+                fm.FirmwareInUse = null;
+                fm.MaskRead = null;
+                d.Init();
                 return Disconnected(d.GetTranslation("txt_psw_wrong"));
+            }
 
             lock (stateLock)
             {
