@@ -367,21 +367,24 @@ namespace Seltefen.Priv
         /// <summary>
         /// Sends a message outside the polling and waits for the unit's result code: with write,
         /// its write command and data; else its read command, whose reply's data becomes the
-        /// message's data unless read is false.
+        /// message's data, stored before the link is released, unless read is false.
         /// </summary>
         public EnumErrEsitoCmd ExecuteLockingMessage(object codMessage, bool read = true, bool write = false)
         {
             Dispaccio d = Dispaccio.Instance;
             string cod = SELTEFENConvert.ToString(codMessage);
             Message m = d.MessageList.FirstOrDefault(x => x.CodMessage == cod) ?? d.Rep.GetMessageByID(cod);
-            if (Check(Exchange(CreateMessageToSend(m, write), out byte[] reply)) != EnumErrCom.OK)
-                return EnumErrEsitoCmd.ERR_COM;
-            EnumErrEsitoCmd esito = Esito(reply);
-            if (read && !write && esito == EnumErrEsitoCmd.ESITO_OK)
+            EnumErrEsitoCmd esito;
+            lock (LinkLock)
             {
-                Store(m, GetCampoData(reply));
-                d.MessageUpdated(m);
+                if (Check(Exchange(CreateMessageToSend(m, write), out byte[] reply)) != EnumErrCom.OK)
+                    return EnumErrEsitoCmd.ERR_COM;
+                esito = Esito(reply);
+                if (read && !write && esito == EnumErrEsitoCmd.ESITO_OK)
+                    Store(m, GetCampoData(reply));
             }
+            if (read && !write && esito == EnumErrEsitoCmd.ESITO_OK)
+                d.MessageUpdated(m);
             return esito;
         }
 
