@@ -99,6 +99,14 @@ namespace Seltefen.Tests
         }
 
         [Fact]
+        public void ALogFileHeldElsewhereLeavesTheLinkWorking()
+        {
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(d.Folders.FileLog));
+            using (new System.IO.FileStream(d.Folders.FileLog, System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.None))
+                Assert.True(engine.Connetti(Port));
+        }
+
+        [Fact]
         public void NoUnitGivesTheOfflineMode()
         {
             sim.Stop();

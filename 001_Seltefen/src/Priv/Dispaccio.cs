@@ -309,8 +309,15 @@ namespace Seltefen.Priv
         {
             lock (errLock)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(Folders.FileLog));
-                File.AppendAllText(Folders.FileLog, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + kind + " " + text + Environment.NewLine);
+                try
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(Folders.FileLog));
+                    File.AppendAllText(Folders.FileLog, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + kind + " " + text + Environment.NewLine);
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                {
+                    // A file held by another program, or not writable, loses the line; the program goes on.
+                }
             }
         }
 
