@@ -155,6 +155,7 @@ namespace Seltefen.Tests
             engine.ComunicationStop(true);
 
             Assert.Equal(EnumWorkingMode.OFF_LINE, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+            Assert.Equal(d.GetTranslation("txt_004"), d.ViewModelOneInstance.ApplicationStatus.ConnectionStatusString);
             Assert.False(engine.PortOpen());
             d.Plist.Add("STATO_COM", 2);
             d.Plist.Execute(false, false, true);

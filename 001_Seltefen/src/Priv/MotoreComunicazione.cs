@@ -204,7 +204,8 @@ namespace Seltefen.Priv
 
         /// <summary>
         /// Stops polling and the worker, and leaves the connected state. withSearch also ends the
-        /// connection in progress and closes the port: the program works on the model with no unit (OFF_LINE).
+        /// connection in progress and closes the port: the program works on the model with no unit
+        /// (OFF_LINE) and says the unit is not connected.
         /// </summary>
         public void ComunicationStop(bool withSearch)
         {
@@ -224,7 +225,11 @@ namespace Seltefen.Priv
             if (withSearch)
                 PortClose();
             if (Status != null && Status.SwWorkingMode != EnumWorkingMode.DEMO && Status.SwWorkingMode != EnumWorkingMode.Offline)
+            {
                 SetMode(withSearch ? EnumWorkingMode.OFF_LINE : EnumWorkingMode.NotWorking);
+                if (withSearch)
+                    Status.ConnectionStatusString = Dispaccio.Instance.GetTranslation("txt_004");
+            }
         }
 
         public void Dispose()
