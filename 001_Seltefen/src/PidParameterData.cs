@@ -52,8 +52,8 @@ namespace Seltefen
         /// </summary>
         public List<string> Rows { get; set; }
         /// <summary>
-        /// Names of every parameter in the same message as VALPIDREQOBD_00_A, filled once by the
-        /// constructor and returned by BindingParameters.
+        /// Names of every parameter in the messages of VALPIDREQOBD_00_A, OBDPIDSUPP_00_A and
+        /// VALFRZOBD_00_A, filled once by the constructor and returned by BindingParameters.
         /// </summary>
         private List<string> listaPara = new List<string>();
         private Common.Shared sh = new Common.Shared();
@@ -72,10 +72,14 @@ namespace Seltefen
             // BindingParameters stays empty.
             if (mp != null)
             {
-                // Takes every parameter sharing that message code, so all fields of the message
-                // are observed, not only the first one.
+                // Takes every parameter sharing that message code, and those of the messages of
+                // the PIDs the car supports with its identification (OBDPIDSUPP_00_A) and of its
+                // freeze frame (VALFRZOBD_00_A), so all their fields are observed and read while
+                // the grid is on screen, not only the first one.
+                string info = Priv.Dispaccio.Instance.GetMessageParameter("OBDPIDSUPP_00_A")?.CodMessage;
+                string freeze = Priv.Dispaccio.Instance.GetMessageParameter("VALFRZOBD_00_A")?.CodMessage;
                 IEnumerable<Models.MessageParameter> x00 = from item in Priv.Dispaccio.Instance.MessageParameterList
-                                                           where item.CodMessage == mp.CodMessage
+                                                           where item.CodMessage == mp.CodMessage || item.CodMessage == info || item.CodMessage == freeze
                                                            select item;
 
                 foreach (Models.MessageParameter elemento in x00)

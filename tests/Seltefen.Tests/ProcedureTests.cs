@@ -531,6 +531,13 @@ namespace Seltefen.Tests
             Assert.Equal("WVWZZZ1JZXW000001", Status.OBDVIN_01);
             Assert.Equal(string.Empty, Status.OBDVIN_02);
             Assert.Equal("1726 rpm", vm.FreezeDataGrid.DataXGrid.Cast<System.Data.DataRowView>().Single(x => x[0].ToString() == "12")[2]);
+
+            // Grids on screen, as BindingsSetLoopMessage marks their messages: later answers of the car show.
+            foreach (string cod in vm.GetGridBindingParametersByGridClassName("FreezeDataGrid").Select(x => d.GetMessageParameter(x).CodMessage).Distinct())
+                d.MessageList.Single(x => x.CodMessage == cod).LoopType = 2;
+            sim.SetValue("VALFRZOBD_00_A", 0x0D);
+            sim.SetValue("OBDVIN_02", "ABC");
+            Assert.True(Eventually(() => "894 rpm".Equals(vm.FreezeDataGrid.DataXGrid.Cast<System.Data.DataRowView>().Single(x => x[0].ToString() == "12")[2]) && Status.OBDVIN_02 == "ABC"));
         }
 
         [Fact]
