@@ -4,8 +4,9 @@
  * bytes of each message of one firmware in memory: the version read answers the firmware code and
  * the mask text, a read answers the message's bytes, a write stores them and acknowledges, and any
  * other command of a message (diagnostics, error erase, SET_VERGINE) answers a result code; the
- * error erase (CMD_ER_INT_ER) also clears the block of the stored errors (that of NUM_ERR). It keeps
- * the maps of the firmware too (UnitSimulator.Maps.cs). Its bootloader takes a firmware image
+ * error erase (CMD_ER_INT_ER) also clears the block of the stored errors (that of NUM_ERR), and a
+ * write that asks for a fuel switch (FORCE_SWIT_MASK) switches the supply and clears the request.
+ * It keeps the maps of the firmware too (UnitSimulator.Maps.cs). Its bootloader takes a firmware image
  * (BOOT_START, BOOT_WRITE, BOOT_END) and, when the image is the FileData of a firmware of the data
  * set and its checksum is right, reports that firmware's code from then on.
  * Its frames are those of the library's Frame (Seltefen.GestioneDati).
@@ -239,10 +240,25 @@ namespace UnitSimulator
                 {
                     byte[] data = payload.Skip(b.Write.Length - 1).ToArray();
                     Array.Copy(data, b.Data, Math.Min(data.Length, b.Data.Length));
+                    if (Convert.ToInt32(GetValue("FORCE_SWIT_MASK")) == 1)
+                        SwitchFuel();
                     return Reply(cmd, 0, new byte[0]);
                 }
             }
             return AnswerMap(cmd, payload) ?? Reply(cmd, 1, new byte[0]);
+        }
+
+        /// <summary>
+        /// The fuel switch the program asks for (FORCE_SWIT_MASK = 1): the switch state and the supply
+        /// state take the other fuel (gas, 3, unless the supply is on gas, then petrol, 0) and the
+        /// request is cleared.
+        /// </summary>
+        private void SwitchFuel()
+        {
+            int fuel = Convert.ToInt32(GetValue("STATO_ALIM")) == 3 ? 0 : 3;
+            SetValue("STATO_COM", fuel);
+            SetValue("STATO_ALIM", fuel);
+            SetValue("FORCE_SWIT_MASK", 0);
         }
 
         /// <summary>A bootloader command: 0 when carried out, 1 when refused.</summary>

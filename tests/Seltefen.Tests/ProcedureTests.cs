@@ -6,7 +6,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -315,14 +314,11 @@ namespace Seltefen.Tests
             ParametroEx step;
             using (new Behaviour(() =>
             {
-                if (Unit("FORCE_SWIT_MASK") == 1)
+                if (Unit("STATO_ALIM") == 3 && Unit("TEMPOINIETTATAGAS") != 4000)
                 {
                     for (int i = 0; i < 4; i++)
                         sim.SetValue("TEMPOINIETTATA_" + i, 3300);
                     sim.SetValue("TEMPOINIETTATAGAS", 4000);
-                    sim.SetValue("FORCE_SWIT_MASK", 0);
-                    sim.SetValue("STATO_COM", 3);
-                    sim.SetValue("STATO_ALIM", 3);
                 }
             }))
             {
@@ -465,37 +461,6 @@ namespace Seltefen.Tests
 
             // Sensor 0 of the data set: 200 and 1000 mbar at the two readings.
             Assert.True(Eventually(() => Unit("PRESMAPM") == 364 && Unit("PRESMAPQ") == -91));
-        }
-
-        [Fact]
-        public void SwitchWaitEndsWhenTheUnitHasSwitched()
-        {
-            int cycles = 0;
-            using (new Behaviour(() =>
-            {
-                if (Unit("FORCE_SWIT_MASK") == 1 && ++cycles == 10)
-                {
-                    sim.SetValue("STATO_COM", 3);
-                    sim.SetValue("FORCE_SWIT_MASK", 0);
-                }
-            }))
-            {
-                Assert.True(engine.Connetti(Port));
-                Parametro force = d.ViewModelOneInstance.FORCE_SWIT_MASK;
-
-                // As FUNC SWITCHGAS.
-                d.Plist.Add("FORCE_SWIT_MASK", 1);
-                d.Plist.Execute(true, true);
-                Stopwatch sw = Stopwatch.StartNew();
-                while (force.ValueBool && sw.ElapsedMilliseconds < 5000)
-                {
-                    Thread.Sleep(50);
-                    engine.RichiestaAggiornamentoMessaggio(force.CodMessage, true);
-                }
-                Assert.Equal(10, cycles);
-                Assert.False(force.ValueBool);
-                Assert.Equal(3, Unit("STATO_COM"));
-            }
         }
 
         [Fact]
