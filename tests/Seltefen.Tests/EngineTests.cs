@@ -99,6 +99,29 @@ namespace Seltefen.Tests
         }
 
         [Fact]
+        public void ALogFileHeldElsewhereLeavesTheLinkWorking()
+        {
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(d.Folders.FileLog));
+            using (new System.IO.FileStream(d.Folders.FileLog, System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.None))
+                Assert.True(engine.Connetti(Port));
+        }
+
+        [Fact]
+        public void AskedFuelSwitchEndsWithTheSupplyChanged()
+        {
+            Assert.True(engine.Connetti(Port));
+            Parametro force = d.ViewModelOneInstance.FORCE_SWIT_MASK;
+
+            // As FUNC SWITCHGAS: the request, then its flag read back from the unit.
+            d.Plist.Add("FORCE_SWIT_MASK", 1);
+            d.Plist.Execute(true, true);
+            engine.RichiestaAggiornamentoMessaggio(force.CodMessage, true);
+
+            Assert.False(force.ValueBool);
+            Assert.True(TestEnv.Eventually(() => d.ViewModelOneInstance.STATO_ALIM.ValueDouble == 3));
+        }
+
+        [Fact]
         public void NoUnitGivesTheOfflineMode()
         {
             sim.Stop();
@@ -147,6 +170,7 @@ namespace Seltefen.Tests
             engine.ComunicationStop(true);
 
             Assert.Equal(EnumWorkingMode.OFF_LINE, d.ViewModelOneInstance.ApplicationStatus.SwWorkingMode);
+            Assert.Equal(d.GetTranslation("txt_004"), d.ViewModelOneInstance.ApplicationStatus.ConnectionStatusString);
             Assert.False(engine.PortOpen());
             d.Plist.Add("STATO_COM", 2);
             d.Plist.Execute(false, false, true);

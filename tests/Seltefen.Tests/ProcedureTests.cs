@@ -6,7 +6,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -54,9 +53,10 @@ namespace Seltefen.Tests
             public int Refreshes;
             public string Code, Codes;
             public EnumUserLevel? ToGo;
-            /// <summary>What the user types in the password window; the dialogs opened.</summary>
+            /// <summary>What the user types in the password window; the dialogs opened; the tries each password window offered.</summary>
             public string Password;
             public readonly List<string> Dialogs = new List<string>();
+            public readonly List<int> Tries = new List<int>();
 
             public override void MessageProgressShow(string text, bool closeButton, int progMax)
             {
@@ -75,8 +75,10 @@ namespace Seltefen.Tests
             public override void OpenFormDialog(string formName)
             {
                 Dialogs.Add(formName);
-                if (formName == "PasswordVerification")
-                    TestEnv.D.passwordOK = TestEnv.D.PasswordECUVerifyAccess(Password);
+                if (formName != "PasswordVerification")
+                    return;
+                Tries.Add(TestEnv.D.passwordTry);
+                TestEnv.D.passwordOK = TestEnv.D.PasswordECUVerifyAccess(Password);
             }
             public override void RefreshMainWindow(bool forced) => Refreshes++;
 
@@ -312,14 +314,11 @@ namespace Seltefen.Tests
             ParametroEx step;
             using (new Behaviour(() =>
             {
-                if (Unit("FORCE_SWIT_MASK") == 1)
+                if (Unit("STATO_ALIM") == 3 && Unit("TEMPOINIETTATAGAS") != 4000)
                 {
                     for (int i = 0; i < 4; i++)
                         sim.SetValue("TEMPOINIETTATA_" + i, 3300);
                     sim.SetValue("TEMPOINIETTATAGAS", 4000);
-                    sim.SetValue("FORCE_SWIT_MASK", 0);
-                    sim.SetValue("STATO_COM", 3);
-                    sim.SetValue("STATO_ALIM", 3);
                 }
             }))
             {
@@ -411,10 +410,15 @@ namespace Seltefen.Tests
             Assert.Equal(new[] { "PasswordVerification" }, ui.Dialogs);
             Assert.Equal(EnumWorkingMode.OFF_LINE, Status.SwWorkingMode);
             Assert.Equal(Text("txt_psw_wrong"), Status.ConnectionStatusString);
+            Assert.Equal(0, d.ViewModelOneInstance.GetParametroByName("PWDBLOCCOECU_P0").ValueDouble);
+            Assert.Null(d.ViewModelOneInstance.FirmManager.MaskRead);
 
+            // The tries used up at one connection are all given again at the next.
+            d.passwordTry = 0;
             ui.Password = "Gas-2026";
             Assert.True(engine.Connetti(Port));
             Assert.True(d.passwordOK);
+            Assert.Equal(new[] { 3, 3 }, ui.Tries);
             Assert.Equal(EnumWorkingMode.ONLINE, Status.SwWorkingMode);
         }
 
@@ -471,6 +475,13 @@ namespace Seltefen.Tests
             Assert.Equal("WVWZZZ1JZXW000001", Status.OBDVIN_01);
             Assert.Equal(string.Empty, Status.OBDVIN_02);
             Assert.Equal("1726 rpm", vm.FreezeDataGrid.DataXGrid.Cast<System.Data.DataRowView>().Single(x => x[0].ToString() == "12")[2]);
+
+            // Grids on screen, as BindingsSetLoopMessage marks their messages: later answers of the car show.
+            foreach (string cod in vm.GetGridBindingParametersByGridClassName("FreezeDataGrid").Select(x => d.GetMessageParameter(x).CodMessage).Distinct())
+                d.MessageList.Single(x => x.CodMessage == cod).LoopType = 2;
+            sim.SetValue("VALFRZOBD_00_A", 0x0D);
+            sim.SetValue("OBDVIN_02", "ABC");
+            Assert.True(Eventually(() => "894 rpm".Equals(vm.FreezeDataGrid.DataXGrid.Cast<System.Data.DataRowView>().Single(x => x[0].ToString() == "12")[2]) && Status.OBDVIN_02 == "ABC"));
         }
 
         [Fact]

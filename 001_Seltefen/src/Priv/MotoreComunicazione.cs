@@ -108,7 +108,8 @@ namespace Seltefen.Priv
         /// model, reads every message and goes online with polling (WEBRESPONSE when the port is
         /// the simulator's address). False when the unit does not answer, when ComunicationStop(true)
         /// ends it, when its firmware is not in the lists (FirmwareMissed; the port stays open for
-        /// the update), or when the unit is locked and its password not given (Dispaccio.ECUAccess).
+        /// the update), or when the unit is locked and its password not given (Dispaccio.ECUAccess):
+        /// then the locked unit's data go and the program is back on the offline model.
         /// </summary>
         public bool Connetti(string port)
         {
@@ -158,7 +159,12 @@ namespace Seltefen.Priv
             if (ReadMaps() != EnumErrCom.OK)
                 return Disconnected(d.GetTranslation("txt_004"));
             if (!d.ECUAccess())
+            {
+                fm.FirmwareInUse = null;
+                fm.MaskRead = null;
+                d.Init();
                 return Disconnected(d.GetTranslation("txt_psw_wrong"));
+            }
 
             lock (stateLock)
             {
@@ -198,7 +204,8 @@ namespace Seltefen.Priv
 
         /// <summary>
         /// Stops polling and the worker, and leaves the connected state. withSearch also ends the
-        /// connection in progress and closes the port: the program works on the model with no unit (OFF_LINE).
+        /// connection in progress and closes the port: the program works on the model with no unit
+        /// (OFF_LINE) and says the unit is not connected.
         /// </summary>
         public void ComunicationStop(bool withSearch)
         {
@@ -218,7 +225,11 @@ namespace Seltefen.Priv
             if (withSearch)
                 PortClose();
             if (Status != null && Status.SwWorkingMode != EnumWorkingMode.DEMO && Status.SwWorkingMode != EnumWorkingMode.Offline)
+            {
                 SetMode(withSearch ? EnumWorkingMode.OFF_LINE : EnumWorkingMode.NotWorking);
+                if (withSearch)
+                    Status.ConnectionStatusString = Dispaccio.Instance.GetTranslation("txt_004");
+            }
         }
 
         public void Dispose()
@@ -361,21 +372,24 @@ namespace Seltefen.Priv
         /// <summary>
         /// Sends a message outside the polling and waits for the unit's result code: with write,
         /// its write command and data; else its read command, whose reply's data becomes the
-        /// message's data unless read is false.
+        /// message's data, stored before the link is released, unless read is false.
         /// </summary>
         public EnumErrEsitoCmd ExecuteLockingMessage(object codMessage, bool read = true, bool write = false)
         {
             Dispaccio d = Dispaccio.Instance;
             string cod = SELTEFENConvert.ToString(codMessage);
             Message m = d.MessageList.FirstOrDefault(x => x.CodMessage == cod) ?? d.Rep.GetMessageByID(cod);
-            if (Check(Exchange(CreateMessageToSend(m, write), out byte[] reply)) != EnumErrCom.OK)
-                return EnumErrEsitoCmd.ERR_COM;
-            EnumErrEsitoCmd esito = Esito(reply);
-            if (read && !write && esito == EnumErrEsitoCmd.ESITO_OK)
+            EnumErrEsitoCmd esito;
+            lock (LinkLock)
             {
-                Store(m, GetCampoData(reply));
-                d.MessageUpdated(m);
+                if (Check(Exchange(CreateMessageToSend(m, write), out byte[] reply)) != EnumErrCom.OK)
+                    return EnumErrEsitoCmd.ERR_COM;
+                esito = Esito(reply);
+                if (read && !write && esito == EnumErrEsitoCmd.ESITO_OK)
+                    Store(m, GetCampoData(reply));
             }
+            if (read && !write && esito == EnumErrEsitoCmd.ESITO_OK)
+                d.MessageUpdated(m);
             return esito;
         }
 
