@@ -29,7 +29,7 @@ public partial class LineMapControl : UserControl
 	{
 		// If any queued operation is a WRITE the click does nothing; otherwise the grid and the
 		// data are both changed using the same mapGrid.cellIndexes.
-		if (Dispaccio.Instance.MotoreComunicazione.OperationsToDo.FirstOrDefault((Operation x) => x.OpType == Operation.OpTypeEnum.WRITE) == null)
+		if (!Dispaccio.Instance.MotoreComunicazione.IsQueued(null, Operation.OpTypeEnum.WRITE))
 		{
 			mapGrid.GraphicIncrease();
 			Dispaccio.Instance.ViewModelOneInstance.GetMapsDataByName(mapGrid.MapName).IncreaseValue(mapGrid.cellIndexes);
@@ -38,7 +38,7 @@ public partial class LineMapControl : UserControl
 
 	private void btn_meno_Click(object sender, System.EventArgs e)
 	{
-		if (Dispaccio.Instance.MotoreComunicazione.OperationsToDo.FirstOrDefault((Operation x) => x.OpType == Operation.OpTypeEnum.WRITE) == null)
+		if (!Dispaccio.Instance.MotoreComunicazione.IsQueued(null, Operation.OpTypeEnum.WRITE))
 		{
 			mapGrid.GraphicDecrease();
 			Dispaccio.Instance.ViewModelOneInstance.GetMapsDataByName(mapGrid.MapName).DecreaseValue(mapGrid.cellIndexes);

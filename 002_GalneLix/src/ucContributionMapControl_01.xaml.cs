@@ -26,7 +26,7 @@ namespace GalneLix
         {
             // A click is ignored while any MAP_BYTE_WRITE operation is still queued in
             // OperationsToDo, so no edit is applied while a map write is pending.
-            if (Seltefen.Priv.Dispaccio.Instance.MotoreComunicazione.OperationsToDo.FirstOrDefault(x => x.OpType == Seltefen.Priv.Operation.OpTypeEnum.MAP_BYTE_WRITE) == null)
+            if (!Seltefen.Priv.Dispaccio.Instance.MotoreComunicazione.IsQueued(null, Seltefen.Priv.Operation.OpTypeEnum.MAP_BYTE_WRITE))
             {
                 // The display changes first, then the same cellIndexes go to the map data, so both
                 // use one selection.
@@ -37,7 +37,7 @@ namespace GalneLix
 
         void btn_meno_Click(object sender, EventArgs e)
         {
-            if (Seltefen.Priv.Dispaccio.Instance.MotoreComunicazione.OperationsToDo.FirstOrDefault(x => x.OpType == Seltefen.Priv.Operation.OpTypeEnum.MAP_BYTE_WRITE) == null)
+            if (!Seltefen.Priv.Dispaccio.Instance.MotoreComunicazione.IsQueued(null, Seltefen.Priv.Operation.OpTypeEnum.MAP_BYTE_WRITE))
             {
                 this.mapGrid.GraphicDecrease();
                 Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetMapsDataByName(this.mapGrid.MapName).DecreaseValue(this.mapGrid.cellIndexes);

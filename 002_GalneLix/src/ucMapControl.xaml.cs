@@ -28,9 +28,8 @@ namespace GalneLix
 
         private void btn_piu_Click(object sender, EventArgs e)
         {
-            // A null from FirstOrDefault means no queued GeneralOperation; if one is pending the
-            // click is silently dropped.
-            if (Dispaccio.Instance.MotoreComunicazione.OperationsToDo.FirstOrDefault((Operation x) => x.OpType == Operation.OpTypeEnum.GeneralOperation) == null)
+            // While a GeneralOperation waits in the queue the click is silently dropped.
+            if (!Dispaccio.Instance.MotoreComunicazione.IsQueued(null, Operation.OpTypeEnum.GeneralOperation))
             {
                 // The grid change comes before the data change, and both use the same cellIndexes
                 // selection.
@@ -43,7 +42,7 @@ namespace GalneLix
 
         private void btn_meno_Click(object sender, EventArgs e)
         {
-            if (Dispaccio.Instance.MotoreComunicazione.OperationsToDo.FirstOrDefault((Operation x) => x.OpType == Operation.OpTypeEnum.GeneralOperation) == null)
+            if (!Dispaccio.Instance.MotoreComunicazione.IsQueued(null, Operation.OpTypeEnum.GeneralOperation))
             {
                 this.mapGrid.GraphicDecrease();
                 Dispaccio.Instance.ViewModelOneInstance.GetMapsDataByName(this.mapGrid.MapName).DecreaseValue(this.mapGrid.cellIndexes);

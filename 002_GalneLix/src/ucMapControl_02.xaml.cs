@@ -28,10 +28,9 @@ namespace GalneLix
 
         private void btn_piu_Click(object sender, EventArgs e)
         {
-            // FirstOrDefault yields null only when no queued operation has OpType
-            // GeneralOperation, so with one pending the click changes neither the screen nor the
-            // data.
-            if (Dispaccio.Instance.MotoreComunicazione.OperationsToDo.FirstOrDefault((Operation x) => x.OpType == Operation.OpTypeEnum.GeneralOperation) == null)
+            // While a GeneralOperation waits in the queue the click changes neither the screen nor
+            // the data.
+            if (!Dispaccio.Instance.MotoreComunicazione.IsQueued(null, Operation.OpTypeEnum.GeneralOperation))
             {
                 // The grid is changed first, then the data, both for the same cellIndexes
                 // selection.
@@ -44,7 +43,7 @@ namespace GalneLix
 
         private void btn_meno_Click(object sender, EventArgs e)
         {
-            if (Dispaccio.Instance.MotoreComunicazione.OperationsToDo.FirstOrDefault((Operation x) => x.OpType == Operation.OpTypeEnum.GeneralOperation) == null)
+            if (!Dispaccio.Instance.MotoreComunicazione.IsQueued(null, Operation.OpTypeEnum.GeneralOperation))
             {
                 this.mapGrid.GraphicDecrease();
                 Dispaccio.Instance.ViewModelOneInstance.GetMapsDataByName(this.mapGrid.MapName).DecreaseValue(this.mapGrid.cellIndexes);

@@ -204,6 +204,18 @@ namespace Seltefen.Tests
         }
 
         [Fact]
+        public void TheWriteQueueAnswersTheMapEditorsWhileTheLinkChangesIt()
+        {
+            Assert.True(engine.Connetti(Port));
+            Thread reads = new Thread(() => { for (int i = 0; i < 20000; i++) Vm.Carburation.ReadMap(); });
+            reads.Start();
+            while (reads.IsAlive)
+                Assert.False(engine.IsQueued(null, Operation.OpTypeEnum.WRITE));
+            Vm.Carburation.WriteMap();
+            Assert.True(engine.IsQueued(null, Operation.OpTypeEnum.GeneralOperation));
+        }
+
+        [Fact]
         public void TheFuelMapEditorsTypeNamesTheFuelMap()
         {
             int type = sh.GetEnumAsDictionary<EnumMapType>().First(x => x.Value == EnumMapType.NA.ToString()).Key;

@@ -28,11 +28,11 @@ namespace Seltefen.Priv
             Enqueue(op);
         }
 
-        /// <summary>Whether an operation of that type on the map waits in the queue.</summary>
-        internal bool IsQueued(MapsData md, Operation.OpTypeEnum type)
+        /// <summary>Whether an operation of that type on the map (on any map when md is null) waits in the queue.</summary>
+        public bool IsQueued(MapsData md, Operation.OpTypeEnum type)
         {
             lock (OperationsToDo)
-                return OperationsToDo.Any(x => x.Obj == md && x.OpType == type);
+                return OperationsToDo.Any(x => (md == null || x.Obj == md) && x.OpType == type);
         }
 
         /// <summary>Reads every map with its axes, as the connection does with the messages.</summary>
