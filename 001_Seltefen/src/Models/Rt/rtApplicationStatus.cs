@@ -630,12 +630,24 @@ namespace Seltefen.Models.Rt
     }
 
     /// <summary>
-    /// Plain state for the map editor; these members neither validate nor notify, so readers see
-    /// only what was last assigned.
+    /// State of the map editors: the map type is plain; the modification mode and value, shared by
+    /// every editor, notify a change.
     /// </summary>
     public EnumMapType CurrentMapType { get; set; }
 
-    public int CurrentMapModificationMode { get; set; }
+    private int currentMapModificationMode;
+    public int CurrentMapModificationMode
+    {
+      get { return currentMapModificationMode; }
+      set
+      {
+        if (currentMapModificationMode != value)
+        {
+          currentMapModificationMode = value;
+          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs("CurrentMapModificationMode"), null, null);
+        }
+      }
+    }
     // Modo Modifica delle mappe (1 BASE, 2 ALLUNG/CORREG, 3 PIU%/MENO%, 4 SOSTITUZIONE, 5 SET_TO_MIN, 6 SET_TO_MAX)
     public rtApplicationStatus()
     {
@@ -644,7 +656,19 @@ namespace Seltefen.Models.Rt
       CurrentMapModificationMode = 1;
     }
 
-    public string CurrentMapModificationValue { get; set; }
+    private string currentMapModificationValue;
+    public string CurrentMapModificationValue
+    {
+      get { return currentMapModificationValue; }
+      set
+      {
+        if (currentMapModificationValue != value)
+        {
+          currentMapModificationValue = value;
+          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs("CurrentMapModificationValue"), null, null);
+        }
+      }
+    }
     // Valore di modifica delle mappe
 
     public bool IsSwitchingAlim { get; set; }
