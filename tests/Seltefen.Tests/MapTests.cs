@@ -181,7 +181,7 @@ namespace Seltefen.Tests
             for (int i = 0; i < 57; i++)
                 d.Plist.Add("COMP_PRESS_GAS_VAL_" + i, 100 + 10 * i);
             d.Plist.Execute();
-            Vm.RTTabCompGasCentra_EX.Value = 200;
+            Vm.RTTabCompGasCentra_EX.Value = "200";
             sh.RecalcPressure(true);
             Assert.Equal(new[] { 100, 0, -20, -70 }, new[] { 0, 10, 15, 56 }.Select(i => Convert.ToInt32(Vm.GetParametroByName("COMP_PRESS_GAS_PERC_" + i).Value)));
             Assert.Equal(-20.0, Vm.GetCompDataByName("COMP_PRESS_GAS").Data.Rows[15]["Y"]);
