@@ -279,6 +279,7 @@ namespace GalneLix
                             // The other visible panels are hidden before this one is added, so the
                             // new visible panel is not hidden along with them.
                             StaticInfo.MainWin.panelGroup.Children.Add(pn);
+                            StaticInfo.MainWin.Cursor = System.Windows.Input.Cursors.Arrow;
 
                             // The cockpit content is created only once. It comes from the
                             // "CockPit" distribution function, or from CockPit_01 when no entry
@@ -365,8 +366,7 @@ namespace GalneLix
                                     {
                                         o = null; // già rotocalato e portato il focus alla finestra già aperta
                                     }
-                                    // The wait cursor set above is reset to the arrow only on this
-                                    // path.
+                                    // The wait cursor set above goes back to the arrow.
                                     StaticInfo.MainWin.Cursor = System.Windows.Input.Cursors.Arrow;
                                 }
                                 catch
