@@ -181,7 +181,7 @@ namespace Seltefen.Tests
             for (int i = 0; i < 57; i++)
                 d.Plist.Add("COMP_PRESS_GAS_VAL_" + i, 100 + 10 * i);
             d.Plist.Execute();
-            Vm.RTTabCompGasCentra_EX.Value = 200;
+            Vm.RTTabCompGasCentra_EX.Value = "200";
             sh.RecalcPressure(true);
             Assert.Equal(new[] { 100, 0, -20, -70 }, new[] { 0, 10, 15, 56 }.Select(i => Convert.ToInt32(Vm.GetParametroByName("COMP_PRESS_GAS_PERC_" + i).Value)));
             Assert.Equal(-20.0, Vm.GetCompDataByName("COMP_PRESS_GAS").Data.Rows[15]["Y"]);
@@ -196,6 +196,32 @@ namespace Seltefen.Tests
             d.Plist.Execute(false, true);
             sim.SetValue("PRES_GAS", 400);
             Assert.True(TestEnv.Eventually(() => Vm.RTTabCompGas_Mean_EX.ValueDouble == 400));
+        }
+
+        [Fact]
+        public void EveryMapEditorIsToldOfTheSharedModificationModeAndValue()
+        {
+            Vm.ApplicationStatus.CurrentMapModificationMode = 1;
+            Vm.ApplicationStatus.CurrentMapModificationValue = "0";
+            System.Collections.Concurrent.ConcurrentBag<string> told = new System.Collections.Concurrent.ConcurrentBag<string>();
+            System.ComponentModel.PropertyChangedEventHandler h = (s, e) => told.Add(e.PropertyName);
+            Vm.ApplicationStatus.PropertyChanged += h;
+            Vm.ApplicationStatus.CurrentMapModificationMode = 4;
+            Vm.ApplicationStatus.CurrentMapModificationValue = "10";
+            Assert.True(TestEnv.Eventually(() => told.Contains("CurrentMapModificationMode") && told.Contains("CurrentMapModificationValue")));
+            Vm.ApplicationStatus.PropertyChanged -= h;
+        }
+
+        [Fact]
+        public void TheWriteQueueAnswersTheMapEditorsWhileTheLinkChangesIt()
+        {
+            Assert.True(engine.Connetti(Port));
+            Thread reads = new Thread(() => { for (int i = 0; i < 20000; i++) Vm.Carburation.ReadMap(); });
+            reads.Start();
+            while (reads.IsAlive)
+                Assert.False(engine.IsQueued(null, Operation.OpTypeEnum.WRITE));
+            Vm.Carburation.WriteMap();
+            Assert.True(engine.IsQueued(null, Operation.OpTypeEnum.GeneralOperation));
         }
 
         [Fact]
