@@ -62,8 +62,9 @@ namespace Seltefen
         {
             if (ParaNameList.Count > 0)
             {
-                Input(ParaNameList[0])?.SetOptions();
-                Options = Input(ParaNameList[0])?.Options;
+                Parametro input = Input(ParaNameList[0]);
+                input?.SetOptions();
+                Options = input?.Options;
             }
         }
 

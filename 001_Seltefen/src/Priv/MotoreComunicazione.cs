@@ -380,15 +380,17 @@ namespace Seltefen.Priv
             string cod = SELTEFENConvert.ToString(codMessage);
             Message m = d.MessageList.FirstOrDefault(x => x.CodMessage == cod) ?? d.Rep.GetMessageByID(cod);
             EnumErrEsitoCmd esito;
+            bool stored;
             lock (LinkLock)
             {
                 if (Check(Exchange(CreateMessageToSend(m, write), out byte[] reply)) != EnumErrCom.OK)
                     return EnumErrEsitoCmd.ERR_COM;
                 esito = Esito(reply);
-                if (read && !write && esito == EnumErrEsitoCmd.ESITO_OK)
+                stored = read && !write && esito == EnumErrEsitoCmd.ESITO_OK;
+                if (stored)
                     Store(m, GetCampoData(reply));
             }
-            if (read && !write && esito == EnumErrEsitoCmd.ESITO_OK)
+            if (stored)
                 d.MessageUpdated(m);
             return esito;
         }
