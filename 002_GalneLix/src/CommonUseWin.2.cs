@@ -230,6 +230,7 @@ namespace GalneLix
                                 StaticInfo.pnlCockpit.Visibility = Visibility.Visible;
                             }
                         }
+                        StaticInfo.MainWin.Cursor = System.Windows.Input.Cursors.Arrow;
                     }
                     else
                     {

@@ -20,6 +20,7 @@ namespace GalneLix
     public class ucParaBase : ucBase
     {
         private ucLabel caption;
+        private ComboBox optionsBox;
 
         public ucParaBase()
         {
@@ -68,6 +69,7 @@ namespace GalneLix
         /// <summary>Lists the parameter's Options in box; the one picked is written as the parameter's SelectedValue.</summary>
         protected void BindOptions(ComboBox box)
         {
+            optionsBox = box;
             BindValue(box, ItemsControl.ItemsSourceProperty, nameof(Parametro.Options), false);
             BindValue(box, Selector.SelectedItemProperty, nameof(Parametro.SelectedValue), true);
         }
@@ -77,6 +79,7 @@ namespace GalneLix
         {
             caption?.lblTitle.GetBindingExpression(TextBlock.TextProperty)?.UpdateTarget();
             Parametro?.SetOptions();
+            optionsBox?.Items.Refresh();
             base.Refresh();
         }
 

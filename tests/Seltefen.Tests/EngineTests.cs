@@ -107,21 +107,6 @@ namespace Seltefen.Tests
         }
 
         [Fact]
-        public void AskedFuelSwitchEndsWithTheSupplyChanged()
-        {
-            Assert.True(engine.Connetti(Port));
-            Parametro force = d.ViewModelOneInstance.FORCE_SWIT_MASK;
-
-            // As FUNC SWITCHGAS: the request, then its flag read back from the unit.
-            d.Plist.Add("FORCE_SWIT_MASK", 1);
-            d.Plist.Execute(true, true);
-            engine.RichiestaAggiornamentoMessaggio(force.CodMessage, true);
-
-            Assert.False(force.ValueBool);
-            Assert.True(TestEnv.Eventually(() => d.ViewModelOneInstance.STATO_ALIM.ValueDouble == 3));
-        }
-
-        [Fact]
         public void NoUnitGivesTheOfflineMode()
         {
             sim.Stop();

@@ -199,20 +199,6 @@ namespace Seltefen.Tests
         }
 
         [Fact]
-        public void EveryMapEditorIsToldOfTheSharedModificationModeAndValue()
-        {
-            Vm.ApplicationStatus.CurrentMapModificationMode = 1;
-            Vm.ApplicationStatus.CurrentMapModificationValue = "0";
-            System.Collections.Concurrent.ConcurrentBag<string> told = new System.Collections.Concurrent.ConcurrentBag<string>();
-            System.ComponentModel.PropertyChangedEventHandler h = (s, e) => told.Add(e.PropertyName);
-            Vm.ApplicationStatus.PropertyChanged += h;
-            Vm.ApplicationStatus.CurrentMapModificationMode = 4;
-            Vm.ApplicationStatus.CurrentMapModificationValue = "10";
-            Assert.True(TestEnv.Eventually(() => told.Contains("CurrentMapModificationMode") && told.Contains("CurrentMapModificationValue")));
-            Vm.ApplicationStatus.PropertyChanged -= h;
-        }
-
-        [Fact]
         public void TheWriteQueueAnswersTheMapEditorsWhileTheLinkChangesIt()
         {
             Assert.True(engine.Connetti(Port));

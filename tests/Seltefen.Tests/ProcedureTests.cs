@@ -409,6 +409,7 @@ namespace Seltefen.Tests
             Assert.False(engine.Connetti(Port));
             Assert.Equal(new[] { "PasswordVerification" }, ui.Dialogs);
             Assert.Equal(EnumWorkingMode.OFF_LINE, Status.SwWorkingMode);
+            engine.ComunicationStop(true);
             Assert.Equal(Text("txt_psw_wrong"), Status.ConnectionStatusString);
             Assert.Equal(0, d.ViewModelOneInstance.GetParametroByName("PWDBLOCCOECU_P0").ValueDouble);
             Assert.Null(d.ViewModelOneInstance.FirmManager.MaskRead);

@@ -226,8 +226,9 @@ namespace Seltefen.Priv
                 PortClose();
             if (Status != null && Status.SwWorkingMode != EnumWorkingMode.DEMO && Status.SwWorkingMode != EnumWorkingMode.Offline)
             {
+                bool wasOffLine = Status.SwWorkingMode == EnumWorkingMode.OFF_LINE;
                 SetMode(withSearch ? EnumWorkingMode.OFF_LINE : EnumWorkingMode.NotWorking);
-                if (withSearch)
+                if (withSearch && !wasOffLine)
                     Status.ConnectionStatusString = Dispaccio.Instance.GetTranslation("txt_004");
             }
         }
