@@ -304,7 +304,7 @@ namespace Seltefen.Priv
             Folders.CreatePath();
         }
 
-        /// <summary>Appends a time-stamped line to the log, marked with its kind (ERR, or TX and RX for the frames of the link).</summary>
+        /// <summary>Appends a time-stamped line to the log, marked with its kind (ERR; TX and RX for the frames of the link; VIEW for a screen opened).</summary>
         public void WriteErr(string text, string kind = "ERR")
         {
             lock (errLock)

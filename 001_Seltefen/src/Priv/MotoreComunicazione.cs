@@ -205,7 +205,7 @@ namespace Seltefen.Priv
         /// <summary>
         /// Stops polling and the worker, and leaves the connected state. withSearch also ends the
         /// connection in progress and closes the port: the program works on the model with no unit
-        /// (OFF_LINE) and says the unit is not connected.
+        /// (OFF_LINE) and, unless it was there already, says the unit is not connected.
         /// </summary>
         public void ComunicationStop(bool withSearch)
         {
