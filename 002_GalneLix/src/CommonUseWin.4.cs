@@ -362,9 +362,20 @@ namespace GalneLix
                 using (FileStream cfgFile = new FileStream(Dispaccio.Instance.Folders.TempCfgFile, FileMode.Create))
                 {
                     MemoryStream cfgStream = new MemoryStream();
-                    // An archive with no matching entry leaves cfgEntry null, and the Extract call
-                    // then throws.
                     ZipEntry cfgEntry = zip.Entries.FirstOrDefault(x => x.FileName.Contains(Path.GetFileNameWithoutExtension(Dispaccio.Instance.Folders.TempCfgFile)));
+                    // An archive lacking the config, Logger.xml, Markers.xml or ChartSeriesData.xml
+                    // entry is refused as an unrecognised format before anything is applied: the
+                    // archive is released, the user alerted, the progress message closed and
+                    // LoadedFromFile restored.
+                    if (cfgEntry == null || !zip.Entries.Any(x => x.FileName == "Logger.xml") || !zip.Entries.Any(x => x.FileName == "Markers.xml") || !zip.Entries.Any(x => x.FileName == "ChartSeriesData.xml"))
+                    {
+                        zip.Dispose();
+                        Owner.AlertMSGShow(Dispaccio.Instance.GetTranslation("txt_633"), true);
+                        Owner.CanCloseUpdateMessage = true;
+                        Owner.UpdateMSGClose();
+                        Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.FirstOrDefault().LoadedFromFile = true;
+                        return;
+                    }
                     cfgStream.Position = 0;
                     cfgEntry.Extract(cfgStream);
                     cfgStream.Position = 0;
@@ -613,6 +624,8 @@ namespace GalneLix
                         }
                     }
                 }
+                // Every entry has been read; disposing the archive releases the file it holds open.
+                zip.Dispose();
 
                 // Marks the load finished, recomputes minima and maxima, signals LoadDone, then
                 // releases and closes the progress message held since the start.

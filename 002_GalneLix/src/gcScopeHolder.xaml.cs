@@ -9,7 +9,8 @@
  * of SCOPEMARKERS_EX Options, drawn as red dashed AxisSection lines on every chart's X axis, and
  * blue marks the selected one. The mouse handlers are attached by CrossHair, so DrowChart,
  * DrowLine or CrossHair must run before the mouse features respond; the holder runs CrossHair once
- * it is built, and RemoveEvents before each drawing that runs it again. Stored values are read as
+ * it is built, and CrossHair detaches the handlers before attaching them, so each chart holds one
+ * copy of each however often it runs. Stored values are read as
  * the Scope writes them, invariant text. The holder follows the Scope in use (Follow), draws a
  * recording from a file when one is in place (ShowLoggerMode) and a part of it (DrowSegmentAt).
  */
@@ -38,11 +39,12 @@ namespace GalneLix
     public partial class gcScopeHolder : gcBase, IObserver
     {
         /// <summary>
-        /// Holds the chart controls captured by SaveLastSample. List.Add stores the control
-        /// references, and every call appends another full set, so QuickLoad's lookup by Name
-        /// always takes the earliest saved entry for that name.
+        /// Holds the points captured by SaveLastSample: one entry per line, keyed by the chart's
+        /// Name followed by the line's Name, with a copy of the line's points. Every call appends
+        /// another full set, so QuickLoad's lookup by key takes the earliest saved entry for that
+        /// line; QuickLoad empties the list once it has restored them.
         /// </summary>
-        private List<ucScopeControl> Quick_Save = new List<ucScopeControl>();
+        private List<KeyValuePair<string, List<MeasureModel>>> Quick_Save = new List<KeyValuePair<string, List<MeasureModel>>>();
         /// <summary>
         /// QuickLoad acts only when this is true; when it is false, QuickLoad returns without
         /// clearing anything.
@@ -97,9 +99,9 @@ namespace GalneLix
         }
 
         /// <summary>
-        /// A recording from a file is in place (LoggerMode): the live charts are kept aside and the
+        /// A recording from a file is in place (LoggerMode): the live points are kept aside and the
         /// recording is drawn from its start, every line to be drawn again. Once recording goes on
-        /// (LoggerMode false), the charts come back to the live ones, emptied for the new samples.
+        /// (LoggerMode false), the charts are emptied and take back the live points kept aside.
         /// </summary>
         public void ShowLoggerMode()
         {
@@ -137,8 +139,8 @@ namespace GalneLix
         /// Full redraw in a fixed order. Clear empties every chart and its markers, and CrossHair
         /// attaches the mouse handlers. DrowAllVisibleChart then plots the visible series, and
         /// finally the markers are removed again and rebuilt from SCOPEMARKERS_EX, so each chart
-        /// ends with exactly one set. C# events keep duplicate subscriptions, so every call adds
-        /// one more copy of each handler; RemoveEvents detaches one copy per call.
+        /// ends with exactly one set. CrossHair detaches the handlers before attaching them, so
+        /// every call leaves one copy of each handler on each chart.
         /// </summary>
         public void DrowChart()
         {
@@ -376,13 +378,13 @@ namespace GalneLix
                 if (chart.AxisYMax < MaxValGraph && chart.Campioni != "SCOPEOBDPERC")
                 {
                     chart.AxisYMax = MaxValGraph + (MaxValGraph * 10 / 100);
-                    // On the RPM chart the step is derived from the padded maximum, and the
-                    // maximum is then set equal to that step. For example, MaxValGraph 4000 gives
-                    // AxisYMax 4400; 4400/500 = 8.8 is truncated to 8, the step is 8*2+500 = 516,
-                    // and AxisYMax becomes 516.
+                    // On the RPM chart the step is the padded maximum rounded up to the next
+                    // multiple of 500, and the maximum is then set equal to that step. For
+                    // example, MaxValGraph 4000 gives AxisYMax 4400; 4400/500 = 8.8 is truncated
+                    // to 8, the step is 8*500+500 = 4500, and AxisYMax becomes 4500.
                     if (chart.Campioni == "SCOPERPM")
                     {
-                        chart.AxisStepY = (int)(chart.AxisYMax / 500) * 2 + 500;
+                        chart.AxisStepY = (int)(chart.AxisYMax / 500) * 500 + 500;
                         chart.AxisYMax = chart.AxisStepY;
                     }
                 }
@@ -397,7 +399,8 @@ namespace GalneLix
                 {
                     // SCOPEOBDPERC uses the extremes of the last OBD series with 10% outward
                     // padding, and only when they fall outside the current limits. For example, a
-                    // maximum of 80 gives AxisYMax 88 and a minimum of 20 gives AxisYMin 18.
+                    // maximum of 80 gives AxisYMax 88, a minimum of 20 gives AxisYMin 18 and a
+                    // minimum of -40 gives AxisYMin -44.
                     if (chart.Campioni == "SCOPEOBDPERC")
                     {
                         if (chart.AxisYMax < MaxEMinOBD[0])
@@ -407,16 +410,15 @@ namespace GalneLix
 
                         if (chart.AxisYMin > MaxEMinOBD[1])
                         {
-                            chart.AxisYMin = MaxEMinOBD[1] - (MaxEMinOBD[1] * 10 / 100);
+                            chart.AxisYMin = MaxEMinOBD[1] - (Math.Abs(MaxEMinOBD[1]) * 10 / 100);
                         }
                     }
                 }
             }
 
             // Second pass: walks charts and lines in the same order as the first pass and gives
-            // the j-th Visible line the j-th list in valueList. The pairing holds only while both
-            // passes pick the same lines in the same order. The first pass also requires a
-            // non-empty first value, and this pass does not check that.
+            // the j-th qualifying line the j-th list in valueList. It picks lines by the same two
+            // tests as the first pass (Visible, non-empty first value), so the pairing holds.
             int j = 0;
             foreach (ucScopeControl chart in cc.GetChildren(this, 1).OfType<ucScopeControl>())
             {
@@ -424,11 +426,12 @@ namespace GalneLix
                 {
                     foreach (ucLinea line in chart.Chart.Series.OfType<ucLinea>())
                     {
-                        if (Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.Where(y => y.ParameterName == line.Tag.ToString()).FirstOrDefault().Visible)
+                        if (Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.Where(y => y.ParameterName == line.Tag.ToString()).FirstOrDefault().Visible &&
+                            dt.Rows.OfType<DataRow>().FirstOrDefault()[line.Tag.ToString()].ToString() != string.Empty)
                         {
                             //LOAD CHART
                             line.MChartValues.ChartValues = valueList.ElementAt(j);
-                            // j counts only lines whose series is Visible, matching how valueList
+                            // j counts only lines that passed both tests, matching how valueList
                             // was filled.
                             j++;
                         }
@@ -444,7 +447,7 @@ namespace GalneLix
         /// Reloads a single line. Name selects the chart by its Campioni value and Tag selects the
         /// line within it. Unlike the full draw, it plots every row with no 3.1-minute cap and does
         /// not touch the axis limits or the shared max/min fields. It also calls CrossHair, which
-        /// adds another set of mouse handlers.
+        /// leaves one set of mouse handlers on each chart.
         /// </summary>
         public void DrowLine(string Name, string Tag)
         {
@@ -790,20 +793,21 @@ namespace GalneLix
 
                         if (chart.AxisYMin > MaxEMinOBD[1])
                         {
-                            chart.AxisYMin = MaxEMinOBD[1] - (MaxEMinOBD[1] * 10 / 100);
+                            chart.AxisYMin = MaxEMinOBD[1] - (Math.Abs(MaxEMinOBD[1]) * 10 / 100);
                         }
                     }
                 }
             }
 
-            // Assigns the lists by position to Visible lines, with the same pairing rule as the
-            // full draw.
+            // Assigns the lists by position to the lines that pass the same two tests as above,
+            // with the same pairing rule as the full draw.
             int j = 0;
             foreach (ucScopeControl chart in cc.GetChildren(this, 1).OfType<ucScopeControl>())
             {
                 foreach (ucLinea line in chart.Chart.Series.OfType<ucLinea>())
                 {
-                    if (Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.Where(y => y.ParameterName == line.Tag.ToString()).FirstOrDefault().Visible)
+                    if (Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.Where(y => y.ParameterName == line.Tag.ToString()).FirstOrDefault().Visible &&
+                        dt.Rows.OfType<DataRow>().FirstOrDefault()[line.Tag.ToString()].ToString() != string.Empty)
                     {
                         //LOAD CHART
                         line.MChartValues.ChartValues = valueList.ElementAt(j);
@@ -840,8 +844,9 @@ namespace GalneLix
         }
 
         /// <summary>
-        /// Appends the current chart controls to Quick_Save by reference. Repeated calls add
-        /// duplicates, and QuickLoad resolves each name to the earliest one.
+        /// Appends a copy of the points of every line of every chart to Quick_Save, so clearing
+        /// or redrawing the charts leaves the saved points as they were. Repeated calls add
+        /// duplicates, and QuickLoad resolves each line to the earliest one.
         /// </summary>
         public void SaveLastSample()
         {
@@ -849,14 +854,17 @@ namespace GalneLix
 
             foreach (ucScopeControl ch in cc.GetChildren(this, 1).OfType<ucScopeControl>())
             {
-                Quick_Save.Add(ch);
+                foreach (ucLinea line in ch.Chart.Series.OfType<ucLinea>())
+                {
+                    Quick_Save.Add(new KeyValuePair<string, List<MeasureModel>>(ch.Name + line.Name, line.MChartValues.ChartValues.ToList()));
+                }
             }
         }
 
         /// <summary>
-        /// Clears all charts and markers, then gives each current chart control the Chart of the
-        /// first saved control with the same Name. SaveLastSample must have run beforehand so that
-        /// every name has a saved entry.
+        /// Clears all charts and markers, then gives each line of each current chart the points
+        /// first saved for the same chart and line Name; a line with no saved entry stays empty.
+        /// The saved entries are then dropped, so the next SaveLastSample starts a new set.
         /// </summary>
         public void QuickLoad()
         {
@@ -866,8 +874,12 @@ namespace GalneLix
                 ChildControls cc = new ChildControls();
                 foreach (ucScopeControl cont in cc.GetChildren(this, 1).OfType<ucScopeControl>())
                 {
-                    cont.Chart = Quick_Save.Where(x => x.Name == cont.Name).FirstOrDefault().Chart;
+                    foreach (ucLinea line in cont.Chart.Series.OfType<ucLinea>())
+                    {
+                        line.MChartValues.ChartValues.AddRange(Quick_Save.Where(x => x.Key == cont.Name + line.Name).Select(x => x.Value).FirstOrDefault() ?? new List<MeasureModel>());
+                    }
                 }
+                Quick_Save.Clear();
             }
         }
 
@@ -892,10 +904,12 @@ namespace GalneLix
 
         /// <summary>
         /// Attaches the crosshair, tooltip and marker handlers to the chart of every
-        /// ucScopeControl, so all charts respond the same way.
+        /// ucScopeControl, so all charts respond the same way. RemoveEvents runs first, so each
+        /// chart holds one subscription of each handler however often this runs.
         /// </summary>
         void CrossHair()
         {
+            RemoveEvents();
             ChildControls cc = new ChildControls();
 
             foreach (ucScopeControl chart in cc.GetChildren(this, 1).OfType<ucScopeControl>())
@@ -910,7 +924,7 @@ namespace GalneLix
 
         /// <summary>
         /// Detaches the five handlers from every chart. One call removes one subscription of each
-        /// handler, which undoes one CrossHair call.
+        /// handler, which undoes a CrossHair call.
         /// </summary>
         public void RemoveEvents()
         {
@@ -978,7 +992,7 @@ namespace GalneLix
 
             foreach (ucScopeControl chart in cc.GetChildren(this, 1).OfType<ucScopeControl>())
             {
-                foreach (AxisSection item in chart.X.Sections.OfType<AxisSection>().Where(x => x.Name != "Crosshair"))
+                foreach (AxisSection item in chart.X.Sections.OfType<AxisSection>().Where(x => x.Name != "Crosshair").ToList())
                 {
                     if (item != null && chart.X.Sections.Contains(item))
                     {
@@ -1508,7 +1522,7 @@ namespace GalneLix
                             var marker = string.Empty;
                             if (MarkerToRemove.Value.TotalHours >= 1)
                             {
-                                marker = MarkerToRemove.Value.ToString().Remove(MarkerToRemove.Value.ToString().IndexOf('.'), MarkerToRemove.Value.ToString().Length);
+                                marker = MarkerToRemove.Value.ToString().Remove(MarkerToRemove.Value.ToString().IndexOf('.'));
                             }
 
                             // The label is the TimeSpan text with everything up to and including
@@ -1550,7 +1564,7 @@ namespace GalneLix
                                 var marker = string.Empty;
                                 if (theClosestMarker.Value.TotalHours >= 1)
                                 {
-                                    marker = theClosestMarker.Value.ToString().Remove(theClosestMarker.Value.ToString().IndexOf('.'), theClosestMarker.Value.ToString().Length);
+                                    marker = theClosestMarker.Value.ToString().Remove(theClosestMarker.Value.ToString().IndexOf('.'));
                                 }
 
                                 marker = theClosestMarker.Value.ToString().Remove(0, theClosestMarker.Value.ToString().IndexOf(':') + 1);
@@ -1573,7 +1587,7 @@ namespace GalneLix
                                 var marker2 = string.Empty;
                                 if (markersToRemove[0].Value.TotalHours >= 1)
                                 {
-                                    marker2 = markersToRemove[0].Value.ToString().Remove(markersToRemove[0].Value.ToString().IndexOf('.'), markersToRemove[0].Value.ToString().Length);
+                                    marker2 = markersToRemove[0].Value.ToString().Remove(markersToRemove[0].Value.ToString().IndexOf('.'));
                                 }
 
                                 marker2 = markersToRemove[0].Value.ToString().Remove(0, markersToRemove[0].Value.ToString().IndexOf(':') + 1);

@@ -368,15 +368,16 @@ namespace GalneLix
         }
 
         /// <summary>
-        /// Builds the series for Campioni once. When nothing matches, it detaches this control and
-        /// makes the ScopeList panels recompute their visibility.
+        /// Builds the series for Campioni once, in the #SCOPEORD order Read walks them in. When
+        /// nothing matches, it detaches this control and makes the ScopeList panels recompute
+        /// their visibility.
         /// </summary>
         public void FindLine()
         {
             if(!init)
             {
                 if(Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.Where(x => x.TAG.Contains(Campioni) && x.ShowInList).FirstOrDefault() != null)
-                    foreach (ChartSeriesData chartSeriesData in Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.Where(x => x.TAG.Contains(Campioni) && x.ShowInList))
+                    foreach (ChartSeriesData chartSeriesData in Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.Where(x => x.TAG.Contains(Campioni) && x.ShowInList).OrderBy(x => x.TAG.Substring(x.TAG.IndexOf("#SCOPEORD") + 9, 2)))
                     {
                         // Set on the first match, so even a group whose entries add no series
                         // counts as initialised.
@@ -490,9 +491,9 @@ namespace GalneLix
                 {
                     // No matching parameters, so this control stops receiving batches.
                     Unsubscribe();
-                    // Only acts when the first list entry is not loading, so a list that is still
-                    // filling does not trigger the visibility refresh.
-                    if(!Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.FirstOrDefault().Loading)//cioè ci ho pure provato
+                    // Only acts when the first list entry is not loading, or the list is empty, so a
+                    // list that is still filling does not trigger the visibility refresh.
+                    if(Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList.FirstOrDefault()?.Loading != true)//cioè ci ho pure provato
                     {
                         // Takes the first DockPanel in the main window's panel group whose name
                         // contains "ScopeList".
