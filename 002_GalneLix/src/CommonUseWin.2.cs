@@ -308,10 +308,9 @@ namespace GalneLix
                             if (StaticInfo.HideCockpit)
                             {
                                 // HideCockpit toggles between new panels according to
-                                // CockpitPosition. When CockpitPosition is 4 and the flag starts
-                                // false, the first new panel shows the cockpit and sets the flag,
-                                // and every later new panel collapses it while the flag stays
-                                // true. For any other position the flag is cleared again.
+                                // CockpitPosition. When CockpitPosition is 4 the flag starts true
+                                // (MainW), so every new panel collapses the cockpit while the flag
+                                // stays true. For any other position the flag is cleared again.
                                 StaticInfo.pnlCockpit.Visibility = System.Windows.Visibility.Collapsed;
                                 if (Seltefen.Priv.Dispaccio.Instance.DistributionInUse.CockpitPosition != 4)
                                 {

@@ -269,10 +269,11 @@ namespace GalneLix
         }
 
         /// <summary>
-        /// Must follow MessageProgressShow, because it expects a MessageProgress window to be open.
-        /// It is queued with BeginInvoke as well, so it runs in order after the show action. While
-        /// the dialog is open, it runs inside the dialog's nested message loop. If several progress
-        /// windows exist, the last one listed receives the update.
+        /// Follows MessageProgressShow and updates its MessageProgress window; with no such window
+        /// open (closed by the user, or never shown) the update is dropped. It is queued with
+        /// BeginInvoke as well, so it runs in order after the show action. While the dialog is
+        /// open, it runs inside the dialog's nested message loop. If several progress windows
+        /// exist, the last one listed receives the update.
         /// </summary>
         public override void MessageProgressUpdate(string text, bool closeButton, int progVal)
         {
@@ -286,6 +287,8 @@ namespace GalneLix
                         mp = (MessageProgress)win;
                     }
                 }
+                if (mp == null)
+                    return;
                 mp.TextToShow = text;
                 mp.CloseButtonVisible = closeButton;
                 mp.ProgerssBarValue = progVal;

@@ -402,7 +402,8 @@ namespace GalneLix
                                             Dispaccio.Instance.Plist.Add(p.ParameterName, 1);
                                             Dispaccio.Instance.Plist.Execute(false, true);
 
-                                            while (p.ValueDouble != 1)
+                                            Stopwatch sw = Stopwatch.StartNew();
+                                            while (p.ValueDouble != 1 && sw.ElapsedMilliseconds < Shared.SwitchTimeoutMs)
                                             {
                                                 Thread.Sleep(100);
                                             }
@@ -1633,7 +1634,8 @@ namespace GalneLix
                                         }
 
                                         int[] intLinePivot = Dispaccio.Instance.ViewModelOneInstance.LineSampleData.NewPivot;
-                                        Dispaccio.Instance.ViewModelOneInstance.PivotList.SetAllPivot(intLinePivot, m.dataToUse);
+                                        if (m != null)
+                                            Dispaccio.Instance.ViewModelOneInstance.PivotList.SetAllPivot(intLinePivot, m.dataToUse);
                                         Dispaccio.Instance.ViewModelOneInstance.LineCampGas.EraseMap();
 
                                         Dispaccio.Instance.ViewModelOneInstance.AdaptOBDGas.EraseMap();

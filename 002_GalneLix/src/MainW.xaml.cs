@@ -178,8 +178,9 @@ namespace GalneLix
         {
             SnapsToDevicePixels = false;
 
-            // Each cockpit position maps to its docked panel. Sotto also sets HideCockpit;
-            // Nascosto and any unknown value use the bottom panel without setting it.
+            // Each cockpit position maps to its docked panel. Nascosto uses the bottom panel and
+            // sets HideCockpit, so new views keep the cockpit hidden; any unknown value uses the
+            // bottom panel without setting it.
             switch (Dispaccio.Instance.DistributionInUse.CockpitPosition)
             {
                 case (int)DistribCockpitPos.COCKPIT_POS.Sopra:
@@ -196,10 +197,13 @@ namespace GalneLix
 
                 case (int)DistribCockpitPos.COCKPIT_POS.Sotto:
                     StaticInfo.pnlCockpit = pnlCockpitSotto;
-                    StaticInfo.HideCockpit = true;
                     break;
 
                 case (int)DistribCockpitPos.COCKPIT_POS.Nascosto:
+                    StaticInfo.pnlCockpit = pnlCockpitSotto;
+                    StaticInfo.HideCockpit = true;
+                    break;
+
                 default:
                     StaticInfo.pnlCockpit = pnlCockpitSotto;
                     break;

@@ -63,18 +63,22 @@ public partial class MapTabbedView : ViewBase
 				dxLineMap.Visibility = Visibility.Collapsed;
 				try
 				{
-					// When both HasFullMap and HasLineMap are false, this later assignment wins
-					// and index 0 ends up selected even though that tab was just collapsed.
-					tbCtrl.SelectedIndex = 0;
+					// Index 0 (dxMappa) when it is shown; when both HasFullMap and HasLineMap are
+					// false, index 3 (dxAdatMap), the first tab left visible.
+					tbCtrl.SelectedIndex = dxMappa.Visibility == Visibility.Visible ? 0 : 3;
 				}
 				catch
 				{
 				}
 			}
-			// This code only ever collapses the OBD tab; nothing here makes it visible again.
+			// The OBD tab follows the OBD flag of the firmware in use each time the view is shown.
 			if (!Dispaccio.Instance.ViewModelOneInstance.FirmManager.FirmwareInUse.Hardware.OBD)
 			{
 				dxAdatOBD.Visibility = Visibility.Collapsed;
+			}
+			else
+			{
+				dxAdatOBD.Visibility = Visibility.Visible;
 			}
 			if (Dispaccio.Instance.ViewModelOneInstance.MenuBtnManager.HasContribMap)
 			{

@@ -3,7 +3,8 @@
  * highlight ring to property paths held on the base class. The injector-tune panel places nested
  * bands and a cursor on its bar from the AUTOTUNEINJECTORSIZE limits and value. Both run their
  * setup once behind the loaded flag, skip it in the designer and queue UI work on the Dispatcher.
- * The injector panel also redraws when the parameter changes and when the panel is resized.
+ * The injector panel also redraws when the parameter changes, while it is in the tree, and when
+ * the panel is resized.
  */
 using System;
 using System.ComponentModel;
@@ -115,6 +116,13 @@ namespace GalneLix
         public InjectorTuneGroup()
         {
             InitializeComponent();
+            // The parameter handler is detached when the panel leaves the tree, so a discarded
+            // panel is neither kept alive nor redrawn; Loaded attaches it again.
+            this.Unloaded += (s, e) =>
+            {
+                if (!DesignerProperties.GetIsInDesignMode(this))
+                    Dispaccio.Instance.ViewModelOneInstance.AUTOTUNEINJECTORSIZE.OnChange -= p_OnChange;
+            };
         }
         public override void gcBase_Loaded(object sender, RoutedEventArgs e)
         {
@@ -123,13 +131,19 @@ namespace GalneLix
                 loaded = true;
                 if (DesignerProperties.GetIsInDesignMode(this))
                     return;
-                // Subscribes only once, because the loaded flag stops a second pass; every change
-                // of the parameter triggers a redraw.
+                // Every change of the parameter triggers a redraw.
                 Dispaccio.Instance.ViewModelOneInstance.AUTOTUNEINJECTORSIZE.OnChange += p_OnChange;
 
                 Disegna();
                 this.Visibility = Visibility.Hidden;
                 Refresh();
+            }
+            else if (!DesignerProperties.GetIsInDesignMode(this))
+            {
+                // Back in the tree after Unloaded: attached once again and redrawn.
+                Dispaccio.Instance.ViewModelOneInstance.AUTOTUNEINJECTORSIZE.OnChange -= p_OnChange;
+                Dispaccio.Instance.ViewModelOneInstance.AUTOTUNEINJECTORSIZE.OnChange += p_OnChange;
+                Disegna();
             }
         }
 

@@ -1,7 +1,7 @@
 /*
  * Edits a correction line of pivot points on a LiveCharts chart and mirrors view-model data into
  * the chart's series. When the control becomes visible it subscribes to view-model change events,
- * redraws every series and creates two timers; when it is hidden it unsubscribes again. A pivot is
+ * redraws every series and creates its timers; when it is hidden it unsubscribes again. A pivot is
  * selected by clicking it, which sets the shared index and selectedPointPivot. Keys, held buttons
  * (replayed through TTPressBtn) or a right click then move, reselect, delete or add pivots. Each
  * move re-arms TTPointMove, which sends the whole pivot list as a command once the left mouse
@@ -60,7 +60,8 @@ namespace GalneLix
         Timer TTPressBtn;
         /// <summary>
         /// Armed for one second after every edit. CheckPointMove then sends the pivots or, if the
-        /// mouse is still pressed, re-arms it.
+        /// mouse is still pressed, re-arms it. It is created the first time the control becomes
+        /// visible and kept for the life of the control.
         /// </summary>
         Timer TTPointMove;
 
@@ -153,9 +154,11 @@ namespace GalneLix
                 // Draws all series once, because the handlers only react to later changes.
                 Disegna();
                 // Both timers start stopped (due time Infinite). The 1000 ms period is overwritten
-                // by every later Change call. New instances are created each time the control is
-                // shown.
-                this.TTPointMove = new Timer(CheckPointMove, null, Timeout.Infinite, 1000);
+                // by every later Change call. TTPressBtn is created anew each time the control is
+                // shown; TTPointMove is created once and kept while hidden, so an edit armed before
+                // the control is hidden is still sent.
+                if (this.TTPointMove == null)
+                    this.TTPointMove = new Timer(CheckPointMove, null, Timeout.Infinite, 1000);
                 this.TTPressBtn = new Timer(BtnPressHold, null, Timeout.Infinite, 1000);
 
                 // The flag is reset before the question is asked, so the sampling prompt appears
@@ -192,7 +195,7 @@ namespace GalneLix
         /// </summary>
         private void AskForSampling()
         {
-            while(this.ActualHeight < 100)
+            while(this.Dispatcher.Invoke(() => this.ActualHeight) < 100)
             {
                 Thread.Sleep(50);
             }
@@ -934,7 +937,8 @@ namespace GalneLix
                                 // The first point at or right of the click with Y at or above the
                                 // click Y is chosen. That point or its predecessor is used,
                                 // depending on which half of the Y gap between them the click
-                                // falls in.
+                                // falls in; the pivot is added only when the click Y lies
+                                // within 0.5 scaled units of that point's Y.
                                 if (item1.Y >= pos.Y && item1.X >= X)
                                 {
                                     int indexY1 = tempVal.IndexOf(item1);
@@ -942,7 +946,7 @@ namespace GalneLix
                                     if (tempVal.ElementAt(indexY1 - 1).Y + oldY1 / 2 <= pos.Y) // lower
                                     {
                                         if ((pos.Y * 1000 / 128 >= tempVal.ElementAt(indexY1).Y * 1000 / 128 - 0.5)
-                                        || (pos.Y * 1000 / 128 <= tempVal.ElementAt(indexY1).Y * 1000 / 128 + 0.5))
+                                        && (pos.Y * 1000 / 128 <= tempVal.ElementAt(indexY1).Y * 1000 / 128 + 0.5))
                                         {
                                             List<ValueChartLine> tempF = LINEPIVOT.ChartValuesLine.ToList();
                                             tempF.Add(tempVal.ElementAt(indexY1));
@@ -961,7 +965,7 @@ namespace GalneLix
                                     else if (tempVal.ElementAt(indexY1 - 1).Y + oldY1 / 2 > pos.Y) // greater
                                     {
                                         if ((pos.Y * 1000 / 128 >= tempVal.ElementAt(indexY1 - 1).Y * 1000 / 128 - 0.5)
-                                        || (pos.Y * 1000 / 128 <= tempVal.ElementAt(indexY1 - 1).Y * 1000 / 128 + 0.5))
+                                        && (pos.Y * 1000 / 128 <= tempVal.ElementAt(indexY1 - 1).Y * 1000 / 128 + 0.5))
                                         {
                                             List<ValueChartLine> tempF = LINEPIVOT.ChartValuesLine.ToList();
                                             tempF.Add(tempVal.ElementAt(indexY1 - 1));
@@ -992,7 +996,8 @@ namespace GalneLix
         /// of dataOriginalFromEcu and skipping column 0. Every non-zero cell adds to valzero. A row
         /// with any non-zero cell counts once in its band: rows 2–8 LOW, 9–15 MID and 16 up HIGH;
         /// rows 0 and 1 count only toward the total. The fill percentage is valzero / mapTotalSize
-        /// * 100, so 45 of 300 gives 15%. UI updates go through Dispatcher.Invoke.
+        /// * 100, so 45 of 300 gives 15%; without the map all counts and the percentage are 0. UI
+        /// updates go through Dispatcher.Invoke.
         /// </summary>
         private void UpdateSamplePercentageAdat(string type)
         {
@@ -1039,7 +1044,7 @@ namespace GalneLix
                 // singleslo scales a 0–100 band percentage to an opacity. Four LOW rows give
                 // 4*100/8 = 50, which becomes 0.2; all seven LOW rows give 87.5, which becomes
                 // 0.35; seven MID rows give 100, which becomes 0.4.
-                double valperc = Math.Round(((valzero / SELTEFENConvert.ToDouble(selectedMap.mapTotalSize)) * 100), 1);
+                double valperc = selectedMap == null ? 0 : Math.Round(((valzero / SELTEFENConvert.ToDouble(selectedMap.mapTotalSize)) * 100), 1);
                 double singleslo = 0.004;
                 this.Dispatcher.Invoke(() =>
                 {
@@ -1088,7 +1093,7 @@ namespace GalneLix
                 }
                 // The petrol map only updates its labels; the axis shading reflects the gas map
                 // alone.
-                double valperc = Math.Round(((valzero / SELTEFENConvert.ToDouble(selectedMap.mapTotalSize)) * 100), 1);
+                double valperc = selectedMap == null ? 0 : Math.Round(((valzero / SELTEFENConvert.ToDouble(selectedMap.mapTotalSize)) * 100), 1);
                 this.Dispatcher.Invoke(() =>
                 {
                     this.LowCampBenz.Content = countMin;
