@@ -22,14 +22,20 @@ namespace GalneLix
         }
 
         /// <summary>
-        /// Pausing first stops ticks from queuing behind a slow UI-thread update; the null checks
-        /// cover a tick that arrives after hiding has cleared the field.
+        /// Pausing first stops ticks from queuing behind a slow UI-thread update. The pause reads
+        /// the field once and ignores a timer that hiding disposed in between; the resume runs on
+        /// the UI thread, like hiding, so its null check covers a tick that arrives after hiding.
         /// </summary>
         private void CheckStatus(object stateInfo)
         {
             //Blocco il timer
-            if (TTim != null)
-                TTim.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+            System.Threading.Timer t = TTim;
+            try
+            {
+                if (t != null)
+                    t.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+            }
+            catch (System.ObjectDisposedException) { }
 
             // Invoke is required because brd belongs to the UI thread and this callback runs on a
             // pool thread.

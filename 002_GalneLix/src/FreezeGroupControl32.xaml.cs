@@ -61,6 +61,7 @@ namespace GalneLix
             {
                 FirstColumn.Width = new GridLength(1, GridUnitType.Star);
                 SecondColumn.Width = new GridLength(0, GridUnitType.Star);
+                btnFreeze.Tx.lblTitle.Text = Dispaccio.Instance.GetTranslation("txt_138");
             }
         }
     }

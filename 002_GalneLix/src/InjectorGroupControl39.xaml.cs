@@ -24,9 +24,10 @@ namespace GalneLix
             
             if (!Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.IsInjOnOff)
             {
+                // Set here, on the click's own thread, so a second click sees the test running.
+                Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.IsInjOnOff = true;
                 new System.Threading.Thread(() =>
                 {
-                    Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.IsInjOnOff = true;
                     Seltefen.Priv.Dispaccio.Instance.CommonUseIntance.ExecuteCommand("FUNC=#=InjOnOff#" + inj);
                 }).Start();
             }

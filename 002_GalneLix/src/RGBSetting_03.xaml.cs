@@ -269,11 +269,13 @@ namespace GalneLix
             // Reset buzzer 
             cfgData[(int)CfgDataPositions.Buzzer] = defaultCfgData[(int)CfgDataPositions.Buzzer];
             SldBuzzerVolume.Value = cfgData[(int)CfgDataPositions.Buzzer];
+            // The next drag of either slider counts as a change again.
+            oldLightSensorGain = oldBuzzerVolume = -1;
 
             StartingColors(defaultColors);
 
             // The Default file goes to cfgDirectory, not the preset folder. If a preset is also
-            // named Default, ReloadAvailableCfg deletes this file from disk.
+            // named Default, ReloadAvailableCfg does not list this file.
             SaveCurrentToCfg(new FileInfo(Path.Combine(cfgDirectory.FullName, "Default" + Seltefen.SELTEFENFileExtension.GiottoCfgExt)), true);
         }
         #endregion
@@ -355,7 +357,8 @@ namespace GalneLix
 
         /// <summary>
         /// Runs only when a thumb drag ends, so keyboard or track changes move the slider without
-        /// sending anything. Because oldLightSensorGain starts at -1, the first drag always sends.
+        /// sending anything. Because oldLightSensorGain starts at -1, and is set to -1 again by a
+        /// load or reset, the first drag after either always sends.
         /// Convert.ToInt32 rounds a fractional value, e.g. 127.6 becomes 128.
         /// </summary>
         private void SldLightSensorGain_DragCompleted(object sender, DragCompletedEventArgs e)
@@ -790,7 +793,7 @@ namespace GalneLix
 
                     File.WriteAllText(cfgFile.FullName, criptCom.CriptMsg(builder.ToString()));
                     // Refreshes the list so the new file shows at once; a user file named like a
-                    // preset is deleted by this refresh.
+                    // preset is kept but not listed by this refresh.
                     ReloadAvailableCfg();
                 }
             }
@@ -834,6 +837,8 @@ namespace GalneLix
 
                         SldLightSensorGain.Value = cfgData[(int)CfgDataPositions.LightSensor];
                         SldBuzzerVolume.Value = cfgData[(int)CfgDataPositions.Buzzer];
+                        // The next drag of either slider counts as a change again.
+                        oldLightSensorGain = oldBuzzerVolume = -1;
 
                         StartingColors(colors);
                     }
@@ -846,7 +851,7 @@ namespace GalneLix
         /// <summary>
         /// Lists presets from the cfg/giotto folder under the application base directory first,
         /// marked IsPreset. User files from cfgDirectory are then added unless an entry with the
-        /// same name without extension is already listed.
+        /// same name without extension is already listed; those stay on disk.
         /// </summary>
         private void ReloadAvailableCfg()
         {
@@ -885,12 +890,8 @@ namespace GalneLix
                             IsPreset = false
                         });
                     }
-                    else
-                    {
-                        // A user file whose name matches a listed preset is deleted from disk. The
-                        // match uses ==, a case-sensitive ordinal comparison.
-                        item.Delete();
-                    }
+                    // A user file whose name matches a listed preset stays on disk but is not
+                    // listed. The match uses ==, a case-sensitive ordinal comparison.
                 }
             }
         }
@@ -905,7 +906,8 @@ namespace GalneLix
         /// </summary>
         private readonly byte[] cmdToSend = new byte[39];
         /// <summary>
-        /// -1 lies outside the 0–255 slider range, so the first drag always counts as a change.
+        /// -1 lies outside the 0–255 slider range, so the first drag, and the first after a load
+        /// or reset, always counts as a change.
         /// </summary>
         private int oldBuzzerVolume = -1;
         private int oldLightSensorGain = -1;

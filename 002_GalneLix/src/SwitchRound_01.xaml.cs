@@ -36,6 +36,13 @@ namespace GalneLix
         /// control was hidden.
         /// </summary>
         private Timer TTimer;
+        /// <summary>
+        /// TTimer is created, changed and disposed only under timerLock, so a tick or a parameter
+        /// event never meets a timer that hiding has disposed. A new timer is created only while
+        /// shown is true, so none is left running after the control was hidden.
+        /// </summary>
+        private readonly object timerLock = new object();
+        private bool shown;
 
         /// <summary>
         /// Slow-blink gate: LEDTimerExpired sets it true on one tick out of every timeSlowMax + 1
@@ -74,8 +81,8 @@ namespace GalneLix
         private Dictionary<string, LedStatusEnum> LedList = new Dictionary<string, LedStatusEnum>();
         /// <summary>
         /// Rectangle that each base name drives. LED_BACK appears here but not in LedList, so
-        /// LEDStatusCheck never changes the backlight's visibility; only the hide-all loop in
-        /// LED_OnChange does.
+        /// LEDStatusCheck never changes the backlight's visibility; only LED_OnChange does: its
+        /// hide-all loop hides it, and a change seen with VK_MASK set shows it again.
         /// </summary>
         private Dictionary<string, Rectangle> LedRectangle = new Dictionary<string, Rectangle>();
 
@@ -237,6 +244,7 @@ namespace GalneLix
             if ((bool)e.NewValue)
             {
                 // Quando il controllo diventa visibile, aggiorno subito la UI
+                lock (timerLock) shown = true;
                 LEDStatusCheck();
 
                 // Registrazione dell'evento del vettore di LED (quando un LED cambia esegue il metodo LED_OnChange)
@@ -260,10 +268,14 @@ namespace GalneLix
             else
             {
                 // Se il controllo è diventato non-visibile, elimino il timer
-                if (TTimer != null)
+                lock (timerLock)
                 {
-                    TTimer.Dispose();
-                    TTimer = null;
+                    shown = false;
+                    if (TTimer != null)
+                    {
+                        TTimer.Dispose();
+                        TTimer = null;
+                    }
                 }
 
                 // Quando il controllo diventa non-visibile, rimuovo l'evento sul vettore dei LED,
@@ -302,6 +314,9 @@ namespace GalneLix
 
             if (Dispaccio.Instance.ViewModelOneInstance.VK_MASK.ValueBool)
             {
+                // La retroilluminazione spenta fuori maschera torna visibile con la maschera
+                Dispatcher.Invoke(() => LED_8.Visibility = Visibility.Visible);
+
                 // 2) Effettuo la verifica di quale LED effettivamente è cambiato di stato:
                 // si può capire dal nome, poichè il vettore è composto da due bit (es.: LED_BEN_0 e LED_BEN_1),
                 // quindi è sufficiente togliere da 'ParamAggiornato.ParameterName' gli ultimi 2 caratteri che
@@ -320,9 +335,10 @@ namespace GalneLix
                     // this method.
                     if (Par_0.ValueBool || Par_1.ValueBool)
                     {
+                        lock (timerLock)
                         if (TTimer == null)
                         {
-                            TTimer = new Timer(LEDTimerExpired, null, timerTime, timerTime);
+                            if (shown) TTimer = new Timer(LEDTimerExpired, null, timerTime, timerTime);
                         }
                         else
                         {
@@ -372,10 +388,11 @@ namespace GalneLix
                 {
                     string LedStatusName = LedList.ElementAt(i).Key;
 
-                    // When checkLED is false, the parameters are not read. The loop then only
-                    // looks through the stored states for a blinking LED and stops at the first
-                    // one found.
-                    if (checkLED)
+                    // When checkLED is false, or with LiveUpdate on while VK_MASK is clear, the
+                    // parameters are not read, so the states LED_OnChange turned off stay off. The
+                    // loop then only looks through the stored states for a blinking LED, and with
+                    // checkLED false stops at the first one found.
+                    if (checkLED && (!LiveUpdate || Dispaccio.Instance.ViewModelOneInstance.VK_MASK.ValueBool))
                     {
                         // 1) Effettuo la verifica dello stato attuale dei LED
                         Parametro Par_0 = Dispaccio.Instance.ViewModelOneInstance.GetParametroByName(LedStatusName + "_0");
@@ -421,6 +438,7 @@ namespace GalneLix
             // Change with 150/150 restarts the countdown, and -1/-1 suspends the timer without
             // disposing it. Because this runs from the tick itself, a blinking LED keeps the timer
             // alive and a fully steady panel stops it.
+            lock (timerLock)
             if (TTimer != null)
             {
                 // Se il timer esiste già:
@@ -437,7 +455,7 @@ namespace GalneLix
             }
             else
             {
-                if (enableTimer)
+                if (enableTimer && shown)
                 {
                     // Se non esiste ancora un timer ed è richiesto un lampeggio, allora lo creo
                     TTimer = new Timer(LEDTimerExpired, null, timerTime, timerTime);

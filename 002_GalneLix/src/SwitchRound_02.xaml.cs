@@ -34,6 +34,13 @@ namespace GalneLix
         /// </summary>
         private Timer TTimer;
         /// <summary>
+        /// TTimer is created, changed and disposed only under timerLock, so a tick or a parameter
+        /// event never meets a timer that hiding has disposed. A new timer is created only while
+        /// shown is true, so none is left running after the control was hidden.
+        /// </summary>
+        private readonly object timerLock = new object();
+        private bool shown;
+        /// <summary>
         /// timeSlow is true on only one tick in four: timeSlowCount runs 1, 2, 3, 4, and on
         /// exceeding timeSlowMax (3) it resets to 0 and raises timeSlow, so slow lights toggle
         /// every 4 × 150 = 600 ms while fast ones toggle every 150 ms.
@@ -93,7 +100,7 @@ namespace GalneLix
         private Dictionary<string, LedStatusEnum> LedList = new Dictionary<string, LedStatusEnum>();
         /// <summary>
         /// LED_BACK exists only here and not in LedList, so the scan never touches the backlight;
-        /// only the mask-off branch of LED_OnChange hides it.
+        /// only LED_OnChange does: the mask-off branch hides it and the mask-on branch shows it.
         /// </summary>
         private Dictionary<string, Rectangle> LedRectangle = new Dictionary<string, Rectangle>();
 
@@ -166,6 +173,7 @@ namespace GalneLix
         {
             if ((bool)e.NewValue)
             {
+                lock (timerLock) shown = true;
                 LEDStatusCheck();
 
                 Dispaccio.Instance.ViewModelOneInstance.LED_BEN_0.OnChange += LED_OnChange;
@@ -196,10 +204,14 @@ namespace GalneLix
             {
                 // The timer is disposed rather than paused, so after the control is shown again
                 // LEDStatusCheck creates a new one only if something blinks.
-                if (TTimer != null)
+                lock (timerLock)
                 {
-                    TTimer.Dispose();
-                    TTimer = null;
+                    shown = false;
+                    if (TTimer != null)
+                    {
+                        TTimer.Dispose();
+                        TTimer = null;
+                    }
                 }
                 Dispaccio.Instance.ViewModelOneInstance.LED_BEN_0.OnChange -= LED_OnChange;
                 Dispaccio.Instance.ViewModelOneInstance.LED_BEN_1.OnChange -= LED_OnChange;
@@ -240,6 +252,9 @@ namespace GalneLix
             {
                 if (Dispaccio.Instance.ViewModelOneInstance.VK_MASK.ValueBool)
                 {
+                    // The backlight hidden by the mask-off branch comes back with the mask.
+                    this.Dispatcher.Invoke(() => LED_8.Visibility = Visibility.Visible);
+
                     if (LiveUpdate)
                     {
                         string led = p.ParameterName.Substring(0, p.ParameterName.Length - 2);
@@ -248,9 +263,10 @@ namespace GalneLix
                         if(led0.ValueBool || led1.ValueBool)
                         {
                             //If timer is disabled enable it in order to manage led blink
+                            lock (timerLock)
                             if (TTimer == null)
                             {
-                                TTimer = new Timer(LEDTimerExpired, null, timerTime, timerTime);
+                                if (shown) TTimer = new Timer(LEDTimerExpired, null, timerTime, timerTime);
                             }
                             else
                             {
@@ -304,8 +320,9 @@ namespace GalneLix
                 {
                     string name = LedList.ElementAt(it).Key;
 
-                    // check defaults
-                    if (checkLED)
+                    // check defaults; with live updates on and VK_MASK clear the bits are not
+                    // read, so the states the mask-off branch turned off stay off
+                    if (checkLED && (!LiveUpdate || Dispaccio.Instance.ViewModelOneInstance.VK_MASK.ValueBool))
                     {
                         Parametro led0 = Dispaccio.Instance.ViewModelOneInstance.GetParametroByName(name + "_0");
                         Parametro led1 = Dispaccio.Instance.ViewModelOneInstance.GetParametroByName(name + "_1");
@@ -371,6 +388,7 @@ namespace GalneLix
 
             // Change(150, 150) restarts the period from now, while Change(-1, -1) stops callbacks
             // but keeps the timer for reuse, so a display with only steady lights costs no ticks.
+            lock (timerLock)
             if (TTimer != null)
             {
                 if (enableTimer)
@@ -387,7 +405,7 @@ namespace GalneLix
             }
             else
             {
-                if (enableTimer)
+                if (enableTimer && shown)
                 {
                     //enable timer activation
                     TTimer = new Timer(LEDTimerExpired, null, timerTime, timerTime);

@@ -24,12 +24,19 @@ namespace GalneLix
         public UserLevelVisibilityGroup()
         {
             InitializeComponent();
+            // The shared descriptor holds the Tag handler strongly, so leaving the tree removes it
+            // and clears loaded; the next Loaded binds and adds it again.
+            Unloaded += (s, e) =>
+            {
+                DependencyPropertyDescriptor.FromProperty(UserControl.TagProperty, typeof(UserControl))?.RemoveValueChanged(this, ChangeDataEvent);
+                loaded = false;
+            };
         }
 
         public override void gcBase_Loaded(object sender, RoutedEventArgs e)
         {
-            // Loaded can fire again when the control re-enters the visual tree; the flag stops the
-            // binding and the change handler from being added twice.
+            // Loaded can fire again when the control re-enters the visual tree; the flag, cleared
+            // on Unloaded, stops the binding and the change handler from being added twice.
             if (!loaded)
             {
                 loaded = true;

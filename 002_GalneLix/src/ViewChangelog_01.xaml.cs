@@ -54,7 +54,7 @@ namespace GalneLix
 
         /// <summary>
         /// Capture-group indexes of regexVersion: 0 is the whole match, 1 the full version text, 2
-        /// to 6 its parts, 7 the date; only SemVerLite is read here.
+        /// to 6 its parts, 7 the date; only Major, Minor and Patch are read here.
         /// </summary>
         private enum VerMatchType
         {
@@ -73,8 +73,8 @@ namespace GalneLix
         #region Properties
 
         /// <summary>
-        /// ReadAvailableVersion fills this list and then replaces it with a sorted copy; the combo
-        /// box binds to it.
+        /// ReadAvailableVersion fills this list, replaces it with a sorted copy and refreshes the
+        /// combo box's binding to it.
         /// </summary>
         public List<AvailableVersion> ListAvailableVersions { get; set; } = new List<AvailableVersion>();
 
@@ -133,11 +133,12 @@ namespace GalneLix
                             }
 
 
-                            // System.Version parses the text of group 1 and compares by component,
-                            // so 1.10.0 later sorts above 1.9.0.
+                            // System.Version takes major, minor and patch, leaving out any
+                            // prerelease or build suffix, and compares by component, so 1.10.0
+                            // later sorts above 1.9.0.
                             ListAvailableVersions.Add(new AvailableVersion
                             {
-                                Version = new System.Version(matchVersion.Groups[(int)VerMatchType.SemVerLite].Value),
+                                Version = new System.Version(int.Parse(matchVersion.Groups[(int)VerMatchType.Major].Value), int.Parse(matchVersion.Groups[(int)VerMatchType.Minor].Value), int.Parse(matchVersion.Groups[(int)VerMatchType.Patch].Value)),
                                 LineNumberStart = lineNumber,
                                 LineNumberEnd = lineNumber,
                                 ListAdded = new List<string>(),
@@ -203,11 +204,14 @@ namespace GalneLix
                     }
                     if (ListAvailableVersions.Last().LineNumberEnd == ListAvailableVersions.Last().LineNumberStart)
                     {
-                        ListAvailableVersions.Last().LineNumberEnd = lineNumber - 1;
+                        ListAvailableVersions.Last().LineNumberEnd = lineNumber;
                     }
 
                     // Riordino secondo la versione
                     ListAvailableVersions = ListAvailableVersions.OrderBy(o => o.Version).ToList();
+                    // The property raises no change notice, so the combo's binding is read again
+                    // to take the sorted list.
+                    System.Windows.Data.BindingOperations.GetBindingExpression(Combo_Version, ItemsControl.ItemsSourceProperty)?.UpdateTarget();
 
 
                     // After the ascending sort, index 0 is the lowest version, and the selection

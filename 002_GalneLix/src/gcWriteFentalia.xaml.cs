@@ -79,6 +79,9 @@ namespace GalneLix
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
+            // With no parameter selected there is nothing to write.
+            if (list.SelectedValue == null)
+                return;
             // The parameter name and the raw, unconverted text are queued together.
             Dispaccio.Instance.Plist.Add(list.SelectedValue.ToString(), txVal.Text);
             Dispaccio.Instance.Plist.Execute(false, true, true);
