@@ -275,7 +275,7 @@ namespace GalneLix
             StartingColors(defaultColors);
 
             // The Default file goes to cfgDirectory, not the preset folder. If a preset is also
-            // named Default, ReloadAvailableCfg does not list this file.
+            // named Default, ReloadAvailableCfg deletes this file from disk.
             SaveCurrentToCfg(new FileInfo(Path.Combine(cfgDirectory.FullName, "Default" + Seltefen.SELTEFENFileExtension.GiottoCfgExt)), true);
         }
         #endregion
@@ -793,7 +793,7 @@ namespace GalneLix
 
                     File.WriteAllText(cfgFile.FullName, criptCom.CriptMsg(builder.ToString()));
                     // Refreshes the list so the new file shows at once; a user file named like a
-                    // preset is kept but not listed by this refresh.
+                    // preset is deleted by this refresh.
                     ReloadAvailableCfg();
                 }
             }
@@ -851,7 +851,7 @@ namespace GalneLix
         /// <summary>
         /// Lists presets from the cfg/giotto folder under the application base directory first,
         /// marked IsPreset. User files from cfgDirectory are then added unless an entry with the
-        /// same name without extension is already listed; those stay on disk.
+        /// same name without extension is already listed.
         /// </summary>
         private void ReloadAvailableCfg()
         {
@@ -890,8 +890,12 @@ namespace GalneLix
                             IsPreset = false
                         });
                     }
-                    // A user file whose name matches a listed preset stays on disk but is not
-                    // listed. The match uses ==, a case-sensitive ordinal comparison.
+                    else
+                    {
+                        // A user file whose name matches a listed preset is deleted from disk. The
+                        // match uses ==, a case-sensitive ordinal comparison.
+                        item.Delete();
+                    }
                 }
             }
         }
