@@ -269,6 +269,8 @@ namespace GalneLix
             // Reset buzzer 
             cfgData[(int)CfgDataPositions.Buzzer] = defaultCfgData[(int)CfgDataPositions.Buzzer];
             SldBuzzerVolume.Value = cfgData[(int)CfgDataPositions.Buzzer];
+            // The next drag of either slider counts as a change again.
+            oldLightSensorGain = oldBuzzerVolume = -1;
 
             StartingColors(defaultColors);
 
@@ -355,7 +357,8 @@ namespace GalneLix
 
         /// <summary>
         /// Runs only when a thumb drag ends, so keyboard or track changes move the slider without
-        /// sending anything. Because oldLightSensorGain starts at -1, the first drag always sends.
+        /// sending anything. Because oldLightSensorGain starts at -1, and is set to -1 again by a
+        /// load or reset, the first drag after either always sends.
         /// Convert.ToInt32 rounds a fractional value, e.g. 127.6 becomes 128.
         /// </summary>
         private void SldLightSensorGain_DragCompleted(object sender, DragCompletedEventArgs e)
@@ -834,6 +837,8 @@ namespace GalneLix
 
                         SldLightSensorGain.Value = cfgData[(int)CfgDataPositions.LightSensor];
                         SldBuzzerVolume.Value = cfgData[(int)CfgDataPositions.Buzzer];
+                        // The next drag of either slider counts as a change again.
+                        oldLightSensorGain = oldBuzzerVolume = -1;
 
                         StartingColors(colors);
                     }
@@ -905,7 +910,8 @@ namespace GalneLix
         /// </summary>
         private readonly byte[] cmdToSend = new byte[39];
         /// <summary>
-        /// -1 lies outside the 0–255 slider range, so the first drag always counts as a change.
+        /// -1 lies outside the 0–255 slider range, so the first drag, and the first after a load
+        /// or reset, always counts as a change.
         /// </summary>
         private int oldBuzzerVolume = -1;
         private int oldLightSensorGain = -1;
