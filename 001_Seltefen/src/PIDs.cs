@@ -128,10 +128,9 @@ namespace Seltefen
 
                 //Creo una lista dei PID presenti tra i parametri del simulatore
                 var PIDtot = new List<Byte>();
-                // Candidates run from 0 to one less than the number of simulator parameters; i
-                // becomes a PID when any name contains its two-digit uppercase hex, e.g. 12 is
-                // tested as "0C".
-                for (var i = 0; i < listaPIDSim.Count; i++)
+                // Candidates run over every PID number, 0 to 255; i becomes a PID when any name
+                // contains its two-digit uppercase hex, e.g. 12 is tested as "0C".
+                for (var i = 0; i <= Byte.MaxValue; i++)
                 {
                     Boolean f = false;
                     foreach (var PIDsim in listaPIDSim)
@@ -164,6 +163,9 @@ namespace Seltefen
                     // Tester definitions whose PID text contains the two-digit hex of the current
                     // number.
                     List<PidParameter> ListaPID = listaPIDOBDTester.Where(x => x.PID.Contains((Convert.ToString(PIDtot.ElementAt(i), 16).PadLeft(2, '0').ToUpper()))).ToList();
+                    // A PID with no tester definition has nothing to scale and is left out.
+                    if (ListaPID.Count == 0)
+                        continue;
 
                     // Several definitions are walked letter by letter. A single definition becomes
                     // a multi-byte field when its name is longer than one character, and otherwise

@@ -85,8 +85,8 @@ namespace Seltefen
             {
                 StringBuilder temp = new StringBuilder();
 
-                // An empty textual value is treated as no address.
-                if (Dispaccio.Instance.ViewModelOneInstance.OBD_ECU00_ADR != null && !string.IsNullOrEmpty(Dispaccio.Instance.ViewModelOneInstance.OBD_ECU00_ADR.Value.ToString()))
+                // A value not set yet (null) or empty as text is treated as no address.
+                if (Dispaccio.Instance.ViewModelOneInstance.OBD_ECU00_ADR != null && !string.IsNullOrEmpty(Dispaccio.Instance.ViewModelOneInstance.OBD_ECU00_ADR.Value?.ToString()))
                 {
                     int tempVal = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.OBD_ECU00_ADR.Value);
 
@@ -131,7 +131,7 @@ namespace Seltefen
             {
                 StringBuilder temp = new StringBuilder();
 
-                if (Dispaccio.Instance.ViewModelOneInstance.OBD_ECU01_ADR != null && !string.IsNullOrEmpty(Dispaccio.Instance.ViewModelOneInstance.OBD_ECU01_ADR.Value.ToString()))
+                if (Dispaccio.Instance.ViewModelOneInstance.OBD_ECU01_ADR != null && !string.IsNullOrEmpty(Dispaccio.Instance.ViewModelOneInstance.OBD_ECU01_ADR.Value?.ToString()))
                 {
                     int tempVal = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.OBD_ECU01_ADR.Value);
 
@@ -171,7 +171,7 @@ namespace Seltefen
             {
                 StringBuilder temp = new StringBuilder();
 
-                if (Dispaccio.Instance.ViewModelOneInstance.OBD_ECU02_ADR != null && !string.IsNullOrEmpty(Dispaccio.Instance.ViewModelOneInstance.OBD_ECU02_ADR.Value.ToString()))
+                if (Dispaccio.Instance.ViewModelOneInstance.OBD_ECU02_ADR != null && !string.IsNullOrEmpty(Dispaccio.Instance.ViewModelOneInstance.OBD_ECU02_ADR.Value?.ToString()))
                 {
                     int tempVal = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.OBD_ECU02_ADR.Value);
 

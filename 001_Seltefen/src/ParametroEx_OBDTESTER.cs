@@ -3,8 +3,7 @@
  * tester is shown and usable, based on the hardware, the TABPIDREQOBD_00 parameter, the OBD mask,
  * the firmware update type and the user level. Buttons 2 to 6 are enabled only while OBD is
  * enabled and STATO_COM is 0. Button 7 needs only the mask, and button 1 keeps the base behaviour.
- * Buttons 3 to 6 register STATO_COM and the mask as inputs; button 2 evaluates the same condition
- * without listing them.
+ * Buttons 2 to 6 register STATO_COM and the mask as inputs, so a change of either refreshes them.
  */
 using Seltefen.Common;
 using Seltefen.Models;
@@ -27,8 +26,9 @@ namespace Seltefen
             get
             {
                 // && binds before ||: shown when the hardware has OBD and TABPIDREQOBD_00 exists,
-                // or at the Fentalia user level whatever the hardware.
-                return Dispaccio.Instance.ViewModelOneInstance.FirmManager.FirmwareInUse.Hardware.OBD && Dispaccio.Instance.ViewModelOneInstance.TABPIDREQOBD_00.Exist || Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.UserLevel == EnumUserLevel.Fentalia;
+                // or at the Fentalia user level whatever the hardware; a firmware without a
+                // hardware record counts as one without OBD.
+                return Dispaccio.Instance.ViewModelOneInstance.FirmManager.FirmwareInUse.Hardware?.OBD == true && Dispaccio.Instance.ViewModelOneInstance.TABPIDREQOBD_00.Exist || Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.UserLevel == EnumUserLevel.Fentalia;
             }
         }
 
@@ -74,6 +74,9 @@ namespace Seltefen
         public ParametroEx_OBDTesterBtn2()
         {
             Description = "txt_140";
+
+            ParaNameList.Add(ParametersNameList.STATO_COM.ToString());
+            ParaNameList.Add(ParametersNameList.OBD_MASK.ToString());
 
             Init();
         }

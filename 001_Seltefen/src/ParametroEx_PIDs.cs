@@ -26,9 +26,10 @@ namespace Seltefen
             ParaNameList.Add("VAL_PID_" + Convert.ToString(Np, 16).PadLeft(2, '0').ToUpper() + "_" + TypeByte);
 
             Pid = Pids.ListaDeiPid.FirstOrDefault(x => x.Name == Convert.ToString(Np, 16).PadLeft(2, '0').ToUpper());
-            // Field initializers run before this body, so Pids is already loaded here. Matching
-            // uses Contains, so 'A' can also select a multi-byte entry such as "AB".
-            PidByte = Pid.ListaDeiByte.FirstOrDefault(x => x.ValueByteName.Contains(TypeByte));
+            // Field initializers run before this body, so Pids is already loaded here. The entry
+            // named by the letter alone comes first; without one, matching uses Contains, so 'A'
+            // can also select a multi-byte entry such as "AB".
+            PidByte = Pid.ListaDeiByte.FirstOrDefault(x => x.ValueByteName == TypeByte.ToString()) ?? Pid.ListaDeiByte.FirstOrDefault(x => x.ValueByteName.Contains(TypeByte));
 
             // The first field of the byte supplies Q, M and Format for the whole byte.
             Q = PidByte.Bit.FirstOrDefault().ConversionPram1;

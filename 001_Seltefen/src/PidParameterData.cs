@@ -171,9 +171,9 @@ namespace Seltefen
                         foreach (Models.PidParameter elemento in pidlist)
                         {
                             elemento.IsSelected = isSelected;
-                            // IndexOf is a plain substring search on the comma-joined codes, so a
-                            // code already present is not appended again.
-                            if (Priv.Dispaccio.Instance.UserProfileSettingsInUse.CodPidParameterSelectedList.IndexOf(elemento.CodPidParameter) == -1)
+                            // The code is searched with its commas, so a code already present is
+                            // not appended again, while one that only contains it is.
+                            if (Priv.Dispaccio.Instance.UserProfileSettingsInUse.CodPidParameterSelectedList.IndexOf("," + elemento.CodPidParameter + ",") == -1)
                             {
                                 // Each appended code is wrapped in its own commas, e.g. ",A," plus
                                 // code B becomes ",A,,B,".
@@ -204,10 +204,10 @@ namespace Seltefen
                     foreach (Models.PidParameter elemento in pidlist)
                     {
                         elemento.IsSelected = isSelected;
-                        // Replace removes every occurrence of the code text but leaves its commas,
-                        // e.g. ",A,,B," without A becomes ",,,B,"; the monitored list is updated
-                        // after each removal.
-                        Priv.Dispaccio.Instance.UserProfileSettingsInUse.CodPidParameterSelectedList = Priv.Dispaccio.Instance.UserProfileSettingsInUse.CodPidParameterSelectedList.Replace(elemento.CodPidParameter, string.Empty);
+                        // Replace removes the code with its own commas, e.g. ",A,,B," without A
+                        // becomes ",B,", and leaves codes that merely contain it; the monitored
+                        // list is updated after each removal.
+                        Priv.Dispaccio.Instance.UserProfileSettingsInUse.CodPidParameterSelectedList = Priv.Dispaccio.Instance.UserProfileSettingsInUse.CodPidParameterSelectedList.Replace("," + elemento.CodPidParameter + ",", string.Empty);
                         Priv.Dispaccio.Instance.UpdatePidParameterListMonitored();
                     }
                     this.Refresh();

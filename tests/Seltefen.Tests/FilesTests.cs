@@ -34,6 +34,15 @@ namespace Seltefen.Tests
         }
 
         [Fact]
+        public void MessageWithoutControlWordDecryptsToItsText()
+        {
+            Assert.Equal("abc\n", new CriptCom(false).DecriptMsgNew("abc"));
+            CriptCom c = new CriptCom(true);
+            Assert.Equal(new byte[] { 1, 2 }, c.DecriptMsgNew(c.CriptMsg(new byte[] { 1, 2 })));
+            Assert.Equal(new byte[] { 1, 2 }, c.DecriptMsgNew(c.CriptMsgNew(new byte[] { 1, 2 })));
+        }
+
+        [Fact]
         public void ConfigurationIsWrittenEncryptedAndReadBackIntoTheParameters()
         {
             ViewModelOne vm = d.ViewModelOneInstance;

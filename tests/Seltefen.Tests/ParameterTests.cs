@@ -117,6 +117,48 @@ namespace Seltefen.Tests
         }
 
         [Fact]
+        public void StatusAndTesterButtonsTellEveryHandler()
+        {
+            rtApplicationStatus status = new rtApplicationStatus();
+            int heard = 0;
+            status.PropertyChanged += (s, e) => heard++;
+            status.PropertyChanged += (s, e) => heard++;
+            status.DiagText = "x";
+            Assert.Equal(2, heard);
+
+            // Button 2 follows STATO_COM and the mask, as buttons 3 to 6 do.
+            int enabled = 0;
+            Vm.GetParametroEXByName("OBDTesterBtn2").PropertyChanged += (s, e) => enabled += e.PropertyName == "Enabled" ? 1 : 0;
+            Write("STATO_COM", SELTEFENConvert.ToInt32(Vm.STATO_COM.Value) == 0 ? 1 : 0);
+            Assert.NotEqual(0, enabled);
+        }
+
+        [Fact]
+        public void ObdEntriesWithoutHardwareRecordOrAddressShowNothing()
+        {
+            Firmware fw = Vm.FirmManager.FirmwareInUse;
+            Hardware hw = fw.Hardware;
+            EnumUserLevel level = Vm.ApplicationStatus.UserLevel;
+            MessageParameter adr = d.GetMessageParameter("OBD_ECU00_ADR");
+            try
+            {
+                fw.Hardware = null;
+                Assert.False(Vm.GetParametroEXByName("OBDTESTER").Visible);
+                Vm.ApplicationStatus.UserLevel = EnumUserLevel.Fentalia;
+                Assert.True(Vm.GetParametroEXByName("OBDTESTER").Visible);
+
+                adr.Message.LastRead = null;
+                Assert.Equal(string.Empty, Vm.GetParametroEXByName("IDECUOBD_1").Description);
+            }
+            finally
+            {
+                fw.Hardware = hw;
+                Vm.ApplicationStatus.UserLevel = level;
+                adr.Message.LastRead = new byte[128];
+            }
+        }
+
+        [Fact]
         public void ComputedParametersRecalculate()
         {
             Write("MKVALCURR", 0);
@@ -168,6 +210,13 @@ namespace Seltefen.Tests
                 grid.CheckChange("0C", true);
                 Assert.Contains("," + rpm.CodPidParameter + ",", d.UserProfileSettingsInUse.CodPidParameterSelectedList);
                 Assert.Equal((byte)0x0C, Vm.TABPIDREQOBD_00.Value);
+
+                // A saved code that merely contains this one's text neither hides nor loses it.
+                d.UserProfileSettingsInUse.CodPidParameterSelectedList = "," + rpm.CodPidParameter + "0,";
+                grid.CheckChange("0C", true);
+                Assert.Contains("," + rpm.CodPidParameter + ",", d.UserProfileSettingsInUse.CodPidParameterSelectedList);
+                grid.CheckChange("0C", false);
+                Assert.Equal("," + rpm.CodPidParameter + "0,", d.UserProfileSettingsInUse.CodPidParameterSelectedList);
             }
             finally
             {

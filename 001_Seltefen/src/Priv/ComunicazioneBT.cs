@@ -72,12 +72,22 @@ namespace Seltefen.Priv
         public void CollaudaListaDispositivi()
         {
             // The status check runs inside the new thread, so the caller returns at once; a call
-            // made while a run is active starts a thread that exits without doing anything.
+            // made while a run is active starts a thread that exits without doing anything. The
+            // check and the switch to InCollaudo are one step under statusLock, so two threads
+            // started together cannot both pass it.
             Thread movTores = new Thread(() =>
             {
-                if (status == enumStatoCollaudo.Fermo)
+                bool avvia = false;
+                lock (statusLock)
                 {
-                    status = enumStatoCollaudo.InCollaudo;
+                    if (status == enumStatoCollaudo.Fermo)
+                    {
+                        status = enumStatoCollaudo.InCollaudo;
+                        avvia = true;
+                    }
+                }
+                if (avvia)
+                {
 
                     //mi aspetto che la receiveMessage abbia il modo di stabilizzarsi, quindi aspetto
                     //un certo tempo 
@@ -204,6 +214,7 @@ namespace Seltefen.Priv
         /// Starts as Fermo and stays InCollaudo only for the length of one run on this instance.
         /// </summary>
         private enumStatoCollaudo status = enumStatoCollaudo.Fermo;
+        private readonly object statusLock = new object();
 
     }
 }

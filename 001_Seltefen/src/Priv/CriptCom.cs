@@ -744,12 +744,12 @@ namespace Seltefen.Priv
                 if (mscrip.Contains(vs))
                 {
                     sb.Append(mscrip.Replace(vs, String.Empty));
-                    break;
+                    return sb.ToString();
                 }
             }
 
 
-            return sb.ToString();
+            return mscrip;
         }
         private Byte[] DecriptMsgNew(Byte[] msg, bool singolo)
         {
@@ -765,13 +765,13 @@ namespace Seltefen.Priv
         {
             String nmsg = new string(DecriptMsgNew(msg, true).Select(x => (char)x).ToArray());
 
-            String nmsg2 = String.Empty;
+            String nmsg2 = nmsg;
 
             foreach (String vs in vettControlCript)
             {
                 if (nmsg.Contains(vs))
                 {
-                    nmsg2 += nmsg.Replace(vs, String.Empty);
+                    nmsg2 = nmsg.Replace(vs, String.Empty);
                     break;
                 }
             }

@@ -21,8 +21,8 @@ namespace Seltefen.Models.Rt
     #region NotifyPropertyChanged
 
     /// <summary>
-    /// Raised with BeginInvoke, so each handler runs asynchronously on a thread-pool thread and the
-    /// setter returns without waiting; plain auto-properties never raise it.
+    /// Raised synchronously on the thread of the setter, to every handler in turn; plain
+    /// auto-properties never raise it.
     /// </summary>
     public event PropertyChangedEventHandler PropertyChanged;
 
@@ -57,15 +57,18 @@ namespace Seltefen.Models.Rt
       get { return _userLevel; }
       set
       {
-        // Reassigning the same level raises nothing. On a real change the label is announced too,
-        // since UserLevelDescription is computed from the level.
+        // Reassigning the same level raises nothing. On a real change the label and both icons are
+        // announced too, since UserLevelDescription, UserLevelBtnImg and UserLevelBtnImg_sp are
+        // computed from the level.
         if (_userLevel != value)
         {
           _userLevel = value;
           if (PropertyChanged != null)
           {
-            PropertyChanged.BeginInvoke(this, new PropertyChangedEventArgs("UserLevel"), null, null);
-            PropertyChanged.BeginInvoke(this, new PropertyChangedEventArgs("UserLevelDescription"), null, null);
+            PropertyChanged(this, new PropertyChangedEventArgs("UserLevel"));
+            PropertyChanged(this, new PropertyChangedEventArgs("UserLevelDescription"));
+            PropertyChanged(this, new PropertyChangedEventArgs("UserLevelBtnImg"));
+            PropertyChanged(this, new PropertyChangedEventArgs("UserLevelBtnImg_sp"));
           }
         }
       }
@@ -283,9 +286,9 @@ namespace Seltefen.Models.Rt
           _swWorkingMode = value;
           if (PropertyChanged != null)
           {
-            PropertyChanged.BeginInvoke(this, new PropertyChangedEventArgs("SwWorkingMode"), null, null);
-            PropertyChanged.BeginInvoke(this, new PropertyChangedEventArgs("ConnectionStatusToStyle"), null, null);
-            PropertyChanged.BeginInvoke(this, new PropertyChangedEventArgs("ConnectionStatusBrush"), null, null);
+            PropertyChanged(this, new PropertyChangedEventArgs("SwWorkingMode"));
+            PropertyChanged(this, new PropertyChangedEventArgs("ConnectionStatusToStyle"));
+            PropertyChanged(this, new PropertyChangedEventArgs("ConnectionStatusBrush"));
           }
         }
       }
@@ -318,7 +321,7 @@ namespace Seltefen.Models.Rt
         if (_connectionStatusString != value)
         {
           _connectionStatusString = value;
-          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs("ConnectionStatusString"), null, null);
+          PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ConnectionStatusString"));
         }
       }
     }
@@ -386,7 +389,7 @@ namespace Seltefen.Models.Rt
         if (diagText != value)
         {
           diagText = value;
-          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs("DiagText"), null, null);
+          PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("DiagText"));
         }
       }
     }
@@ -401,7 +404,7 @@ namespace Seltefen.Models.Rt
         if (diagStyleLed1 != value)
         {
           diagStyleLed1 = value;
-          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs("DiagStyleLed1"), null, null);
+          PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("DiagStyleLed1"));
         }
       }
     }
@@ -416,7 +419,7 @@ namespace Seltefen.Models.Rt
         if (diagStyleLed2 != value)
         {
           diagStyleLed2 = value;
-          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs("DiagStyleLed2"), null, null);
+          PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("DiagStyleLed2"));
         }
       }
     }
@@ -432,7 +435,7 @@ namespace Seltefen.Models.Rt
         if (diagStyleLed3 != value)
         {
           diagStyleLed3 = value;
-          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs("DiagStyleLed3"), null, null);
+          PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("DiagStyleLed3"));
         }
       }
     }
@@ -448,7 +451,7 @@ namespace Seltefen.Models.Rt
         if (diagInjStyleLed1 != value)
         {
           diagInjStyleLed1 = value;
-          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs("DiagInjStyleLed1"), null, null);
+          PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("DiagInjStyleLed1"));
         }
       }
     }
@@ -623,7 +626,7 @@ namespace Seltefen.Models.Rt
         if (k_coor_line != value)
         {
           k_coor_line = value;
-          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs("K_Corr_Line"), null, null);
+          PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("K_Corr_Line"));
           Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.LineSampleData.ForceUPropertyChangedEvent();
         }
       }
@@ -644,7 +647,7 @@ namespace Seltefen.Models.Rt
         if (currentMapModificationMode != value)
         {
           currentMapModificationMode = value;
-          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs("CurrentMapModificationMode"), null, null);
+          PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("CurrentMapModificationMode"));
         }
       }
     }
@@ -665,7 +668,7 @@ namespace Seltefen.Models.Rt
         if (currentMapModificationValue != value)
         {
           currentMapModificationValue = value;
-          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs("CurrentMapModificationValue"), null, null);
+          PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("CurrentMapModificationValue"));
         }
       }
     }
