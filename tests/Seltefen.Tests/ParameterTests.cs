@@ -140,6 +140,7 @@ namespace Seltefen.Tests
             Hardware hw = fw.Hardware;
             EnumUserLevel level = Vm.ApplicationStatus.UserLevel;
             MessageParameter adr = d.GetMessageParameter("OBD_ECU00_ADR");
+            byte[] last = adr.Message.LastRead;
             try
             {
                 fw.Hardware = null;
@@ -154,7 +155,7 @@ namespace Seltefen.Tests
             {
                 fw.Hardware = hw;
                 Vm.ApplicationStatus.UserLevel = level;
-                adr.Message.LastRead = new byte[128];
+                adr.Message.LastRead = last;
             }
         }
 

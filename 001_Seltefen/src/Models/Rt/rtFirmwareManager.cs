@@ -133,7 +133,7 @@ namespace Seltefen.Models.Rt
           }
           // Raised on every change, null included; only the combined version-and-date string is
           // announced.
-          PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs(nameof(FirmwareReadVerAndDate)), null, null);
+          PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(FirmwareReadVerAndDate)));
         }
       }
     }
@@ -242,7 +242,7 @@ namespace Seltefen.Models.Rt
       set
       {
         firmwareLastAvail = value;
-        PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs(nameof(FirmwareLastAvailVerAndDate)), null, null);
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(FirmwareLastAvailVerAndDate)));
       }
     }
 
@@ -323,7 +323,7 @@ namespace Seltefen.Models.Rt
       {
         // Stored trimmed, so surrounding spaces never reach the bindings.
         kitVersion = value.Trim();
-        PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs(nameof(KitVersion)), null, null);
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(KitVersion)));
       }
     }
 
@@ -338,7 +338,7 @@ namespace Seltefen.Models.Rt
       set
       {
         pbValue = value;
-        PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs(nameof(PBValue)), null, null);
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(PBValue)));
       }
     }
 
@@ -357,7 +357,7 @@ namespace Seltefen.Models.Rt
       set
       {
         progressTradCode = value;
-        PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs(nameof(ProgressTradCode)), null, null);
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ProgressTradCode)));
       }
     }
 
@@ -400,7 +400,7 @@ namespace Seltefen.Models.Rt
       {
         // The assigned value is ignored; any assignment just announces that the computed type
         // should be read again.
-        PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs(nameof(UpdateFirmwareType)), null, null);
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(UpdateFirmwareType)));
       }
     }
 
@@ -466,7 +466,7 @@ namespace Seltefen.Models.Rt
     public void ForceUPropertyChangedEvent()
     {
       sh.KitGetFromECU();
-      PropertyChanged?.BeginInvoke(this, new PropertyChangedEventArgs(nameof(NewFeaturesAvail)), null, null);
+      PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(NewFeaturesAvail)));
     }
 
     public bool IsUpdatingFirmware { get; set; }
