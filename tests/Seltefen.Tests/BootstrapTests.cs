@@ -141,7 +141,7 @@ namespace Seltefen.Tests
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "GalneLix.sln")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-            string markup = string.Join("\n", Directory.GetFiles(Path.Combine(root, "002_GalneLix", "src"), "*.xaml").Select(File.ReadAllText));
+            string markup = string.Join("\n", Directory.GetFiles(Path.Combine(root, "GalneLix", "src"), "*.xaml").Select(File.ReadAllText));
             string[] parts = { "Main", "CockPit", "SwitchRound" };
             string[] screens = { "Map", "LineList", "LineMap", "ContributionMap", "FileManager", "ScopeList", "RGBSetting", "DocList", "Changelog",
                 "ParaList", "FuelParaList", "AdvancedList", "SensorList", "EmissionList", "CorrectionList", "InfoList", "InjectorList",

@@ -27,7 +27,7 @@ namespace Seltefen.Tests
             while (!File.Exists(Path.Combine(root, "GalneLix.sln")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             Regex stringOrComment = new Regex(@"@""(?:[^""]|"""")*""|""(?:[^""\\\n]|\\.)*""|'(?:[^'\\\n]|\\.)'|//[^\n]*|/\*[\s\S]*?\*/|<!--[\s\S]*?-->");
-            Func<string, string> read = ext => string.Join("\n", new[] { "002_GalneLix", "001_Seltefen" }
+            Func<string, string> read = ext => string.Join("\n", new[] { "GalneLix", "Seltefen" }
                 .SelectMany(p => Directory.GetFiles(Path.Combine(root, p, "src"), "*" + ext, SearchOption.AllDirectories)).Where(f => f.EndsWith(ext))
                 .Select(f => stringOrComment.Replace(File.ReadAllText(f), m => "/<".Contains(m.Value[0]) ? string.Empty : m.Value)));
             string cs = read(".cs"), xaml = read(".xaml"), all = cs + xaml;
