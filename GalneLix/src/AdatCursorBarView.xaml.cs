@@ -90,8 +90,8 @@ namespace GalneLix
                     barra.line.Margin = Tk;
 
                     //metto il cursore
-                    double adat = SELTEFENConvert.ToDouble(((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.ADATMEDIAISTO).Value) / 0.128;
-                    double adatTarget = SELTEFENConvert.ToDouble(((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.TARGET_ADAT_EX).Value) / 100;
+                    double adat = SELTEFENConvert.ToDouble(Dispaccio.Instance.ViewModelOneInstance.ADATMEDIAISTO.Value) / 0.128;
+                    double adatTarget = SELTEFENConvert.ToDouble(Dispaccio.Instance.ViewModelOneInstance.TARGET_ADAT_EX.Value) / 100;
                     adat = adat - adatTarget;
                     double valCorr = (barra.rec.ActualWidth / 2) - (barra.rec.ActualWidth / (maxVal * 2)) * adat;
                     // Cursor radius: half the bar height less the 3-pixel top and bottom margins
@@ -138,13 +138,13 @@ namespace GalneLix
                 this.Disegna();
                 Dispaccio.Instance.ViewModelOneInstance.MAX_VAL_CORR_H.OnChange += p_OnChange;
                 Dispaccio.Instance.ViewModelOneInstance.MIN_DIFF_CORR.OnChange += p_OnChange;
-                ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.ADATMEDIAISTO).OnChange += p_OnChange;
+                Dispaccio.Instance.ViewModelOneInstance.ADATMEDIAISTO.OnChange += p_OnChange;
             }
             else 
             {
                 Dispaccio.Instance.ViewModelOneInstance.MAX_VAL_CORR_H.OnChange -= p_OnChange;
                 Dispaccio.Instance.ViewModelOneInstance.MIN_DIFF_CORR.OnChange -= p_OnChange;
-                ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.ADATMEDIAISTO).OnChange -= p_OnChange;
+                Dispaccio.Instance.ViewModelOneInstance.ADATMEDIAISTO.OnChange -= p_OnChange;
             }
         }
     }

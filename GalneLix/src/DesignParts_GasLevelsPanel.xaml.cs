@@ -23,7 +23,7 @@ namespace GalneLix
         public GasLevelsPanel()
         {
             InitializeComponent();
-            ((Seltefen.ParametroEx)Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.TIPOSENSLEVEL_EX).OnChange += TIPOSENSLEVEL_EX_OnChange;
+            Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.TIPOSENSLEVEL_EX.OnChange += TIPOSENSLEVEL_EX_OnChange;
         }
 
         private void TIPOSENSLEVEL_EX_OnChange(object sender, EventArgs e)

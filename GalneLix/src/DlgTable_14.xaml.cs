@@ -145,7 +145,7 @@ namespace GalneLix
                 // The first printed line is the name of the distribution in use, a tab, then
                 // today's date in short format.
                 System.Windows.Documents.Paragraph clicheIdPara = new System.Windows.Documents.Paragraph(
-                    new System.Windows.Documents.Run(Dispaccio.Instance.DistributionInUse.Name + "\t" + DateTime.Now.ToShortDateString().ToString()));
+                    new System.Windows.Documents.Run(Dispaccio.Instance.DistributionInUse.Name + "\t" + DateTime.Now.ToShortDateString()));
                 clicheIdPara.FontSize = 13;
                 clicheIdPara.TextAlignment = System.Windows.TextAlignment.Left;
                 doc.Blocks.Add(clicheIdPara);
