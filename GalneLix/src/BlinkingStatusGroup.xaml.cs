@@ -62,8 +62,7 @@ namespace GalneLix
             if (System.ComponentModel.DesignerProperties.GetIsInDesignMode(this))
                 return;
 
-            bool bv = (bool)e.NewValue;
-            if (bv == true)
+            if ((bool)e.NewValue)
             {
                 TTim = new System.Threading.Timer(new System.Threading.TimerCallback(CheckStatus), null, 500, 500);
             }
