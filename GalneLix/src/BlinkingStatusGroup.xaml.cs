@@ -11,8 +11,8 @@ namespace GalneLix
     /// </summary>
     public partial class BlinkingStatusGroup : gcBase
     {
-        private System.Threading.Timer TTim;
-        private BrushNameToBrushConverter bbc = new BrushNameToBrushConverter();
+        private System.Threading.Timer timer;
+        private BrushNameToBrushConverter brushConverter = new BrushNameToBrushConverter();
 
         bool isWhite = true;
 
@@ -29,7 +29,7 @@ namespace GalneLix
         private void CheckStatus(object stateInfo)
         {
             //Blocco il timer
-            System.Threading.Timer t = TTim;
+            System.Threading.Timer t = timer;
             try
             {
                 if (t != null)
@@ -43,15 +43,15 @@ namespace GalneLix
             {
                 //Aggiorno lo sfondo del bordo
                 if (isWhite == true)
-                    brd.Background = (System.Windows.Media.Brush)bbc.Convert(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ADAPTIVITYSTEP_EX.Brush, null, null, null);
+                    brd.Background = (System.Windows.Media.Brush)brushConverter.Convert(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ADAPTIVITYSTEP_EX.Brush, null, null, null);
                 else
-                    brd.Background = (System.Windows.Media.Brush)bbc.Convert(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ADAPTIVITYSTEP_EX.Brush, null, null, null);
+                    brd.Background = (System.Windows.Media.Brush)brushConverter.Convert(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ADAPTIVITYSTEP_EX.Brush, null, null, null);
 
                 isWhite = !isWhite;
 
                 //Riprendo il timer
-                if (TTim != null)
-                    TTim.Change(500, 500);
+                if (timer != null)
+                    timer.Change(500, 500);
             }));
         }
 
@@ -64,12 +64,12 @@ namespace GalneLix
 
             if ((bool)e.NewValue)
             {
-                TTim = new System.Threading.Timer(new System.Threading.TimerCallback(CheckStatus), null, 500, 500);
+                timer = new System.Threading.Timer(new System.Threading.TimerCallback(CheckStatus), null, 500, 500);
             }
             else
             {
-                TTim.Dispose();
-                TTim = null;
+                timer.Dispose();
+                timer = null;
             }
         }
     }
