@@ -68,7 +68,7 @@ namespace GalneLix
                     int minVal = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.MIN_DIFF_CORR.Value);
                     // Rounded to whole pixels per unit, so the band width can differ slightly from
                     // the exact proportion.
-                    int mapCell = SELTEFENConvert.ToInt32(barra.rec.ActualWidth / (maxVal * 2));
+                    int pixelsPerUnit = SELTEFENConvert.ToInt32(barra.rec.ActualWidth / (maxVal * 2));
                     int bar = minVal;
                     // Caps the band at maxVal so that it never exceeds the bar. For example,
                     // minVal 3 gives bar = 3*2*10 = 60 and margins of (200-60)/2 = 70 on each
@@ -77,7 +77,7 @@ namespace GalneLix
                     {
                         bar = maxVal;
                     }
-                    bar = bar * 2 * mapCell;
+                    bar = bar * 2 * pixelsPerUnit;
                     Thickness Tk = barra.recTol.Margin;
                     Tk.Left = ((barra.rec.ActualWidth - bar) / 2);
                     Tk.Right = ((barra.rec.ActualWidth - bar) / 2);
