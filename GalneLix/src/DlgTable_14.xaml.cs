@@ -144,11 +144,11 @@ namespace GalneLix
 
                 // The first printed line is the name of the distribution in use, a tab, then
                 // today's date in short format.
-                System.Windows.Documents.Paragraph clicheIdPara = new System.Windows.Documents.Paragraph(
+                System.Windows.Documents.Paragraph titlePara = new System.Windows.Documents.Paragraph(
                     new System.Windows.Documents.Run(Dispaccio.Instance.DistributionInUse.Name + "\t" + DateTime.Now.ToShortDateString()));
-                clicheIdPara.FontSize = 13;
-                clicheIdPara.TextAlignment = System.Windows.TextAlignment.Left;
-                doc.Blocks.Add(clicheIdPara);
+                titlePara.FontSize = 13;
+                titlePara.TextAlignment = System.Windows.TextAlignment.Left;
+                doc.Blocks.Add(titlePara);
 
 
                 // Create a new Table
@@ -197,7 +197,7 @@ namespace GalneLix
                 for (int j = 0; j < view.Table.Rows.Count; j++)
                 {
                     List<DataRow> dataList = (view.Table.Rows).OfType<DataRow>().ToList();
-                    DataRow getValues = dataList.ElementAt(j);
+                    DataRow dataRow = dataList.ElementAt(j);
 
                     // Create a new record (Table row)
                     table.BorderBrush = System.Windows.Media.Brushes.Gray;
@@ -216,7 +216,7 @@ namespace GalneLix
                         // BindingListCollectionView.
                         if (Lista.ItemsSource.ToString().ToLower() == "system.data.linqdataview" || Lista.ItemsSource.ToString().ToLower() == "system.windows.data.bindinglistcollectionview")
                         {
-                            rowDescription.Cells.Add(new TableCell(new Paragraph(new Run(getValues.ItemArray[i].ToString()))));
+                            rowDescription.Cells.Add(new TableCell(new Paragraph(new Run(dataRow.ItemArray[i].ToString()))));
                         }
                         // To change the size of the table cell, override the RowSpan and ColumnSpan properties.
                         rowDescription.Cells[i].ColumnSpan = 4;
