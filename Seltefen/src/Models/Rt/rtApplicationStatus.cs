@@ -602,12 +602,12 @@ namespace Seltefen.Models.Rt
     /// <summary>
     /// Starts at 70, inside the range the setter enforces.
     /// </summary>
-    private int k_coor_line = 70;
+    private int kCorrLine = 70;
     public int K_Corr_Line
     {
       get
       {
-        return k_coor_line;
+        return kCorrLine;
       }
       // Clamps to 10..150 before comparing, so 5 stores 10 and 200 stores 150, and setting 200
       // while already at 150 does nothing. After a real change it also asks the line sample data
@@ -623,9 +623,9 @@ namespace Seltefen.Models.Rt
         {
           value = 150;
         }
-        if (k_coor_line != value)
+        if (kCorrLine != value)
         {
-          k_coor_line = value;
+          kCorrLine = value;
           PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("K_Corr_Line"));
           Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.LineSampleData.ForceUPropertyChangedEvent();
         }
