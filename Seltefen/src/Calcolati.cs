@@ -448,9 +448,9 @@ namespace Seltefen
 
             if (mkvalcurr < 18)
             {
-                Options.Add(SELTEFENConvert.ToInt32(1020), new ComboboxItemDefinition(Seltefen.Priv.Dispaccio.Instance.GetTranslation("txt_163")));
+                Options.Add(1020, new ComboboxItemDefinition(Seltefen.Priv.Dispaccio.Instance.GetTranslation("txt_163")));
                 // Code 1023 is the choice that SetValore treats as disabled and asks to confirm.
-                Options.Add(SELTEFENConvert.ToInt32(1023), new ComboboxItemDefinition(Seltefen.Priv.Dispaccio.Instance.GetTranslation("txt_266")));
+                Options.Add(1023, new ComboboxItemDefinition(Seltefen.Priv.Dispaccio.Instance.GetTranslation("txt_266")));
 
             }
             else

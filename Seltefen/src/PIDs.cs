@@ -198,8 +198,8 @@ namespace Seltefen
                                     ByteSequence = UnisciPID(temp);
                                     // Skipping the extra letters of the merged name makes the next
                                     // pass resume after the last byte that field covers.
-                                    counterSymb = Convert.ToByte((counterSymb + temp.First().ValueByteName.Length - (Byte)1));
-                                    counterMain = Convert.ToByte((counterMain + temp.First().ValueByteName.Length - (Byte)1));
+                                    counterSymb = Convert.ToByte(counterSymb + temp.First().ValueByteName.Length - 1);
+                                    counterMain = Convert.ToByte(counterMain + temp.First().ValueByteName.Length - 1);
                                 }
                                 else
                                 //FASE 3: Se la cerca del letterale con LIKE fallisce, interrompo la ricerca
