@@ -14,8 +14,6 @@ namespace Seltefen
 
         public ParametroEx_ADAPTIVITYOBDBANK2()
         {
-            Shared sh = new Shared();
-
             ParaNameList.Add(ParametersNameList.OBD_NUM_ECU.ToString());
             ParaNameList.Add(ParametersNameList.OBD_MASK.ToString());
 

@@ -45,8 +45,7 @@ namespace Seltefen
                 int tempData = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).Value);
                 if (tempData > 0)
                 {
-                    string temp = sh.DecodDTSData(tempData);
-                    tempList.Add(temp);
+                    tempList.Add(sh.DecodDTSData(tempData));
                 }
             }
             ValueInternal = tempList;
@@ -55,7 +54,7 @@ namespace Seltefen
         /// <summary>
         /// The setter discards what is assigned, so the value always equals the slot count.
         /// </summary>
-        public override double ValueDouble { get => max; set => _ = 0; }
+        public override double ValueDouble { get => max; set { } }
     }
 
     public class ParametroEx_ADAPTIVITYOBDBACKBENZERR : ParametroEx
@@ -80,8 +79,7 @@ namespace Seltefen
                 int tempData = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).Value);
                 if (tempData > 0)
                 {
-                    string temp = sh.DecodDTSData(tempData);
-                    tempList.Add(temp);
+                    tempList.Add(sh.DecodDTSData(tempData));
                 }
             }
             ValueInternal = tempList;

@@ -348,9 +348,7 @@ namespace Seltefen.Repo
         /// </summary>
         public virtual Firmware GetFirmwareByID(string id)
         {
-            Firmware f = GetAllFirmwares(false, id).FirstOrDefault();
-
-            return f;
+            return GetAllFirmwares(false, id).FirstOrDefault();
         }
 
         public virtual Boolean AddNewFirmware(Firmware h)
