@@ -78,11 +78,11 @@ namespace Seltefen
                 // the grid is on screen, not only the first one.
                 string info = Priv.Dispaccio.Instance.GetMessageParameter("OBDPIDSUPP_00_A")?.CodMessage;
                 string freeze = Priv.Dispaccio.Instance.GetMessageParameter("VALFRZOBD_00_A")?.CodMessage;
-                IEnumerable<Models.MessageParameter> x00 = from item in Priv.Dispaccio.Instance.MessageParameterList
-                                                           where item.CodMessage == mp.CodMessage || item.CodMessage == info || item.CodMessage == freeze
-                                                           select item;
+                IEnumerable<Models.MessageParameter> observed = from item in Priv.Dispaccio.Instance.MessageParameterList
+                                                                where item.CodMessage == mp.CodMessage || item.CodMessage == info || item.CodMessage == freeze
+                                                                select item;
 
-                foreach (Models.MessageParameter elemento in x00)
+                foreach (Models.MessageParameter elemento in observed)
                 {
                     this.listaPara.Add(elemento.Parameter.Name);
                     elemento.Subscribe(this);
@@ -312,21 +312,21 @@ namespace Seltefen
 
                         for (int i = 0; i < Priv.Dispaccio.Instance.PidSupportedList.Count; i++)
                         {
-                            List<Models.PidParameter> xx = null;
+                            List<Models.PidParameter> entries = null;
                             // With ShowOnlyValues only the selected entries of this PID are taken;
                             // otherwise all of them are.
                             if (ShowOnlyValues)
                             {
-                                xx = (from item in Priv.Dispaccio.Instance.PidParameterList
-                                      where item.PID == Priv.Dispaccio.Instance.PidSupportedList[i] && item.IsSelected == true
-                                      select item).ToList();
+                                entries = (from item in Priv.Dispaccio.Instance.PidParameterList
+                                           where item.PID == Priv.Dispaccio.Instance.PidSupportedList[i] && item.IsSelected == true
+                                           select item).ToList();
                             }
 
                             else
                             {
-                                xx = (from item in Priv.Dispaccio.Instance.PidParameterList
-                                      where item.PID == Priv.Dispaccio.Instance.PidSupportedList[i]
-                                      select item).ToList();
+                                entries = (from item in Priv.Dispaccio.Instance.PidParameterList
+                                           where item.PID == Priv.Dispaccio.Instance.PidSupportedList[i]
+                                           select item).ToList();
                             }
 
 
@@ -335,27 +335,27 @@ namespace Seltefen
                             // when ShowOnlyValues is set, each with the first entry's code in the
                             // PID column so they read as one group. With ShowOnlyValues off, only
                             // the first entry of such a PID is shown.
-                            if (xx.Count > 1)
+                            if (entries.Count > 1)
                             {
                                 // IsSelected goes in as "True" or "False" text for the bool SELECT
                                 // column; the value cell starts empty and is filled by
                                 // UpdateValues.
                                 Data.Rows.Add
-                                (xx[0].CodPidParameter, Priv.Dispaccio.Instance.PidSupportedList[i], xx[0].CodPidParameter, Priv.Dispaccio.Instance.GetTranslation(xx[0].CodTranslation), xx[0].IsSelected.ToString(), string.Empty, xx[0].FixedSelection);
+                                (entries[0].CodPidParameter, Priv.Dispaccio.Instance.PidSupportedList[i], entries[0].CodPidParameter, Priv.Dispaccio.Instance.GetTranslation(entries[0].CodTranslation), entries[0].IsSelected.ToString(), string.Empty, entries[0].FixedSelection);
                                 if (ShowOnlyValues)
                                 {
-                                    for (int index = 1; index < xx.Count; index++)
+                                    for (int index = 1; index < entries.Count; index++)
                                     {
-                                        Data.Rows.Add(xx[index].CodPidParameter, xx[index].PID, xx[0].CodPidParameter, Priv.Dispaccio.Instance.GetTranslation(xx[index].CodTranslation), xx[index].IsSelected.ToString(), string.Empty, xx[index].FixedSelection);
+                                        Data.Rows.Add(entries[index].CodPidParameter, entries[index].PID, entries[0].CodPidParameter, Priv.Dispaccio.Instance.GetTranslation(entries[index].CodTranslation), entries[index].IsSelected.ToString(), string.Empty, entries[index].FixedSelection);
                                     }
                                 }
                             }
-                            else if (xx.Count > 0)
+                            else if (entries.Count > 0)
                             {
                                 // A PID with a single entry shows the PID text in both CODE and
                                 // PID.
                                 Data.Rows.Add
-                                (xx[0].CodPidParameter, xx[0].PID, xx[0].PID, Priv.Dispaccio.Instance.GetTranslation(xx[0].CodTranslation), xx[0].IsSelected.ToString(), string.Empty, xx[0].FixedSelection);
+                                (entries[0].CodPidParameter, entries[0].PID, entries[0].PID, Priv.Dispaccio.Instance.GetTranslation(entries[0].CodTranslation), entries[0].IsSelected.ToString(), string.Empty, entries[0].FixedSelection);
                             }
                         }
 
@@ -369,24 +369,24 @@ namespace Seltefen
 
                         for (int i = 0; i < Priv.Dispaccio.Instance.PidSupportedList.Count; i++)
                         {
-                            List<Models.PidParameter> xx = (from item in Priv.Dispaccio.Instance.PidParameterList
-                                                            where item.PID == Priv.Dispaccio.Instance.PidSupportedList[i]
-                                                            select item).ToList();
+                            List<Models.PidParameter> entries = (from item in Priv.Dispaccio.Instance.PidParameterList
+                                                                 where item.PID == Priv.Dispaccio.Instance.PidSupportedList[i]
+                                                                 select item).ToList();
 
-                            for (int index = 0; index < xx.Count; index++)
+                            for (int index = 0; index < entries.Count; index++)
                             {
                                 // Entries whose FreezeValue is "err_frz" are skipped; a null
                                 // FreezeValue is kept and shown as an empty value.
-                                if (xx[index].FreezeValue == null || xx[index].FreezeValue != "err_frz")
+                                if (entries[index].FreezeValue == null || entries[index].FreezeValue != "err_frz")
                                 {
                                     try
                                     {
                                         // The PID text goes through SELTEFENConvert, and only the
                                         // first element of the resulting array becomes the row's
                                         // number.
-                                        int pidfree = Common.SELTEFENConvert.ToInt32(Common.SELTEFENConvert.StringHexToArrByte(xx[index].PID)[0]);
-                                        string pidname = Priv.Dispaccio.Instance.GetTranslation(xx[index].CodTranslation);
-                                        string valore = xx[index].FreezeValue ?? string.Empty;
+                                        int pidfree = Common.SELTEFENConvert.ToInt32(Common.SELTEFENConvert.StringHexToArrByte(entries[index].PID)[0]);
+                                        string pidname = Priv.Dispaccio.Instance.GetTranslation(entries[index].CodTranslation);
+                                        string valore = entries[index].FreezeValue ?? string.Empty;
                                         Data.Rows.Add(pidfree, pidname, valore);
                                     }
                                     catch (Exception e)
@@ -474,17 +474,17 @@ namespace Seltefen
                 string PID = byteValue.ToString("X2");
                 if (PID != "00")
                 {
-                    List<Models.PidParameter> xx = (from item in Priv.Dispaccio.Instance.PidParameterList
-                                                    where item.PID == PID
-                                                    select item).ToList();
+                    List<Models.PidParameter> entries = (from item in Priv.Dispaccio.Instance.PidParameterList
+                                                         where item.PID == PID
+                                                         select item).ToList();
 
-                    for (int index = 0; index < xx.Count; index++)
+                    for (int index = 0; index < entries.Count; index++)
                     {
                         // The four response bytes come from the slot's _A to _D parameters, each
                         // cast to byte. Every entry of that PID computes its own Value from the
                         // same four bytes.
                         byte[] Valore = { (byte)Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("VALPIDREQOBD_" + ii.ToString("X2") + "_A").Value, (byte)Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("VALPIDREQOBD_" + ii.ToString("X2") + "_B").Value, (byte)Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("VALPIDREQOBD_" + ii.ToString("X2") + "_C").Value, (byte)Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("VALPIDREQOBD_" + ii.ToString("X2") + "_D").Value };
-                        xx[index].CalcValue(Valore, false);
+                        entries[index].CalcValue(Valore, false);
                     }
                 }
             }
