@@ -498,18 +498,18 @@ namespace Seltefen
                 // their previous cells.
                 for (int i = 0; i < Data.Rows.Count; i++)
                 {
-                    Models.PidParameter PIDDemo = (from item in Priv.Dispaccio.Instance.PidParameterList
-                                                   where item.CodPidParameter == Data.Rows[i][0].ToString()
-                                                   select item).FirstOrDefault();
+                    Models.PidParameter entry = (from item in Priv.Dispaccio.Instance.PidParameterList
+                                                 where item.CodPidParameter == Data.Rows[i][0].ToString()
+                                                 select item).FirstOrDefault();
 
                     // Rows whose code matches no entry keep their cell as it was.
-                    if (PIDDemo != null)
+                    if (entry != null)
                     {
                         // A value is shown only for a selected entry that has one; otherwise the
                         // cell is cleared.
-                        if (PIDDemo.Value != null && PIDDemo.IsSelected == true)
+                        if (entry.Value != null && entry.IsSelected == true)
                         {
-                            Data.Rows[i][5] = PIDDemo.Value.ToString();
+                            Data.Rows[i][5] = entry.Value.ToString();
                         }
                         else
                         {
