@@ -45,7 +45,7 @@ namespace Seltefen
     /// </summary>
     public class ParametroEx_RTTabCompGas_Mean_EX : ParametroEx
     {
-        // The callers do not say how long the mean is: the last 10 readings.
+        // The mean is taken over the last 10 readings.
         private const int Readings = 10;
         private readonly Queue<double> last = new Queue<double>();
 
