@@ -228,10 +228,9 @@ namespace GalneLix {
                 if (global::System.IO.File.Exists(global::Seltefen.Priv.Dispaccio.Instance.Folders.FileTuneSave)) {
                     global::System.IO.File.Delete(global::Seltefen.Priv.Dispaccio.Instance.Folders.FileTuneSave);
                 }
-                ((global::Seltefen.ParametroEx)global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.AUTOTUNESTEP).Value = 0;
+                global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.AUTOTUNESTEP.Value = 0;
                 // Runs after the file is gone and the step is 0, so the command sees the reset
-                // state; the cast on the line above throws InvalidCastException if AUTOTUNESTEP is
-                // not a ParametroEx.
+                // state.
                 global::Seltefen.Priv.Dispaccio.Instance.CommonUseIntance.ExecuteCommand("FUNC=#=AutotuneSetAllSelections");
             }
         }
@@ -274,7 +273,7 @@ namespace GalneLix {
                 if (global::System.IO.File.Exists(global::Seltefen.Priv.Dispaccio.Instance.Folders.FileTuneSave)) {
                     global::System.IO.File.Delete(global::Seltefen.Priv.Dispaccio.Instance.Folders.FileTuneSave);
                 }
-                ((global::Seltefen.ParametroEx)global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.AUTOTUNESTEP).Value = 0;
+                global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.AUTOTUNESTEP.Value = 0;
                 global::Seltefen.Priv.Dispaccio.Instance.CommonUseIntance.ExecuteCommand("FUNC=#=AutotuneSetAllSelections");
             }
         }

@@ -164,7 +164,7 @@ namespace GalneLix
 
             Dispaccio.Instance.AfterParametersInit += new EventHandler(Instance_AfterParametersInit);
 
-            Dispaccio.Instance.CommonUseIntance = (CommonUse)new CommonUseWin();
+            Dispaccio.Instance.CommonUseIntance = new CommonUseWin();
             Dispaccio.Instance.CommonUseIntance.CreatePath();
             Dispaccio.Instance.CommonUseIntance.CanCloseUpdateMessage = true;
 

@@ -703,8 +703,8 @@ namespace GalneLix
             // (6 + 2×7). cfgData keeps the chosen value.
             if (Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.UserLevel < Seltefen.EnumUserLevel.LevelSuper)
             {
-                cmdToSend[20] = (byte)00;
-                cmdToSend[21] = (byte)00;
+                cmdToSend[20] = 0x00;
+                cmdToSend[21] = 0x00;
             }
 
             // The last byte, index 38, becomes the XOR of bytes 0–37. It starts at zero after the

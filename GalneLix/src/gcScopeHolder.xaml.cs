@@ -949,11 +949,11 @@ namespace GalneLix
         /// </summary>
         public void SetMarker()
         {          
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0)
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0)
             {
                 List<AxisSection> sections = new List<AxisSection>();
 
-                foreach (TimeSpan section in ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.OfType<TimeSpan>())
+                foreach (TimeSpan section in Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.OfType<TimeSpan>())
                 {
                     var newSection = new AxisSection
                     {
@@ -1014,7 +1014,7 @@ namespace GalneLix
         /// </summary>
         public void SelectMarker(double V)
         {
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0)
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0)
             {
                 ChildControls cc = new ChildControls();
 
@@ -1039,7 +1039,7 @@ namespace GalneLix
         /// </summary>
         public void DeselectMarker()
         {
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0)
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0)
             {
                 ChildControls cc = new ChildControls();
 
@@ -1060,7 +1060,7 @@ namespace GalneLix
         /// </summary>
         public AxisSection SelectedMarkerInfo()
         {
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0)
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0)
             {
                 ChildControls cc = new ChildControls();
 
@@ -1474,7 +1474,7 @@ namespace GalneLix
         {
             if ((Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
             {
-                if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0
+                if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0
                     && !Dispaccio.Instance.ViewModelOneInstance.Scope.IsRunning)
                 {
                     // The click position is converted to chart ticks and clamped at 0, as in the
@@ -1501,8 +1501,8 @@ namespace GalneLix
                     {
                         // The first and last keys in Options order are protected. With no TimeSpan
                         // keys, FirstOrDefault and LastOrDefault both give TimeSpan.Zero.
-                        TimeSpan first = ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.OfType<TimeSpan>().FirstOrDefault();
-                        TimeSpan last = ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.OfType<TimeSpan>().LastOrDefault();
+                        TimeSpan first = Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.OfType<TimeSpan>().FirstOrDefault();
+                        TimeSpan last = Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.OfType<TimeSpan>().LastOrDefault();
 
                         AxisSection selectedMarker = chart.X.Sections.OfType<AxisSection>().Where(x => x.Stroke == Brushes.Blue).FirstOrDefault();
 
@@ -1510,7 +1510,7 @@ namespace GalneLix
                         {
                             // The selected section's Value in ticks is matched back to its
                             // TimeSpan key, and then to the Scope marker with that time.
-                            TimeSpan axisSection = ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.OfType<TimeSpan>().Where(x => x.Ticks == selectedMarker.Value).FirstOrDefault();
+                            TimeSpan axisSection = Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.OfType<TimeSpan>().Where(x => x.Ticks == selectedMarker.Value).FirstOrDefault();
 
                             if (first == axisSection || last == axisSection)
                             {
@@ -1611,7 +1611,7 @@ namespace GalneLix
         /// </summary>
         private void Chart_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0
                 && !Dispaccio.Instance.ViewModelOneInstance.Scope.IsRunning)
             {
                 Point currentPoint = ((CartesianChart)sender).ConvertToChartValues(e.GetPosition((CartesianChart)sender));
@@ -1672,7 +1672,7 @@ namespace GalneLix
         /// </summary>
         private void Chart_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count <= 0
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count <= 0
                 || Dispaccio.Instance.ViewModelOneInstance.Scope.IsRunning)
             {
                 if ((Keyboard.Modifiers & ModifierKeys.Control) != ModifierKeys.Control)

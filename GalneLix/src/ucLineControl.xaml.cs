@@ -876,7 +876,7 @@ namespace GalneLix
         {
             if (chartPoint != null)
             {
-                if (((object)chartPoint.SeriesView).GetType().ToString().Contains("ucLineaB")
+                if (chartPoint.SeriesView.GetType().ToString().Contains("ucLineaB")
                 && ((ucLineaB)chartPoint.SeriesView).Name == "LINEPIVOT")
                 {
                     PercV.Content = chartPoint.Y.ToString("N");
