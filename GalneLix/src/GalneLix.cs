@@ -116,9 +116,9 @@ namespace GalneLix {
         }
 
         private void VisibilitaSchema() {
-            // UserLevel is cast to int and compared with 10: level 11 gives Collapsed, which also
-            // frees the panel's layout space, while level 10 or below gives Visible.
-            if ((int)global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.UserLevel > 10) {
+            // A user level above Standard gives Collapsed, which also frees the panel's layout
+            // space, while Standard or below gives Visible.
+            if (global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.UserLevel > global::Seltefen.EnumUserLevel.Standard) {
                 this.schemaOBD.Visibility = global::System.Windows.Visibility.Collapsed;
                 return;
             }

@@ -435,7 +435,7 @@ namespace GalneLix
                 }
             });
 
-            // Change with 150/150 restarts the countdown, and -1/-1 suspends the timer without
+            // Change with 150/150 restarts the countdown, and an infinite Change suspends the timer without
             // disposing it. Because this runs from the tick itself, a blinking LED keeps the timer
             // alive and a fully steady panel stops it.
             lock (timerLock)
@@ -450,7 +450,7 @@ namespace GalneLix
                 else
                 {
                     //- se non ci sono led a lampeggio o non ci sono allarmi, fermo il timer
-                    TTimer.Change(-1, -1);
+                    TTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 }
             }
             else

@@ -386,7 +386,7 @@ namespace GalneLix
             });
 
 
-            // Change(150, 150) restarts the period from now, while Change(-1, -1) stops callbacks
+            // Change(150, 150) restarts the period from now, while an infinite Change stops callbacks
             // but keeps the timer for reuse, so a display with only steady lights costs no ticks.
             lock (timerLock)
             if (TTimer != null)
@@ -399,7 +399,7 @@ namespace GalneLix
                 else
                 {
                     //disable timer activation
-                    TTimer.Change(-1, -1);
+                    TTimer.Change(Timeout.Infinite, Timeout.Infinite);
 
                 }
             }

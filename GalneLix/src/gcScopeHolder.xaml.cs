@@ -1754,8 +1754,8 @@ namespace GalneLix
             System.Data.DataRow drChoosen = dr;
 
             // The marker stores the row time from column 0, the comment, the communication timer's
-            // current AbsoluteTimemSec and Type 2.
-            Dispaccio.Instance.ViewModelOneInstance.Scope.MarkerAdd(new Marker { Value = (TimeSpan)drChoosen[0], Comment = rc.Comment, TickTimerApi = Dispaccio.Instance.MotoreComunicazione.TimerApi.AbsoluteTimemSec, Type = 2 });
+            // current AbsoluteTimemSec and the user marker type.
+            Dispaccio.Instance.ViewModelOneInstance.Scope.MarkerAdd(new Marker { Value = (TimeSpan)drChoosen[0], Comment = rc.Comment, TickTimerApi = Dispaccio.Instance.MotoreComunicazione.TimerApi.AbsoluteTimemSec, Type = Marker.TypeUser });
         }
 
         /// <summary>

@@ -388,7 +388,7 @@ namespace GalneLix
         /// </summary>
         private void CheckPointMove(Object stateInfo)
         {
-            TTPointMove.Change(-1, -1);
+            TTPointMove.Change(Timeout.Infinite, Timeout.Infinite);
             this.Dispatcher.Invoke(() =>
             {
                 // With the button still down (a drag in progress), the else branch redraws and
@@ -787,7 +787,7 @@ namespace GalneLix
         {
             btnPress = Key.None;
             simulaCTRL = false;
-            TTPressBtn.Change(-1, -1);
+            TTPressBtn.Change(Timeout.Infinite, Timeout.Infinite);
         }
 
         /// <summary>
@@ -848,12 +848,12 @@ namespace GalneLix
         }
 
         /// <summary>
-        /// A period of -1 fires Delete once, even if the button is held.
+        /// An infinite period fires Delete once, even if the button is held.
         /// </summary>
         private void BtnDelete_OnBtnPreviewMouseDown(object sender, EventArgs e)
         {
             btnPress = Key.Delete;
-            TTPressBtn.Change(0, -1);
+            TTPressBtn.Change(0, Timeout.Infinite);
         }
 
         /// <summary>
