@@ -227,8 +227,7 @@ namespace GalneLix
                 // Packs the three RGB4Bit components into one word: the first in bits 8–11, the
                 // second in 4–7, the third in 0–3. Components 15, 7, 0 give 0x0F70. Only positions
                 // 0–7 get colour words here.
-                ushort tempUshort = (ushort)((defaultColors[i].RGB4Bit[0] << 8) | (defaultColors[i].RGB4Bit[1] << 4) | (defaultColors[i].RGB4Bit[2] << 0));
-                defaultCfgData[i] = tempUshort;
+                defaultCfgData[i] = (ushort)((defaultColors[i].RGB4Bit[0] << 8) | (defaultColors[i].RGB4Bit[1] << 4) | (defaultColors[i].RGB4Bit[2] << 0));
             }
 
             //Add default light sensor
@@ -558,8 +557,7 @@ namespace GalneLix
 
                 SetSwitchPreviewColor(position, picked.Color);
 
-                ushort tempUshort = (ushort)((picked.RGB4Bit[0] << 8) | (picked.RGB4Bit[1] << 4) | (picked.RGB4Bit[2] << 0));
-                cfgData[(int)position] = tempUshort;
+                cfgData[(int)position] = (ushort)((picked.RGB4Bit[0] << 8) | (picked.RGB4Bit[1] << 4) | (picked.RGB4Bit[2] << 0));
 
                 // Sends only this position's bit; e.g. LEDPetrol (5) gives mask 0x0020.
                 SendSingleCommandSwitch(position);

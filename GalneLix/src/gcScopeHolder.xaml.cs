@@ -968,7 +968,6 @@ namespace GalneLix
 
                 ChildControls cc = new ChildControls();
 
-                int X = cc.GetChildren(this, 1).OfType<ucScopeControl>().Count();
                 foreach (ucScopeControl chart in cc.GetChildren(this, 1).OfType<ucScopeControl>())
                 {
                     // A new AxisSection is created for each chart, so no section object is placed
@@ -1085,7 +1084,6 @@ namespace GalneLix
 
             if (Griglia.ToolTip != null)
             {
-                ToolTip tt = new ToolTip();
                 ((ToolTip)Griglia.ToolTip).IsOpen = false;
                 Griglia.ToolTip = null;
                 Refresh();
@@ -1110,7 +1108,6 @@ namespace GalneLix
             // in the same ticks as the plotted points. A negative X, left of the origin, is
             // clamped to 0.
             Point currentPoint = ((CartesianChart)sender).ConvertToChartValues(e.GetPosition((CartesianChart)sender));
-            ChartPoint thePointIWant = new ChartPoint();
 
             if (currentPoint.X < 0)
             {
@@ -1180,9 +1177,7 @@ namespace GalneLix
                 return;
             }
 
-            System.Data.DataRow drChoosen = dr;
-
-            object[] ObjRo = drChoosen.ItemArray;
+            object[] ObjRo = dr.ItemArray;
 
             ToolTip tt = new ToolTip();
             // The previous tooltip is closed and detached and a new one is created on every move,
@@ -1364,9 +1359,7 @@ namespace GalneLix
                 return;
             }
 
-            System.Data.DataRow drChoosen = dr;
-
-            object[] ObjRo = drChoosen.ItemArray;
+            object[] ObjRo = dr.ItemArray;
 
             // The tooltip is built exactly as in Chart_MouseMove, reusing the grid as its single
             // owner.
@@ -1480,7 +1473,6 @@ namespace GalneLix
                     // The click position is converted to chart ticks and clamped at 0, as in the
                     // mouse-move handler.
                     Point currentPoint = ((CartesianChart)sender).ConvertToChartValues(e.GetPosition((CartesianChart)sender));
-                    ChartPoint thePointIWant = new ChartPoint();
 
                     if (currentPoint.X < 0)
                     {
@@ -1615,7 +1607,6 @@ namespace GalneLix
                 && !Dispaccio.Instance.ViewModelOneInstance.Scope.IsRunning)
             {
                 Point currentPoint = ((CartesianChart)sender).ConvertToChartValues(e.GetPosition((CartesianChart)sender));
-                ChartPoint thePointIWant = new ChartPoint();
 
                 if (currentPoint.X < 0)
                 {
@@ -1682,7 +1673,6 @@ namespace GalneLix
             }
 
             Point currentPoint = ((CartesianChart)sender).ConvertToChartValues(e.GetPosition((CartesianChart)sender));
-            ChartPoint thePointIWant = new ChartPoint();
 
             // A negative X becomes 1 tick here, not 0 as in the other handlers.
             if (currentPoint.X < 0)
@@ -1751,11 +1741,9 @@ namespace GalneLix
             RequestComment rc = new RequestComment();
             rc.ShowDialog();
 
-            System.Data.DataRow drChoosen = dr;
-
             // The marker stores the row time from column 0, the comment, the communication timer's
             // current AbsoluteTimemSec and the user marker type.
-            Dispaccio.Instance.ViewModelOneInstance.Scope.MarkerAdd(new Marker { Value = (TimeSpan)drChoosen[0], Comment = rc.Comment, TickTimerApi = Dispaccio.Instance.MotoreComunicazione.TimerApi.AbsoluteTimemSec, Type = Marker.TypeUser });
+            Dispaccio.Instance.ViewModelOneInstance.Scope.MarkerAdd(new Marker { Value = (TimeSpan)dr[0], Comment = rc.Comment, TickTimerApi = Dispaccio.Instance.MotoreComunicazione.TimerApi.AbsoluteTimemSec, Type = Marker.TypeUser });
         }
 
         /// <summary>

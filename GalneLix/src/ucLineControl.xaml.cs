@@ -1001,7 +1001,6 @@ namespace GalneLix
         /// </summary>
         private void UpdateSamplePercentageAdat(string type)
         {
-            string percent = string.Empty;
             Map selectedMap = null;
 
             double valzero = 0;

@@ -655,9 +655,7 @@ namespace GalneLix
             ISeriesView series = Chart.Series[0];
 
             // Get closest point from chart.base.model
-            ChartPoint closestPoint = ClosestPointTo(series, p.X, AxisOrientation.X);
-
-            return closestPoint;
+            return ClosestPointTo(series, p.X, AxisOrientation.X);
         }
 
         /// <summary>
