@@ -765,7 +765,7 @@ namespace GalneLix
         /// </summary>
         private bool SaveCurrentToCfg(FileInfo cfgFile, bool bypassOverwriteCheck = false)
         {
-            bool isSavei = false;
+            bool isSaved = false;
 
             if (cfgFile != null)
             {
@@ -796,7 +796,7 @@ namespace GalneLix
                 }
             }
 
-            return isSavei;
+            return isSaved;
         }
 
         /// <summary>

@@ -432,13 +432,13 @@ namespace GalneLix
         /// </summary>
         private void LED_8_Top_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Thread newWindowThread = new Thread(new ThreadStart(() =>
+            Thread thread = new Thread(new ThreadStart(() =>
             {
                 SwitchClick();
             }));
-            newWindowThread.SetApartmentState(ApartmentState.STA);
-            newWindowThread.IsBackground = true;
-            newWindowThread.Start();
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         private void SwitchClick()

@@ -942,8 +942,8 @@ namespace GalneLix
                                 if (item1.Y >= pos.Y && item1.X >= X)
                                 {
                                     int indexY1 = tempVal.IndexOf(item1);
-                                    double oldY1 = tempVal.ElementAt(indexY1).Y - tempVal.ElementAt(indexY1 - 1).Y;
-                                    if (tempVal.ElementAt(indexY1 - 1).Y + oldY1 / 2 <= pos.Y) // lower
+                                    double gapY = tempVal.ElementAt(indexY1).Y - tempVal.ElementAt(indexY1 - 1).Y;
+                                    if (tempVal.ElementAt(indexY1 - 1).Y + gapY / 2 <= pos.Y) // lower
                                     {
                                         if ((pos.Y * 1000 / 128 >= tempVal.ElementAt(indexY1).Y * 1000 / 128 - 0.5)
                                         && (pos.Y * 1000 / 128 <= tempVal.ElementAt(indexY1).Y * 1000 / 128 + 0.5))
@@ -962,7 +962,7 @@ namespace GalneLix
                                         }
                                         break;
                                     }
-                                    else if (tempVal.ElementAt(indexY1 - 1).Y + oldY1 / 2 > pos.Y) // greater
+                                    else if (tempVal.ElementAt(indexY1 - 1).Y + gapY / 2 > pos.Y) // greater
                                     {
                                         if ((pos.Y * 1000 / 128 >= tempVal.ElementAt(indexY1 - 1).Y * 1000 / 128 - 0.5)
                                         && (pos.Y * 1000 / 128 <= tempVal.ElementAt(indexY1 - 1).Y * 1000 / 128 + 0.5))
