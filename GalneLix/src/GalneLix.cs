@@ -116,9 +116,9 @@ namespace GalneLix {
         }
 
         private void VisibilitaSchema() {
-            // UserLevel is cast to int and compared with 10: level 11 gives Collapsed, which also
-            // frees the panel's layout space, while level 10 or below gives Visible.
-            if ((int)global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.UserLevel > 10) {
+            // A user level above Standard gives Collapsed, which also frees the panel's layout
+            // space, while Standard or below gives Visible.
+            if (global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.UserLevel > global::Seltefen.EnumUserLevel.Standard) {
                 this.schemaOBD.Visibility = global::System.Windows.Visibility.Collapsed;
                 return;
             }
@@ -228,10 +228,9 @@ namespace GalneLix {
                 if (global::System.IO.File.Exists(global::Seltefen.Priv.Dispaccio.Instance.Folders.FileTuneSave)) {
                     global::System.IO.File.Delete(global::Seltefen.Priv.Dispaccio.Instance.Folders.FileTuneSave);
                 }
-                ((global::Seltefen.ParametroEx)global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.AUTOTUNESTEP).Value = 0;
+                global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.AUTOTUNESTEP.Value = 0;
                 // Runs after the file is gone and the step is 0, so the command sees the reset
-                // state; the cast on the line above throws InvalidCastException if AUTOTUNESTEP is
-                // not a ParametroEx.
+                // state.
                 global::Seltefen.Priv.Dispaccio.Instance.CommonUseIntance.ExecuteCommand("FUNC=#=AutotuneSetAllSelections");
             }
         }
@@ -274,7 +273,7 @@ namespace GalneLix {
                 if (global::System.IO.File.Exists(global::Seltefen.Priv.Dispaccio.Instance.Folders.FileTuneSave)) {
                     global::System.IO.File.Delete(global::Seltefen.Priv.Dispaccio.Instance.Folders.FileTuneSave);
                 }
-                ((global::Seltefen.ParametroEx)global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.AUTOTUNESTEP).Value = 0;
+                global::Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.AUTOTUNESTEP.Value = 0;
                 global::Seltefen.Priv.Dispaccio.Instance.CommonUseIntance.ExecuteCommand("FUNC=#=AutotuneSetAllSelections");
             }
         }

@@ -386,7 +386,7 @@ namespace GalneLix
             });
 
 
-            // Change(150, 150) restarts the period from now, while Change(-1, -1) stops callbacks
+            // Change(150, 150) restarts the period from now, while an infinite Change stops callbacks
             // but keeps the timer for reuse, so a display with only steady lights costs no ticks.
             lock (timerLock)
             if (TTimer != null)
@@ -399,7 +399,7 @@ namespace GalneLix
                 else
                 {
                     //disable timer activation
-                    TTimer.Change(-1, -1);
+                    TTimer.Change(Timeout.Infinite, Timeout.Infinite);
 
                 }
             }
@@ -432,13 +432,13 @@ namespace GalneLix
         /// </summary>
         private void LED_8_Top_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Thread newWindowThread = new Thread(new ThreadStart(() =>
+            Thread thread = new Thread(new ThreadStart(() =>
             {
                 SwitchClick();
             }));
-            newWindowThread.SetApartmentState(ApartmentState.STA);
-            newWindowThread.IsBackground = true;
-            newWindowThread.Start();
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         private void SwitchClick()

@@ -949,11 +949,11 @@ namespace GalneLix
         /// </summary>
         public void SetMarker()
         {          
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0)
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0)
             {
                 List<AxisSection> sections = new List<AxisSection>();
 
-                foreach (TimeSpan section in ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.OfType<TimeSpan>())
+                foreach (TimeSpan section in Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.OfType<TimeSpan>())
                 {
                     var newSection = new AxisSection
                     {
@@ -968,7 +968,6 @@ namespace GalneLix
 
                 ChildControls cc = new ChildControls();
 
-                int X = cc.GetChildren(this, 1).OfType<ucScopeControl>().Count();
                 foreach (ucScopeControl chart in cc.GetChildren(this, 1).OfType<ucScopeControl>())
                 {
                     // A new AxisSection is created for each chart, so no section object is placed
@@ -1014,7 +1013,7 @@ namespace GalneLix
         /// </summary>
         public void SelectMarker(double V)
         {
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0)
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0)
             {
                 ChildControls cc = new ChildControls();
 
@@ -1039,7 +1038,7 @@ namespace GalneLix
         /// </summary>
         public void DeselectMarker()
         {
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0)
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0)
             {
                 ChildControls cc = new ChildControls();
 
@@ -1060,7 +1059,7 @@ namespace GalneLix
         /// </summary>
         public AxisSection SelectedMarkerInfo()
         {
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0)
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0)
             {
                 ChildControls cc = new ChildControls();
 
@@ -1085,7 +1084,6 @@ namespace GalneLix
 
             if (Griglia.ToolTip != null)
             {
-                ToolTip tt = new ToolTip();
                 ((ToolTip)Griglia.ToolTip).IsOpen = false;
                 Griglia.ToolTip = null;
                 Refresh();
@@ -1110,7 +1108,6 @@ namespace GalneLix
             // in the same ticks as the plotted points. A negative X, left of the origin, is
             // clamped to 0.
             Point currentPoint = ((CartesianChart)sender).ConvertToChartValues(e.GetPosition((CartesianChart)sender));
-            ChartPoint thePointIWant = new ChartPoint();
 
             if (currentPoint.X < 0)
             {
@@ -1180,9 +1177,7 @@ namespace GalneLix
                 return;
             }
 
-            System.Data.DataRow drChoosen = dr;
-
-            object[] ObjRo = drChoosen.ItemArray;
+            object[] ObjRo = dr.ItemArray;
 
             ToolTip tt = new ToolTip();
             // The previous tooltip is closed and detached and a new one is created on every move,
@@ -1364,9 +1359,7 @@ namespace GalneLix
                 return;
             }
 
-            System.Data.DataRow drChoosen = dr;
-
-            object[] ObjRo = drChoosen.ItemArray;
+            object[] ObjRo = dr.ItemArray;
 
             // The tooltip is built exactly as in Chart_MouseMove, reusing the grid as its single
             // owner.
@@ -1474,13 +1467,12 @@ namespace GalneLix
         {
             if ((Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
             {
-                if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0
+                if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0
                     && !Dispaccio.Instance.ViewModelOneInstance.Scope.IsRunning)
                 {
                     // The click position is converted to chart ticks and clamped at 0, as in the
                     // mouse-move handler.
                     Point currentPoint = ((CartesianChart)sender).ConvertToChartValues(e.GetPosition((CartesianChart)sender));
-                    ChartPoint thePointIWant = new ChartPoint();
 
                     if (currentPoint.X < 0)
                     {
@@ -1501,8 +1493,8 @@ namespace GalneLix
                     {
                         // The first and last keys in Options order are protected. With no TimeSpan
                         // keys, FirstOrDefault and LastOrDefault both give TimeSpan.Zero.
-                        TimeSpan first = ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.OfType<TimeSpan>().FirstOrDefault();
-                        TimeSpan last = ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.OfType<TimeSpan>().LastOrDefault();
+                        TimeSpan first = Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.OfType<TimeSpan>().FirstOrDefault();
+                        TimeSpan last = Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.OfType<TimeSpan>().LastOrDefault();
 
                         AxisSection selectedMarker = chart.X.Sections.OfType<AxisSection>().Where(x => x.Stroke == Brushes.Blue).FirstOrDefault();
 
@@ -1510,7 +1502,7 @@ namespace GalneLix
                         {
                             // The selected section's Value in ticks is matched back to its
                             // TimeSpan key, and then to the Scope marker with that time.
-                            TimeSpan axisSection = ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.OfType<TimeSpan>().Where(x => x.Ticks == selectedMarker.Value).FirstOrDefault();
+                            TimeSpan axisSection = Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.OfType<TimeSpan>().Where(x => x.Ticks == selectedMarker.Value).FirstOrDefault();
 
                             if (first == axisSection || last == axisSection)
                             {
@@ -1611,11 +1603,10 @@ namespace GalneLix
         /// </summary>
         private void Chart_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count > 0
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count > 0
                 && !Dispaccio.Instance.ViewModelOneInstance.Scope.IsRunning)
             {
                 Point currentPoint = ((CartesianChart)sender).ConvertToChartValues(e.GetPosition((CartesianChart)sender));
-                ChartPoint thePointIWant = new ChartPoint();
 
                 if (currentPoint.X < 0)
                 {
@@ -1672,7 +1663,7 @@ namespace GalneLix
         /// </summary>
         private void Chart_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            if (((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX).Options.Keys.Count <= 0
+            if (Dispaccio.Instance.ViewModelOneInstance.SCOPEMARKERS_EX.Options.Keys.Count <= 0
                 || Dispaccio.Instance.ViewModelOneInstance.Scope.IsRunning)
             {
                 if ((Keyboard.Modifiers & ModifierKeys.Control) != ModifierKeys.Control)
@@ -1682,7 +1673,6 @@ namespace GalneLix
             }
 
             Point currentPoint = ((CartesianChart)sender).ConvertToChartValues(e.GetPosition((CartesianChart)sender));
-            ChartPoint thePointIWant = new ChartPoint();
 
             // A negative X becomes 1 tick here, not 0 as in the other handlers.
             if (currentPoint.X < 0)
@@ -1751,11 +1741,9 @@ namespace GalneLix
             RequestComment rc = new RequestComment();
             rc.ShowDialog();
 
-            System.Data.DataRow drChoosen = dr;
-
             // The marker stores the row time from column 0, the comment, the communication timer's
-            // current AbsoluteTimemSec and Type 2.
-            Dispaccio.Instance.ViewModelOneInstance.Scope.MarkerAdd(new Marker { Value = (TimeSpan)drChoosen[0], Comment = rc.Comment, TickTimerApi = Dispaccio.Instance.MotoreComunicazione.TimerApi.AbsoluteTimemSec, Type = 2 });
+            // current AbsoluteTimemSec and the user marker type.
+            Dispaccio.Instance.ViewModelOneInstance.Scope.MarkerAdd(new Marker { Value = (TimeSpan)dr[0], Comment = rc.Comment, TickTimerApi = Dispaccio.Instance.MotoreComunicazione.TimerApi.AbsoluteTimemSec, Type = Marker.TypeUser });
         }
 
         /// <summary>

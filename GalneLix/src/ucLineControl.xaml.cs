@@ -388,7 +388,7 @@ namespace GalneLix
         /// </summary>
         private void CheckPointMove(Object stateInfo)
         {
-            TTPointMove.Change(-1, -1);
+            TTPointMove.Change(Timeout.Infinite, Timeout.Infinite);
             this.Dispatcher.Invoke(() =>
             {
                 // With the button still down (a drag in progress), the else branch redraws and
@@ -787,7 +787,7 @@ namespace GalneLix
         {
             btnPress = Key.None;
             simulaCTRL = false;
-            TTPressBtn.Change(-1, -1);
+            TTPressBtn.Change(Timeout.Infinite, Timeout.Infinite);
         }
 
         /// <summary>
@@ -848,12 +848,12 @@ namespace GalneLix
         }
 
         /// <summary>
-        /// A period of -1 fires Delete once, even if the button is held.
+        /// An infinite period fires Delete once, even if the button is held.
         /// </summary>
         private void BtnDelete_OnBtnPreviewMouseDown(object sender, EventArgs e)
         {
             btnPress = Key.Delete;
-            TTPressBtn.Change(0, -1);
+            TTPressBtn.Change(0, Timeout.Infinite);
         }
 
         /// <summary>
@@ -876,7 +876,7 @@ namespace GalneLix
         {
             if (chartPoint != null)
             {
-                if (((object)chartPoint.SeriesView).GetType().ToString().Contains("ucLineaB")
+                if (chartPoint.SeriesView.GetType().ToString().Contains("ucLineaB")
                 && ((ucLineaB)chartPoint.SeriesView).Name == "LINEPIVOT")
                 {
                     PercV.Content = chartPoint.Y.ToString("N");
@@ -942,8 +942,8 @@ namespace GalneLix
                                 if (item1.Y >= pos.Y && item1.X >= X)
                                 {
                                     int indexY1 = tempVal.IndexOf(item1);
-                                    double oldY1 = tempVal.ElementAt(indexY1).Y - tempVal.ElementAt(indexY1 - 1).Y;
-                                    if (tempVal.ElementAt(indexY1 - 1).Y + oldY1 / 2 <= pos.Y) // lower
+                                    double gapY = tempVal.ElementAt(indexY1).Y - tempVal.ElementAt(indexY1 - 1).Y;
+                                    if (tempVal.ElementAt(indexY1 - 1).Y + gapY / 2 <= pos.Y) // lower
                                     {
                                         if ((pos.Y * 1000 / 128 >= tempVal.ElementAt(indexY1).Y * 1000 / 128 - 0.5)
                                         && (pos.Y * 1000 / 128 <= tempVal.ElementAt(indexY1).Y * 1000 / 128 + 0.5))
@@ -962,7 +962,7 @@ namespace GalneLix
                                         }
                                         break;
                                     }
-                                    else if (tempVal.ElementAt(indexY1 - 1).Y + oldY1 / 2 > pos.Y) // greater
+                                    else if (tempVal.ElementAt(indexY1 - 1).Y + gapY / 2 > pos.Y) // greater
                                     {
                                         if ((pos.Y * 1000 / 128 >= tempVal.ElementAt(indexY1 - 1).Y * 1000 / 128 - 0.5)
                                         && (pos.Y * 1000 / 128 <= tempVal.ElementAt(indexY1 - 1).Y * 1000 / 128 + 0.5))
@@ -1001,7 +1001,6 @@ namespace GalneLix
         /// </summary>
         private void UpdateSamplePercentageAdat(string type)
         {
-            string percent = string.Empty;
             Map selectedMap = null;
 
             double valzero = 0;
