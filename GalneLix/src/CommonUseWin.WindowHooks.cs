@@ -482,7 +482,7 @@ namespace GalneLix
             Dispaccio.Instance.Plist.Execute(false, true);
             // Any non-zero return counts as failure. txt_112 is then shown as an alert and as the
             // diagnostic text, and DiagStyleLed2 is left unchanged.
-            if (Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage("DIAG_EV") != 0)
+            if (Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage("DIAG_EV") != EnumErrEsitoCmd.ESITO_OK)
             {
                 AlertMSGShow(Dispaccio.Instance.GetTranslation("txt_112"), true);
                 Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.DiagText = Dispaccio.Instance.GetTranslation("txt_112");
@@ -586,7 +586,7 @@ namespace GalneLix
             // Blocks the calling thread for 200 ms between writing the enables and sending
             // DIAG_INJGAS.
             Thread.Sleep(200);
-            if (Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage("DIAG_INJGAS") != 0)
+            if (Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage("DIAG_INJGAS") != EnumErrEsitoCmd.ESITO_OK)
             {
                 AlertMSGShow(Dispaccio.Instance.GetTranslation("txt_112"), true);
                 Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.DiagText = Dispaccio.Instance.GetTranslation("txt_112");

@@ -2398,7 +2398,7 @@ namespace GalneLix
                                 }
                                 break;
                             case "InfoInstallerReset":
-                                if ((int)Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.UserLevel < 100)
+                                if (Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.UserLevel < EnumUserLevel.Factory)
                                 {
                                     Parametro p = Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("DATIINST_TYPE_0" + param[0]);
                                     if (p != null && p.ValueDouble != 3)
