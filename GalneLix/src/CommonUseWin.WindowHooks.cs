@@ -455,12 +455,12 @@ namespace GalneLix
         private void RunEvDiagnostic()
         {
             Dispaccio.Instance.MotoreComunicazione.StopPollingProcess(false);
-            MessageParameter param209 = Dispaccio.Instance.MessageParameterList.FirstOrDefault(x => x.Parameter.Name == ParametersNameList.ERRTIPODIAG18.ToString());
+            MessageParameter mpErrTipoDiag = Dispaccio.Instance.MessageParameterList.FirstOrDefault(x => x.Parameter.Name == ParametersNameList.ERRTIPODIAG18.ToString());
             // The backups are refreshed only when the message exists; otherwise the values
             // restored at the end are whatever the backup properties already held.
-            if (param209.Exist())
+            if (mpErrTipoDiag.Exist())
             {
-                Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage(param209.CodMessage);
+                Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage(mpErrTipoDiag.CodMessage);
                 // The backups are read from the view model right after their message was fetched,
                 // and the cast to byte keeps only the low byte.
                 Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.ERRTIPODIAG18_BK = (byte)Dispaccio.Instance.ViewModelOneInstance.ERRTIPODIAG18.Value;
@@ -557,12 +557,12 @@ namespace GalneLix
         /// </summary>
         private void RunInjectorDiagnostic()
         {
-            MessageParameter param209 = Dispaccio.Instance.MessageParameterList.FirstOrDefault(x => x.Parameter.Name == ParametersNameList.ERRTIPODIAG18.ToString());
+            MessageParameter mpErrTipoDiag = Dispaccio.Instance.MessageParameterList.FirstOrDefault(x => x.Parameter.Name == ParametersNameList.ERRTIPODIAG18.ToString());
             // When the message is missing, no fresh backup is taken, and the values restored at
             // the end are the ones stored earlier.
-            if (param209.Exist())
+            if (mpErrTipoDiag.Exist())
             {
-                Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage(param209.CodMessage);
+                Dispaccio.Instance.MotoreComunicazione.ExecuteLockingMessage(mpErrTipoDiag.CodMessage);
                 Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.ERRTIPODIAG01_BK = (byte)Dispaccio.Instance.ViewModelOneInstance.ERRTIPODIAG01.Value;
                 Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.ERRTIPODIAG02_BK = (byte)Dispaccio.Instance.ViewModelOneInstance.ERRTIPODIAG02.Value;
                 Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.ERRTIPODIAG03_BK = (byte)Dispaccio.Instance.ViewModelOneInstance.ERRTIPODIAG03.Value;
@@ -575,12 +575,12 @@ namespace GalneLix
             // The cylinder count selects which enables are set to 1. For example, a count of 4
             // writes 1 to ERRTIPODIAG01–04 and 0 to 05–08. A count of 8 or more enables all eight,
             // and 0 disables all eight.
-            int cili = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.N_CIL.Value);
+            int nCil = SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.N_CIL.Value);
             for (int i = 1; i < 9; i++)
             {
                 // "00" gives two-digit names, so i = 3 produces "ERRTIPODIAG03" to match the
                 // parameter names.
-                Dispaccio.Instance.Plist.Add("ERRTIPODIAG" + i.ToString("00"), (i > cili) ? 0 : 1);
+                Dispaccio.Instance.Plist.Add("ERRTIPODIAG" + i.ToString("00"), (i > nCil) ? 0 : 1);
             }
             Dispaccio.Instance.Plist.Execute(true, true);
             // Blocks the calling thread for 200 ms between writing the enables and sending
@@ -598,11 +598,11 @@ namespace GalneLix
                 // non-zero value flags that cylinder. For example, with 6 cylinders and DIAGRES02
                 // and DIAGRES05 non-zero, the text is txt_185 followed by " #2 #5", with LED3
                 // style 3.
-                for (int i2 = 1; i2 <= cili; i2++)
+                for (int i = 1; i <= nCil; i++)
                 {
-                    if (Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("DIAGRES" + i2.ToString("00")).ValueDouble != 0.0)
+                    if (Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("DIAGRES" + i.ToString("00")).ValueDouble != 0.0)
                     {
-                        diagText = diagText + " #" + i2.ToString();
+                        diagText = diagText + " #" + i.ToString();
                     }
                 }
                 if (diagText != string.Empty)
