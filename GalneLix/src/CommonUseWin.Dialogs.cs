@@ -49,8 +49,6 @@ namespace GalneLix
                    
                     Type t = this.GetType();
 
-                    System.Reflection.Assembly a = t.Assembly;
-
                     ret = (T)Assembly.GetExecutingAssembly().CreateInstance(t.Namespace + "." + distributionFunction.CodVisualization);
 
 
@@ -435,9 +433,7 @@ namespace GalneLix
 
             System.Reflection.Assembly a = t.Assembly;
 
-            Window ret = (Window)a.CreateInstance(string.Format("{0}.{1}", t.Namespace, name));
-
-            return ret;
+            return (Window)a.CreateInstance(string.Format("{0}.{1}", t.Namespace, name));
         }
 
 

@@ -306,12 +306,11 @@ namespace GalneLix
         /// </summary>
         public override object GetColorFromARGB(string argb)
         {
-            string ss = argb.ToString();
-            if (ss.Substring(0, 1) == "#")
+            if (argb.Substring(0, 1) == "#")
             {
-                ss = ss.Substring(1);
+                argb = argb.Substring(1);
             }
-            byte[] bb = SELTEFENConvert.StringHexToArrByte(ss);
+            byte[] bb = SELTEFENConvert.StringHexToArrByte(argb);
             return System.Windows.Media.Color.FromArgb(bb[0], bb[1], bb[2], bb[3]);
         }
 
