@@ -572,19 +572,19 @@ namespace GalneLix
 
                                                 worker.DoWork +=
                                                     (
-                                                        ooSender, ooDoWorkEventArgs) =>
+                                                        sender, e) =>
                                                     {
                                                         Seltefen.Scope.Scope.ReadLogFileToDT(fd.FileName);
                                                     };
 
                                                 worker.RunWorkerCompleted +=
                                                     (
-                                                        ooSender1, ooRunWorkerCompletedEventArgs) =>
+                                                        sender, e) =>
                                                     {
                                                         DataRowCollection rwColl =
                                                             Dispaccio.Instance.ViewModelOneInstance
                                                                 .Scope.ScopeData.Rows;
-                                                        if (ooRunWorkerCompletedEventArgs.Error == null && rwColl.Count > 1)
+                                                        if (e.Error == null && rwColl.Count > 1)
                                                         {
                                                             DateTime loggerStart =
                                                                 Convert.ToDateTime(
@@ -690,7 +690,7 @@ namespace GalneLix
                                                 }
                                             }
 
-                                            XmlSerializer x1 = new XmlSerializer(typeof(List<Marker>));
+                                            XmlSerializer markerSerializer = new XmlSerializer(typeof(List<Marker>));
 
                                             DataTable dt = new DataTable("Marker");
                                             dt.Columns.Add("Value", typeof(TimeSpan));
@@ -713,13 +713,13 @@ namespace GalneLix
                                                 }
                                             }
 
-                                            var x3 = new XmlSerializer(typeof(BindingList<ChartSeriesData>));
+                                            var seriesSerializer = new XmlSerializer(typeof(BindingList<ChartSeriesData>));
 
                                             using (MemoryStream stream = new MemoryStream())
                                             {
                                                 using (StreamWriter writer = new StreamWriter(stream, Encoding.UTF8))
                                                 {
-                                                    x3.Serialize(writer, new BindingList<ChartSeriesData>(Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList));
+                                                    seriesSerializer.Serialize(writer, new BindingList<ChartSeriesData>(Dispaccio.Instance.ViewModelOneInstance.ChartSeriesDataList));
                                                     zip.AddEntry("ChartSeriesData.xml", stream.ToArray());
                                                 }
                                             }
