@@ -45,7 +45,7 @@ namespace GalneLix
                 {
                     // The StilecelleContr style is read from application resources, and Refresh
                     // redraws the grid with it.
-                    mapsView.grid1.CellStyle = (System.Windows.Style)global::System.Windows.Application.Current.Resources["StilecelleContr"];
+                    mapsView.grid1.CellStyle = (Style)Application.Current.Resources["StilecelleContr"];
                     mapsView.Refresh();
                 }
             });
@@ -59,7 +59,7 @@ namespace GalneLix
                 if (mapsView != null && mapsView.MapName == "Carburation")
                 {
                     // Unchecking puts back the Stilecelle style on the same Carburation grids.
-                    mapsView.grid1.CellStyle = (System.Windows.Style)global::System.Windows.Application.Current.Resources["Stilecelle"];
+                    mapsView.grid1.CellStyle = (Style)Application.Current.Resources["Stilecelle"];
                     mapsView.Refresh();
                 }
             });
@@ -78,8 +78,7 @@ namespace GalneLix
             // present, the weights are 1, 0, 1, 1: three columns each take a third of the width.
             OBDCORTARGET_EX.Width = new GridLength(Dispaccio.Instance.ViewModelOneInstance.FirmManager.FirmwareInUse.Hardware.OBD ? Convert.ToDouble(OBDCORTARGET_EX.Tag) : 0.0, GridUnitType.Star);
             NUM_ALIGN_LINE.Width = new GridLength(Dispaccio.Instance.ViewModelOneInstance.MAT_RETTA_MASK.ValueBool ? Convert.ToDouble(NUM_ALIGN_LINE.Tag) : 0.0, GridUnitType.Star);
-            // SHOW_CONTRIB is cast to ParametroEx to reach its Visible flag.
-            SHOW_CONTRIB.Width = new GridLength(((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.SHOW_CONTRIB).Visible ? Convert.ToDouble(SHOW_CONTRIB.Tag) : 0.0, GridUnitType.Star);
+            SHOW_CONTRIB.Width = new GridLength(Dispaccio.Instance.ViewModelOneInstance.SHOW_CONTRIB.Visible ? Convert.ToDouble(SHOW_CONTRIB.Tag) : 0.0, GridUnitType.Star);
             DIVMAPPAPRINC.Width = new GridLength(Dispaccio.Instance.ViewModelOneInstance.DIVMAPPAPRINC.Exist ? Convert.ToDouble(DIVMAPPAPRINC.Tag) : 0.0, GridUnitType.Star);
         }
     }

@@ -86,7 +86,7 @@ namespace GalneLix
                 // The offset from the target is mapped so that larger values move the cursor left
                 // of centre. A value of 14 gives offset 4 and incrocio 100 - 5*4 = 80; this uses
                 // the unrounded scale rather than unit.
-                double valore = SELTEFENConvert.ToDouble(((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.ADATOBDMEDIA).Value);
+                double valore = SELTEFENConvert.ToDouble(Dispaccio.Instance.ViewModelOneInstance.ADATOBDMEDIA.Value);
                 valore = valore - SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.OBD_OBIETTIVO.Value);
                 double incrocio = (barra.rec.ActualWidth / 2) - ((barra.rec.ActualWidth / ((maxVal) * 2)) * valore);
                 // A NaN position, such as 0/0 when the bar has no width and maxVal is zero, falls
@@ -129,14 +129,14 @@ namespace GalneLix
                 Dispaccio.Instance.ViewModelOneInstance.OBD_OBIETTIVO.OnChange += p_OnChange;
                 Dispaccio.Instance.ViewModelOneInstance.OBD_MAXVALCOR.OnChange += p_OnChange;
                 Dispaccio.Instance.ViewModelOneInstance.OBD_TOLLERANZ.OnChange += p_OnChange;
-                ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.ADATOBDMEDIA).OnChange += p_OnChange;
+                Dispaccio.Instance.ViewModelOneInstance.ADATOBDMEDIA.OnChange += p_OnChange;
             }
             else
             {
                 Dispaccio.Instance.ViewModelOneInstance.OBD_OBIETTIVO.OnChange -= p_OnChange;
                 Dispaccio.Instance.ViewModelOneInstance.OBD_MAXVALCOR.OnChange -= p_OnChange;
                 Dispaccio.Instance.ViewModelOneInstance.OBD_TOLLERANZ.OnChange -= p_OnChange;
-                ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.ADATOBDMEDIA).OnChange -= p_OnChange;
+                Dispaccio.Instance.ViewModelOneInstance.ADATOBDMEDIA.OnChange -= p_OnChange;
             }
         }
     }

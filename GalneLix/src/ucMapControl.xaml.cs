@@ -88,7 +88,7 @@ namespace GalneLix
             if ((bool)e.NewValue)
             {
                 Dispaccio.Instance.ViewModelOneInstance.ApplicationStatus.CurrentMapType = EnumMapType.NA;
-                ((ParametroEx)Dispaccio.Instance.ViewModelOneInstance.WARNING_ADATENABLED_EX).ForceUPropertyChangedEvent();
+                Dispaccio.Instance.ViewModelOneInstance.WARNING_ADATENABLED_EX.ForceUPropertyChangedEvent();
                 Dispaccio.Instance.ViewModelOneInstance.Carburation.UpdateMapsToUseAndShow(false);
             }
 
