@@ -122,8 +122,7 @@ namespace GalneLix
 
             // Each subscription made on becoming visible is matched by an unsubscription when the
             // panel is hidden, so handlers do not pile up across repeated shows.
-            bool newValue = (bool)e.NewValue;
-            if (newValue == true)
+            if ((bool)e.NewValue)
             {
                 Disegna();
                 Dispaccio.Instance.ViewModelOneInstance.OBD_OBIETTIVO.OnChange += p_OnChange;

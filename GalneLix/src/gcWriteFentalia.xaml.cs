@@ -68,10 +68,8 @@ namespace GalneLix
                 labelTipo.Content = "-";
                 labelConv.Content = "-";
                 labelMin.Content = "-";
-                object content;
-                // The chained assignment sets both the maximum and the value labels to a dash.
-                labelMax.Content = (content = "-");
-                labelVal.Content = content;
+                labelMax.Content = "-";
+                labelVal.Content = "-";
             }
             // The input box is emptied on every reload, so after a write it is blank again.
             txVal.Text = string.Empty;

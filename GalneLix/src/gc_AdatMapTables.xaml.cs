@@ -92,8 +92,7 @@ namespace GalneLix
             {
                 // The Uid holds the enum name stored at load time, and the grid and buttons use it
                 // as the map name.
-                String s = ((ComboBoxItem)this.cbMap.SelectedItem).Uid;
-                this.mapGrid.MapName = s;
+                this.mapGrid.MapName = ((ComboBoxItem)this.cbMap.SelectedItem).Uid;
                 this.mapGrid.Refresh();
             }
         }

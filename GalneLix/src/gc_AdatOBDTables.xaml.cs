@@ -83,8 +83,7 @@ namespace GalneLix
             // is left unchanged.
             if (this.cbMap.SelectedIndex > -1)
             {
-                String s = ((ComboBoxItem)this.cbMap.SelectedItem).Uid;
-                this.mapGrid.MapName = s;
+                this.mapGrid.MapName = ((ComboBoxItem)this.cbMap.SelectedItem).Uid;
                 this.mapGrid.Refresh();
             }
         }
