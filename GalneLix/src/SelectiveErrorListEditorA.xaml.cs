@@ -36,12 +36,12 @@ namespace GalneLix
             // 00 to 03, and with 0 it visits none, so nothing is removed.
             for (int i = 0; i < Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ADAPTIVITYOBDSELECTIVEERR.ValueDouble; i++)
             {
-                var num = Seltefen.Common.SELTEFENConvert.ToInt32(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).Value);
-                if (num > 0)
+                var slot = Seltefen.Common.SELTEFENConvert.ToInt32(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).Value);
+                if (slot > 0)
                 {
                     // The match is on exact text, so the list entry must equal the decoded form of
                     // the slot value.
-                    if (shared.DecodDTSData(num) == listb.SelectedItem.ToString())
+                    if (shared.DecodDTSData(slot) == listb.SelectedItem.ToString())
                     {
                         Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).UpdateValue(0);
                         return;
@@ -80,8 +80,8 @@ namespace GalneLix
             // range is taken, or the range is empty, valido stays false and txt_393 is shown.
             for (int i = 0; i < Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.ADAPTIVITYOBDSELECTIVEERR.ValueDouble; i++)
             {
-                var num = Seltefen.Common.SELTEFENConvert.ToInt32(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).Value);
-                if (num == 0)
+                var slot = Seltefen.Common.SELTEFENConvert.ToInt32(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).Value);
+                if (slot == 0)
                 {
                     Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).UpdateValue(shared.EncodeDTSData(text));
                     this.txt.Text = string.Empty;

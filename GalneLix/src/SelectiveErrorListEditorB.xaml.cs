@@ -34,10 +34,10 @@ namespace GalneLix
             // ERRORESELETTIVO_12.
             for (int i = 12; i < 24; i++)
             {
-                var num = Seltefen.Common.SELTEFENConvert.ToInt32(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).Value);
-                if (num > 0)
+                var slot = Seltefen.Common.SELTEFENConvert.ToInt32(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).Value);
+                if (slot > 0)
                 {
-                    if (shared.DecodDTSData(num) == listb.SelectedItem.ToString())
+                    if (shared.DecodDTSData(slot) == listb.SelectedItem.ToString())
                     {
                         // Writing 0 frees the slot for a later add. Only the first match is
                         // cleared, and when nothing matches the handler ends without a message.
@@ -77,8 +77,8 @@ namespace GalneLix
             valido = false;
             for (int i = 12; i < 24; i++)
             {
-                var num = Seltefen.Common.SELTEFENConvert.ToInt32(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).Value);
-                if (num == 0)
+                var slot = Seltefen.Common.SELTEFENConvert.ToInt32(Seltefen.Priv.Dispaccio.Instance.ViewModelOneInstance.GetParametroByName("ERRORESELETTIVO_" + i.ToString("00")).Value);
+                if (slot == 0)
                 {
                     // The first slot holding 0 takes the encoded code, and the text box is cleared
                     // only then. If all twelve slots are taken, txt_393 is shown.
