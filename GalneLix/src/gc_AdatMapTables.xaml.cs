@@ -49,24 +49,24 @@ namespace GalneLix
                     this.cbMap.Items.Clear();
                     foreach (Map mp in Dispaccio.Instance.Maps)
                     {
-                        String de = sh.GetEnumAsDictionary<EnumMapType>().FirstOrDefault(x => x.Key == mp.Type).Value;
+                        String mapName = sh.GetEnumAsDictionary<EnumMapType>().FirstOrDefault(x => x.Key == mp.Type).Value;
                         if (mp.Type == (int)EnumMapType._1_Adapt_Cond)
                         {
-                            this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_259"), Uid = de });
+                            this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_259"), Uid = mapName });
                         }
                         if (mp.Type == (int)EnumMapType._2_Min_Adapt_Cond)
                         {
-                            this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_261"), Uid = de });
+                            this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_261"), Uid = mapName });
                         }
                         // When MAT_RETTA_MASK is true the retta map is left out, so the items
                         // after it move up one index.
                         if (Dispaccio.Instance.ViewModelOneInstance.MAT_RETTA_MASK.ValueBool==false && mp.Type == (int)EnumMapType._4_Adapt_Retta) //Retta
                         {
-                            this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_299"), Uid = de });
+                            this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_299"), Uid = mapName });
                         }
                         if (mp.Type == (int)EnumMapType._3_Cond_Cost)
                         {
-                            this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_262"), Uid = de });
+                            this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_262"), Uid = mapName });
                         }
                     }
                     // Index 3 is the fourth item added. Which map that is depends on the order of

@@ -58,15 +58,15 @@ namespace GalneLix
                 foreach (Map mp in Dispaccio.Instance.Maps)
                 {
                     // Looks up the enum name for the map's numeric type. If the type has no entry,
-                    // FirstOrDefault yields a default pair and de is null.
-                    String de = sh.GetEnumAsDictionary<EnumMapType>().FirstOrDefault(x => x.Key == mp.Type).Value;
+                    // FirstOrDefault yields a default pair and mapName is null.
+                    String mapName = sh.GetEnumAsDictionary<EnumMapType>().FirstOrDefault(x => x.Key == mp.Type).Value;
                     if (mp.Type == (int)EnumMapType._5_Adapt_Cond_OBD)
                     {
-                        this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_262"), Uid = de });
+                        this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_262"), Uid = mapName });
                     }
                     if (mp.Type == (int)EnumMapType._6_Min_Adapt_Cond_OBD)
                     {
-                        this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_261"), Uid = de });
+                        this.cbMap.Items.Add(new ComboBoxItem() { Content = Dispaccio.Instance.GetTranslation("txt_261"), Uid = mapName });
                     }
                 }
                 // Selecting the first item raises SelectionChanged, which loads that map into the
