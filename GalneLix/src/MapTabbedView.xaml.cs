@@ -141,16 +141,16 @@ public partial class MapTabbedView : ViewBase
 		{
 			item.Refresh();
 		}
-		foreach (Border item2 in from x in childControls.GetChildren(tabItem, 20)
+		foreach (Border border in from x in childControls.GetChildren(tabItem, 20)
 			where x is Border
 			select x)
 		{
 			// Only visible Borders re-read their bindings, and the null-conditional skips Borders
 			// whose property has no binding.
-			if (item2.IsVisible)
+			if (border.IsVisible)
 			{
-				item2.GetBindingExpression(Border.BackgroundProperty)?.UpdateTarget();
-				item2.GetBindingExpression(Border.BorderBrushProperty)?.UpdateTarget();
+				border.GetBindingExpression(Border.BackgroundProperty)?.UpdateTarget();
+				border.GetBindingExpression(Border.BorderBrushProperty)?.UpdateTarget();
 			}
 		}
 		// Runs once after all refreshes for every selection of tabs 0 to 5.

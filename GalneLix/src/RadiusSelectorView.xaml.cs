@@ -37,9 +37,9 @@ namespace GalneLix
                     string[] elementsToAdd = cl.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (string item in elementsToAdd)
                     {
-                        ComboBoxItem ListBoxItem = new ComboBoxItem();
-                        ListBoxItem.Content = item;
-                        cbRaggio.Items.Add(ListBoxItem);
+                        ComboBoxItem comboItem = new ComboBoxItem();
+                        comboItem.Content = item;
+                        cbRaggio.Items.Add(comboItem);
                     }
                     // Index 3 is the fourth item, so the default radius shown is "4".
                     this.cbRaggio.SelectedIndex = 3;

@@ -72,10 +72,10 @@ namespace GalneLix
                 // With no gc015 entry, or an EnabledUserLevel of 0, the required level stays
                 // NOLEV; an entry with 3 requires level 3, so a user at level 2 sees the group
                 // collapsed.
-                Seltefen.Models.DistributionComponentUI obj = Dispaccio.Instance.DistributionComponentUIList.FirstOrDefault(x => x.CodComponent == "gc015");
-                if (obj != null && obj.EnabledUserLevel > 0)
+                Seltefen.Models.DistributionComponentUI component = Dispaccio.Instance.DistributionComponentUIList.FirstOrDefault(x => x.CodComponent == "gc015");
+                if (component != null && component.EnabledUserLevel > 0)
                 {
-                    userLevel = (EnumUserLevel)obj.EnabledUserLevel;
+                    userLevel = (EnumUserLevel)component.EnabledUserLevel;
                 }
                 if (SELTEFENConvert.ToInt32(Dispaccio.Instance.ViewModelOneInstance.POS_SONDA1.Value) == 2 &&
                     Dispaccio.Instance.ViewModelOneInstance.ENUM_LAMBD_MASK.ValueBool &&

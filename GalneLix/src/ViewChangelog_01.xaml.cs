@@ -100,11 +100,11 @@ namespace GalneLix
 
         private void ReadAvailableVersion()
         {
-            var executingAssebly = Assembly.GetExecutingAssembly();
+            var executingAssembly = Assembly.GetExecutingAssembly();
             // The name is the class namespace plus the file name, here GalneLix.CHANGELOG.md, so
             // moving the class to another namespace changes which resource is looked up.
             var resourceName = $"{GetType().Namespace}.CHANGELOG.md";
-            using (var stream = executingAssebly.GetManifestResourceStream(resourceName))
+            using (var stream = executingAssembly.GetManifestResourceStream(resourceName))
             {
                 using (var reader = new System.IO.StreamReader(stream))
                 {

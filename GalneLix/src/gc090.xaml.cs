@@ -83,9 +83,9 @@ namespace GalneLix
                 if (BorderBrushPropertyName != null)
                 {
 
-                    Binding bd2 = new Binding(BorderBrushPropertyName);
-                    bd2.Converter = new BoolToVisibilityConverter();
-                    highlightControl.SetBinding(Ellipse.VisibilityProperty, bd2);
+                    Binding highlightBinding = new Binding(BorderBrushPropertyName);
+                    highlightBinding.Converter = new BoolToVisibilityConverter();
+                    highlightControl.SetBinding(Ellipse.VisibilityProperty, highlightBinding);
                 }
                 else
                 {

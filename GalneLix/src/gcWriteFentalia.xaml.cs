@@ -22,17 +22,17 @@ namespace GalneLix
         public gcWriteFentalia()
         {
             InitializeComponent();
-            List<string> list = new List<string>();
+            List<string> names = new List<string>();
             foreach (MessageParameter messageParameter in Dispaccio.Instance.MessageParameterList)
             {
                 if (messageParameter.Parameter.Accessibility != ParametrerAccesibility.NoVisible)
                 {
-                    list.Add(messageParameter.Parameter.Name);
+                    names.Add(messageParameter.Parameter.Name);
                 }
             }
             // OrderBy on strings uses the default culture-sensitive comparison; any duplicate
             // names stay in the list.
-            this.list.ItemsSource = list.OrderBy((string x) => (x));
+            this.list.ItemsSource = names.OrderBy(x => x);
         }
 
         private void list_SelectionChanged(object sender, SelectionChangedEventArgs e)
