@@ -95,7 +95,7 @@ namespace Seltefen.Priv
 
                     // ToList takes a snapshot of the filtered devices, so devices added to the
                     // view model during the run are not visited.
-                    foreach (DispositivoBT dsp in Dispaccio.Instance.ViewModelOneInstance.ListaDispositivi.Where(x => x.StatoCollaudo == 0 && x.Presente).ToList())
+                    foreach (DispositivoBT dsp in Dispaccio.Instance.ViewModelOneInstance.ListaDispositivi.Where(x => x.StatoCollaudo == DispositivoBT.EnumStatoCollaudoBT.NON_COLLAUDATO && x.Presente).ToList())
                     {
                         // ### 1 PAIR
                         dsp.StatoCollaudo = DispositivoBT.EnumStatoCollaudoBT.PAIR;
@@ -181,7 +181,7 @@ namespace Seltefen.Priv
 
                         // Each log line is tab-separated: local time, MAC, name, mark and state;
                         // units whose state is still 0 are not logged.
-                        if (dsp.StatoCollaudo != 0)
+                        if (dsp.StatoCollaudo != DispositivoBT.EnumStatoCollaudoBT.NON_COLLAUDATO)
                             File.AppendAllText(Dispaccio.Instance.Folders.FileLogCollaudo,
                                 DateTime.Now.ToString() + "\t" +
                                 dsp.MacAddress + "\t" +
