@@ -75,7 +75,7 @@ namespace Seltefen.Priv
             // made while a run is active starts a thread that exits without doing anything. The
             // check and the switch to InCollaudo are one step under statusLock, so two threads
             // started together cannot both pass it.
-            Thread movTores = new Thread(() =>
+            Thread collaudo = new Thread(() =>
             {
                 bool avvia = false;
                 lock (statusLock)
@@ -202,7 +202,7 @@ namespace Seltefen.Priv
                         Dispaccio.Instance.ViewModelOneInstance.BottoneCollBT.ToggleStatoBottone();
                 }
             });
-            movTores.Start();
+            collaudo.Start();
         }
 
         private enum enumStatoCollaudo
