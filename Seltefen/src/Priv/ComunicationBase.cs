@@ -39,7 +39,7 @@ namespace Seltefen.Priv
         /// <summary>The timings and error limits in force (the firmware's superset).</summary>
         public Superset Superset { get; set; }
 
-        private static int T(int? value, int fallback)
+        private static int ValueOr(int? value, int fallback)
         {
             return value > 0 ? value.Value : fallback;
         }
@@ -101,11 +101,11 @@ namespace Seltefen.Priv
                         Dispaccio.Instance.WriteErr("Link: " + e.Message);
                         return EnumErrCom.NOT_OPEN;
                     }
-                    Thread.Sleep(T(Superset?.tUendTx, 5));
+                    Thread.Sleep(ValueOr(Superset?.tUendTx, 5));
                 }
                 if (ret == EnumErrCom.OK || ret == EnumErrCom.NOT_OPEN)
                     return ret;
-                if (ret == EnumErrCom.TIMEOUT ? ++errTout >= T(Superset?.nErrTout, 3) : ++errCk >= T(Superset?.nErrCK, 3))
+                if (ret == EnumErrCom.TIMEOUT ? ++errTout >= ValueOr(Superset?.nErrTout, 3) : ++errCk >= ValueOr(Superset?.nErrCK, 3))
                     return ret;
             }
         }
@@ -113,8 +113,8 @@ namespace Seltefen.Priv
         private EnumErrCom ReadReply()
         {
             Stopwatch sw = Stopwatch.StartNew();
-            int glb = T(Superset?.tUGlb, 1000), ib = T(Superset?.tiB, 5);
-            int b = Link.ReadByte(T(Superset?.tUHd, 200));
+            int glb = ValueOr(Superset?.tUGlb, 1000), ib = ValueOr(Superset?.tiB, 5);
+            int b = Link.ReadByte(ValueOr(Superset?.tUHd, 200));
             while (b >= 0 && b != Frame.Start && sw.ElapsedMilliseconds < glb)
                 b = Link.ReadByte(ib);
             if (b != Frame.Start)
