@@ -17,7 +17,7 @@ namespace Seltefen.Priv
         /// <summary>The property that holds the map of each Map.Type.</summary>
         private static readonly Dictionary<int, string> mapNames = new Dictionary<int, string>
         {
-            { 0, nameof(Carburation) },
+            { (int)EnumMapType.NA, nameof(Carburation) },
             { (int)EnumMapType._1_Adapt_Cond, nameof(AdaptMapBenz) },
             { (int)EnumMapType._2_Min_Adapt_Cond, nameof(AdaptMapGas) },
             { (int)EnumMapType._3_Cond_Cost, nameof(AdaptMapRis) },
