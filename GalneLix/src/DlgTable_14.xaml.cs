@@ -97,7 +97,7 @@ namespace GalneLix
             // Key.ToString(); for example the caption "Yes" gives "Y", which matches Key.Y.
             string keyYes = (btnYES.Tx.lblTitle.Text.Substring(0, 1)).ToUpper();
             string keyNo = (btnNO.Tx.lblTitle.Text.Substring(0, 1)).ToUpper();
-            if (e.Key.ToString() == keyYes || e.Key == System.Windows.Input.Key.Return || e.Key == System.Windows.Input.Key.Return)
+            if (e.Key.ToString() == keyYes || e.Key == System.Windows.Input.Key.Return)
             {
                 OnBtnClick_YES(null, null);
             }
